@@ -1,0 +1,150 @@
+using System;
+using System.Net;
+using System.IO;
+
+namespace ElroLor
+{
+	public class WebConnection
+	{
+		#region Private Constances
+		private const int BUFFER_SIZE = 1000;
+		#endregion
+		#region Public Enum
+		public enum SatusReturn
+		{
+			Ok,
+			WebError,
+			Exception
+		}
+		#endregion
+
+		#region Public Methods
+		public static SatusReturn SendMessage(string url)
+		{
+			string strReturnPage = "";
+			return GetWebPage(url,ref strReturnPage);
+		}
+
+		/// <summary>
+		/// Reads the body as ASCII in 1000-byte chunks, so non-ASCII bytes turn into '?' and
+		/// multibyte text is not decoded.
+		/// </summary>
+		public static SatusReturn GetWebPage(string url,ref string strReturnPage)
+		{
+			int cbytes = 0;
+			string newLocation;
+			HttpWebRequest myHttpWebRequest;
+			HttpWebResponse myHttpWebResponse;
+			Stream streamResponce;
+			byte[] byBuffer = new byte[BUFFER_SIZE];
+			
+			strReturnPage = "";
+			try
+			{
+				//Create the request object. 
+				myHttpWebRequest=(HttpWebRequest)WebRequest.Create(url); 
+		
+				//Get the response 
+				myHttpWebResponse=(HttpWebResponse)myHttpWebRequest.GetResponse();
+			
+				//Get stream that server sent. 
+				streamResponce = myHttpWebResponse.GetResponseStream();
+
+				//read from the stream.  
+				while((cbytes = streamResponce.Read(byBuffer,0,BUFFER_SIZE)) > 0) 
+					strReturnPage = strReturnPage + System.Text.Encoding.ASCII.GetString(byBuffer, 0, cbytes); 
+			}
+			catch(WebException)
+			{
+				return SatusReturn.WebError;
+			}catch{
+				return SatusReturn.Exception;
+			}
+
+			// Follows a meta refresh by reading again from the same host; the loop has no depth
+			// limit.
+			if(strReturnPage.ToUpper().IndexOf("<META HTTP-EQUIV=\"REFRESH\"") >= 0)
+			{
+				// The URL is taken from the upper-cased page, so the path followed is upper-cased
+				// too.
+				newLocation = Parser.GetBetween(0,strReturnPage.ToUpper(),"URL=","\"");
+				if(newLocation.Length == 0)
+					return SatusReturn.Ok;
+				return GetWebPage("http://"+myHttpWebRequest.Address.Authority+newLocation,ref strReturnPage);
+			}
+			else
+				return SatusReturn.Ok;
+		}
+		
+		/// <summary>
+		/// Saves the response stream to strDestination, creating its folders first; a partly
+		/// written file stays after a failure.
+		/// </summary>
+		public static SatusReturn DownloadFile(string strURLFileLocation,string strDestination)
+		{
+			int cbytes = 0;
+			Stream streamResponce=null,fileStream=null;
+			byte[] byBuffer = new byte[BUFFER_SIZE];
+			SatusReturn escReturn = SatusReturn.Ok;
+			
+			try
+			{
+				escReturn = DownloadFile(strURLFileLocation,ref streamResponce);
+				if(escReturn != SatusReturn.Ok)
+					return escReturn;
+
+				Common.CreateDirectory(strDestination);
+				fileStream = new FileStream(strDestination,FileMode.Create);
+
+				//read from the stream.  
+				while((cbytes = streamResponce.Read(byBuffer,0,BUFFER_SIZE)) > 0)
+				{
+					fileStream.Write(byBuffer,0,cbytes);
+					// Keeps the UI responsive while the download runs on the UI thread.
+					System.Windows.Forms.Application.DoEvents();
+				}
+			}
+			catch{
+				escReturn = SatusReturn.Exception;
+			}
+			finally
+			{
+				if(fileStream != null)
+					fileStream.Close();
+			}
+			return escReturn;
+		}
+		
+		/// <summary>
+		/// On success the caller owns the returned stream and must close it.
+		/// </summary>
+		public static SatusReturn DownloadFile(string strURLFileLocation,ref Stream stream)
+		{
+			WebRequest myHttpWebRequest;
+			WebResponse myWebResponse;
+			byte[] byBuffer = new byte[BUFFER_SIZE];
+			try
+			{
+				//Create the request object. 
+				myHttpWebRequest=WebRequest.Create(strURLFileLocation); 
+		
+				//Get the response 
+				myWebResponse=myHttpWebRequest.GetResponse();
+			
+				//Get stream that server sent. 
+				stream = myWebResponse.GetResponseStream();
+			}
+			catch(WebException)
+			{
+				return SatusReturn.WebError;
+			}catch(Exception){
+				return SatusReturn.Exception;
+			}
+			finally
+			{
+			}
+			return SatusReturn.Ok;
+		}
+		#endregion
+	}
+}

@@ -12,14 +12,25 @@ namespace Buttons
         Normal = 0,
         MouseOver = 1,
         MouseDown = 2,
-        Selected = 3
+        Selected = 3,
+        Up = Normal,
+        BtnStateNormal = Normal,
+        OutOfFocus = Normal,
+        Hover = MouseOver,
+        Highlight = MouseOver,
+        active = MouseOver,
+        Down = MouseDown,
+        BtnStatePressed = MouseDown,
+        ForcedDown = Selected
     }
 
     public enum enSize
     {
         Small = 0,
         Medium = 1,
-        Large = 2
+        Large = 2,
+        SizeOne = Small,
+        Normal = Medium
     }
 
     public class Button : System.Windows.Forms.UserControl

@@ -74,7 +74,7 @@ namespace ReportViewer
 		private MenuItem menuAbout;
 		private System.Windows.Forms.OpenFileDialog OpenReportDialog;
         private LinkLabel lnkViewFunctions;
-        private Globals.enState ActionResult
+        private WebAutomationReferences.Globals.enState ActionResult
 		{
 			get{ return m_ActionResult; }
 			set
@@ -82,22 +82,22 @@ namespace ReportViewer
 				m_ActionResult = value;
 				switch(m_ActionResult)
 				{
-					case Globals.enState.Success:
+					case WebAutomationReferences.Globals.enState.Successful:
 						pnlDecriptiveTop.BackColor = Color.LightGreen;
 						break;
-					case Globals.enState.SuccessWarn:
+					case WebAutomationReferences.Globals.enState.Warning:
 						pnlDecriptiveTop.BackColor = Color.Yellow;
 						break;
-					case Globals.enState.Failure:
+					case WebAutomationReferences.Globals.enState.Error:
 						pnlDecriptiveTop.BackColor = Color.Red;
 						break;
-					case Globals.enState.NoPass:
+					case WebAutomationReferences.Globals.enState.NotSet:
 						pnlDecriptiveTop.BackColor = Color.White;
 						break;
 				}
 			}
 		}
-		private Globals.enState m_ActionResult = Globals.enState.Success;
+		private WebAutomationReferences.Globals.enState m_ActionResult = WebAutomationReferences.Globals.enState.Successful;
         private Panel pnlMainDiscripter;
         private Panel pnlUnderlyingFunctions;
         private Panel panel2;
@@ -657,7 +657,7 @@ namespace ReportViewer
 
 		private void ReportViewer_Load(object sender, System.EventArgs e)
 		{
-			int nLastBackSlash = Application.ExecutablePath.LastIndexOf("\\");
+			int nLastBackSlash = Application.ExecutablePath.LastIndexOf(Path.DirectorySeparatorChar);
 			this.PATH_BasePath = Application.ExecutablePath.Substring(0, nLastBackSlash);
 			this.PATH_ImagePath = PATH_BasePath + "\\images\\";
 			do
@@ -833,7 +833,7 @@ namespace ReportViewer
 				if(arTreeNodes[i] != null)
 				{
 					actionResults = (ActionResults)arTreeNodes[i].Tag;
-					if(actionResults.ReturnState != Globals.enState.NoPass)
+					if(actionResults.ReturnState != WebAutomationReferences.Globals.enState.NotSet)
 						return arTreeNodes[i];
 				}
 			return null;
@@ -849,7 +849,7 @@ namespace ReportViewer
 				if(arTreeNodes[i] != null)
 				{
 					actionResults = (ActionResults)arTreeNodes[i].Tag;
-					if(actionResults.ReturnState != Globals.enState.NoPass)
+					if(actionResults.ReturnState != WebAutomationReferences.Globals.enState.NotSet)
 						return arTreeNodes[i];
 				}
 			return null;
@@ -891,14 +891,14 @@ namespace ReportViewer
 					newNode = treeNode.Nodes.Add(strNodeName);
 				switch(actionResults.ReturnState)
 				{
-					case Globals.enState.Failure:
-					case Globals.enState.Exception:
+					case WebAutomationReferences.Globals.enState.Error:
+					case WebAutomationReferences.Globals.enState.Exception:
 						m_nTotalErrors++;
 						break;
-					case Globals.enState.SuccessWarn:
+					case WebAutomationReferences.Globals.enState.Warning:
 						m_nTotalWarnings++;
 						break;
-					case Globals.enState.Informational:
+					case WebAutomationReferences.Globals.enState.Informational:
 						m_nTotalInformationals++;
 						break;
 				}
@@ -928,7 +928,7 @@ namespace ReportViewer
 
 			strHTmlFilename = PATH_TempPath + treeNode.TreeIndex.ToString() + ".htm";
 			ActionResults actionResults = (ActionResults)treeNode.Tag;
-			if(actionResults.ReturnState != Globals.enState.NoPass)
+			if(actionResults.ReturnState != WebAutomationReferences.Globals.enState.NotSet)
 			{
 				lblTotalTime.Text = Globals.FormatTimeSpan(actionResults.FinishTime - actionResults.StartTime);
 				lbStartTime.Text = actionResults.StartTime.ToString();
@@ -954,7 +954,7 @@ namespace ReportViewer
         private void LoadFunctions(string XPath)
 		{
 			XmlNode xmlNode = m_xmlMgr.GetXmlNode(XPath + "/Functions/Function");
-			Globals.enState enFunctionState;
+			WebAutomationReferences.Globals.enState enFunctionState;
 			string strDescription, strFunctionDesc;
 			XmlNode xmlErrorNode;
 			int nRow;
@@ -962,7 +962,7 @@ namespace ReportViewer
 			lvwFunctions.Items.Clear();
 			while(xmlNode != null)
 			{
-				enFunctionState = (Globals.enState)Enum.Parse(typeof(Globals.enState), m_xmlMgr.GetValue(xmlNode, "ReturnState", Globals.enState.NoPass.ToString()), true);
+				enFunctionState = (WebAutomationReferences.Globals.enState)Enum.Parse(typeof(WebAutomationReferences.Globals.enState), m_xmlMgr.GetValue(xmlNode, "ReturnState", WebAutomationReferences.Globals.enState.NotSet.ToString()), true);
 				strFunctionDesc = m_xmlMgr.GetValue(xmlNode, "Return", "");
 				strDescription = m_xmlMgr.GetValue(xmlNode, "Title", "");
 
@@ -980,7 +980,7 @@ namespace ReportViewer
 				{
 					if(!FunctionsDisplay)
 						FunctionsDisplay = true;
-					enFunctionState = (Globals.enState)Enum.Parse(typeof(Globals.enState), m_xmlMgr.GetValue(xmlErrorNode, "State", Globals.enState.NoPass.ToString()), true);
+					enFunctionState = (WebAutomationReferences.Globals.enState)Enum.Parse(typeof(WebAutomationReferences.Globals.enState), m_xmlMgr.GetValue(xmlErrorNode, "State", WebAutomationReferences.Globals.enState.NotSet.ToString()), true);
 					strDescription = Common.XmlHelper.RevertXmlSafeStr(m_xmlMgr.GetValue(xmlErrorNode, "Description", ""));
 					nRow = lvwFunctions.Items.Add("", 15).Index;
 					lvwFunctions.Items[nRow].SubItems.Add("");
@@ -1049,7 +1049,7 @@ namespace ReportViewer
 							return true;
 					}
 				}
-				hWnd = Win32Api.Win32Api.GetWindow(hWnd, 2L);
+				hWnd = Win32Api.Win32Api.GetWindow(hWnd, 2u);
 			}
 			return false;
 		}
@@ -1132,11 +1132,11 @@ namespace ReportViewer
 			{
 				switch(((OverAllResults)ReporterTreeView.Nodes[0].Tag).OverallResult)
 				{
-					case Globals.enState.Failure:
-					case Globals.enState.Exception:
+					case WebAutomationReferences.Globals.enState.Error:
+					case WebAutomationReferences.Globals.enState.Exception:
 						ReporterTreeView.Nodes[0].BackColor = Color.Red;
 						break;
-					case Globals.enState.SuccessWarn:
+					case WebAutomationReferences.Globals.enState.Warning:
 						ReporterTreeView.Nodes[0].BackColor = Color.Yellow;
 						break;
 				}

@@ -1,0 +1,28 @@
+/* Stand-in for the Windows API library user32.dll, for running under Mono on Linux.
+ * Only the entry points that the programs' jobs reach and that Mono does not answer itself
+ * (Mono answers SetWindowPos and SendMessage). There are no Windows windows here:
+ * window queries answer "no such window" (0), key and mouse state answer "not down",
+ * window commands answer success. Built into libuser32.so by win32.csproj. */
+#include <stdint.h>
+
+/* Common.Common, ElroLor.Common and WebAutomationReferences.Globals: key and mouse state. */
+int GetAsyncKeyState(int64_t vKey) { (void)vKey; return 0; }
+
+/* ActiveWindow.ActiveWindow.FormHandle. */
+void *GetForegroundWindow(void) { return 0; }
+
+/* SetFormUtil.SetToRestore (ShowWindowAsync) and SetFormUtil.SetFocus (SetForegroundWindow). */
+intptr_t ShowWindowAsync(void *hWnd, int nCmdShow) { (void)hWnd; (void)nCmdShow; return 1; }
+intptr_t SetForegroundWindow(void *hWnd) { (void)hWnd; return 1; }
+
+/* Win32Api.FindWindow / FindWindowEx (the update manager's single-instance check, BrowserMgr). */
+void *FindWindow(const char *lpClassName, const char *lpWindowName) { (void)lpClassName; (void)lpWindowName; return 0; }
+void *FindWindowExA(void *hwndParent, void *hwndChildAfter, const char *szClass, const char *szWindow)
+{ (void)hwndParent; (void)hwndChildAfter; (void)szClass; (void)szWindow; return 0; }
+
+/* Win32Api.IsWindowVisible (BrowserMgr.EnsureBrowserIsLoaded) and GetTopWindow (ReportViewer). */
+int IsWindowVisible(void *hWnd) { (void)hWnd; return 0; }
+void *GetTopWindow(void *hWnd) { (void)hWnd; return 0; }
+
+/* Win32Api.PostMessage (SetFormUtil.CloseWindow, BrowserMgr.CloseBrowser). */
+int PostMessage(void *hWnd, uint32_t Msg, void *wParam, void *lParam) { (void)hWnd; (void)Msg; (void)wParam; (void)lParam; return 1; }

@@ -1,0 +1,495 @@
+// Stand-in for Internet Explorer's HTML document, window, frames collection and element
+// collection (mshtml interop). A document wraps a page parsed by HtmlAgilityPack: everything it
+// answers comes from that page. Frames and iframes are loaded as their own documents from their
+// src, through the browser that owns the page.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using HtmlAgilityPack;
+
+namespace mshtml
+{
+	public class HTMLDocumentClass : HTMLDocument, HTMLDocumentEvents2_Event
+	{
+		private HtmlDocument m_Doc;
+		private string m_Url;
+		private Dictionary<HtmlNode, IHTMLDOMNode> m_Nodes = new Dictionary<HtmlNode, IHTMLDOMNode>();
+		private Dictionary<string, Delegate> m_Handlers = new Dictionary<string, Delegate>();
+		private HTMLWindow2Class m_Window;
+		private IHTMLElement m_Active;
+
+		/// <summary>The browser that loaded the page; clicks and submits navigate through it.</summary>
+		public SHDocVw.InternetExplorer Browser;
+
+		/// <summary>The page as it was loaded (a form's reset goes back to it).</summary>
+		internal string FirstHtml;
+
+		/// <summary>The FRAME or IFRAME element whose content this is, or null for the top page.</summary>
+		public HTMLFrameElementClass OwnerFrame;
+
+		public HTMLDocumentClass(string strUrl, string strHtml, SHDocVw.InternetExplorer browser, HTMLFrameElementClass ownerFrame)
+		{
+			m_Url = strUrl;
+			Browser = browser;
+			OwnerFrame = ownerFrame;
+			FirstHtml = strHtml ?? "";
+			m_Doc = new HtmlDocument();
+			m_Doc.LoadHtml(FirstHtml);
+			EnsureStructure();
+			m_Window = new HTMLWindow2Class(ownerFrame == null ? "" : ownerFrame.name, this, ownerFrame == null ? null : ownerFrame.OwnerDocument.m_Window);
+		}
+
+		static HTMLDocumentClass()
+		{
+			// A FORM holds its fields and an OPTION its text, as in the browser.
+			HtmlNode.ElementsFlags.Remove("form");
+			HtmlNode.ElementsFlags.Remove("option");
+		}
+
+		/// <summary>Gives the page the HTML, HEAD and BODY elements the browser always has.</summary>
+		private void EnsureStructure()
+		{
+			HtmlNode root = m_Doc.DocumentNode;
+			HtmlNode html = root.ChildNodes.FirstOrDefault(n => n.NodeType == HtmlNodeType.Element && n.Name == "html");
+			if (html == null)
+			{
+				html = m_Doc.CreateElement("html");
+				foreach (HtmlNode n in root.ChildNodes.ToList())
+				{
+					if (n.NodeType == HtmlNodeType.Comment && n.OuterHtml.StartsWith("<!DOCTYPE", StringComparison.OrdinalIgnoreCase))
+						continue;
+					n.Remove();
+					html.AppendChild(n);
+				}
+				root.AppendChild(html);
+			}
+			if (html.Element("body") == null && html.Element("frameset") == null)
+			{
+				HtmlNode body = m_Doc.CreateElement("body");
+				string[] headTags = { "head", "title", "meta", "link", "style", "base", "script" };
+				foreach (HtmlNode n in html.ChildNodes.ToList())
+				{
+					if (n.NodeType == HtmlNodeType.Element && headTags.Contains(n.Name))
+						continue;
+					n.Remove();
+					body.AppendChild(n);
+				}
+				html.AppendChild(body);
+			}
+		}
+
+		internal HtmlDocument Html { get { return m_Doc; } }
+
+		internal HTMLWindow2Class Window { get { return m_Window; } }
+
+		internal string BaseUrl { get { return m_Url; } }
+
+		/// <summary>Resolves an address written in the page against the page's own address.</summary>
+		internal string Resolve(string strHref)
+		{
+			if (strHref == null)
+				return "";
+			try
+			{
+				return new Uri(new Uri(m_Url), strHref).AbsoluteUri;
+			}
+			catch
+			{
+				return strHref;
+			}
+		}
+
+		/// <summary>The one DOM object for a parsed node, so that the same node is always the same object.</summary>
+		internal IHTMLDOMNode Wrap(HtmlNode node)
+		{
+			if (node == null || node.NodeType == HtmlNodeType.Document)
+				return null;
+			IHTMLDOMNode wrapped;
+			lock (m_Nodes)
+			{
+				if (!m_Nodes.TryGetValue(node, out wrapped))
+				{
+					if (node.NodeType == HtmlNodeType.Element)
+						wrapped = HTMLGenericElementClass.Create(this, node);
+					else
+						wrapped = new HTMLDOMTextNodeClass(this, node);
+					m_Nodes[node] = wrapped;
+				}
+			}
+			return wrapped;
+		}
+
+		internal IHTMLElement WrapElement(HtmlNode node)
+		{
+			return Wrap(node) as IHTMLElement;
+		}
+
+		/// <summary>Every element of the page in document order (the order of sourceIndex).</summary>
+		internal List<HtmlNode> AllNodes()
+		{
+			return m_Doc.DocumentNode.Descendants().Where(n => n.NodeType == HtmlNodeType.Element).ToList();
+		}
+
+		internal __ComObject Collect(IEnumerable<HtmlNode> nodes)
+		{
+			return new __ComObject(nodes.Select(n => WrapElement(n)).ToList());
+		}
+
+		internal void SetActive(IHTMLElement elm)
+		{
+			m_Active = elm;
+		}
+
+		#region IHTMLDocument2 / IHTMLDocument3 / IHTMLDocument4
+		public string title
+		{
+			get
+			{
+				HtmlNode t = m_Doc.DocumentNode.Descendants("title").FirstOrDefault();
+				return t == null ? "" : HtmlEntity.DeEntitize(t.InnerText).Trim();
+			}
+			set
+			{
+				HtmlNode t = m_Doc.DocumentNode.Descendants("title").FirstOrDefault();
+				if (t == null)
+				{
+					HtmlNode head = m_Doc.DocumentNode.Descendants("head").FirstOrDefault();
+					if (head == null)
+					{
+						head = m_Doc.CreateElement("head");
+						((HtmlNode)documentElementNode).PrependChild(head);
+					}
+					t = m_Doc.CreateElement("title");
+					head.AppendChild(t);
+				}
+				t.RemoveAllChildren();
+				t.AppendChild(m_Doc.CreateTextNode(HtmlEntity.Entitize(value ?? "")));
+			}
+		}
+
+		public string url
+		{
+			get { return m_Url; }
+			set
+			{
+				if (Browser != null)
+					Browser.NavigateFrom(this, Resolve(value), null, null);
+			}
+		}
+
+		public string IHTMLDocument2_get_url()
+		{
+			return m_Url;
+		}
+
+		public string readyState
+		{
+			get { return "complete"; }
+		}
+
+		private HtmlNode documentElementNode
+		{
+			get { return m_Doc.DocumentNode.ChildNodes.FirstOrDefault(n => n.NodeType == HtmlNodeType.Element); }
+		}
+
+		public IHTMLElement documentElement
+		{
+			get { return WrapElement(documentElementNode); }
+		}
+
+		public IHTMLElement body
+		{
+			get
+			{
+				HtmlNode b = m_Doc.DocumentNode.Descendants().FirstOrDefault(n => n.Name == "body" || n.Name == "frameset");
+				return WrapElement(b);
+			}
+		}
+
+		public IHTMLElement activeElement
+		{
+			get { return m_Active ?? body; }
+		}
+
+		public IHTMLElementCollection all
+		{
+			get { return Collect(AllNodes()); }
+		}
+
+		public IHTMLElementCollection forms
+		{
+			get { return getElementsByTagName("FORM"); }
+		}
+
+		public IHTMLElementCollection images
+		{
+			get { return getElementsByTagName("IMG"); }
+		}
+
+		public IHTMLElementCollection links
+		{
+			get { return Collect(AllNodes().Where(n => (n.Name == "a" || n.Name == "area") && n.Attributes["href"] != null)); }
+		}
+
+		public FramesCollection frames
+		{
+			get { return new FramesCollectionClass(this); }
+		}
+
+		public IHTMLWindow2 parentWindow
+		{
+			get { return m_Window; }
+		}
+
+		public IHTMLElementCollection getElementsByTagName(string v)
+		{
+			string strTag = (v ?? "").ToLowerInvariant();
+			return Collect(AllNodes().Where(n => strTag == "*" || n.Name == strTag));
+		}
+
+		public IHTMLElement getElementById(string v)
+		{
+			return WrapElement(AllNodes().FirstOrDefault(n => n.GetAttributeValue("id", null) == v || n.GetAttributeValue("name", null) == v));
+		}
+
+		public IHTMLEventObj CreateEventObject(ref object pvarEventObject)
+		{
+			return new HTMLEventObjClass("", null, null);
+		}
+		#endregion
+
+		#region events
+		private void AddHandler(string strName, Delegate d)
+		{
+			lock (m_Handlers)
+			{
+				Delegate old;
+				m_Handlers.TryGetValue(strName, out old);
+				m_Handlers[strName] = Delegate.Combine(old, d);
+			}
+		}
+
+		private void RemoveHandler(string strName, Delegate d)
+		{
+			lock (m_Handlers)
+			{
+				Delegate old;
+				if (m_Handlers.TryGetValue(strName, out old))
+					m_Handlers[strName] = Delegate.Remove(old, d);
+			}
+		}
+
+		/// <summary>
+		/// Raises the document's handlers for an event ("onclick", "onchange", ...) that happened on
+		/// elm. Answers false when a handler cancelled it (answered false or set returnValue false).
+		/// </summary>
+		internal bool FireDocumentEvent(string strEvent, IHTMLElement elm)
+		{
+			string strName = strEvent.ToLowerInvariant();
+			if (!strName.StartsWith("on"))
+				strName = "on" + strName;
+			if (strName == "onfocus")
+				strName = "onfocusin";
+			else if (strName == "onblur")
+				strName = "onfocusout";
+			if (strName == "onfocusin" || strName == "onclick")
+				m_Active = elm;
+
+			HTMLEventObjClass evt = new HTMLEventObjClass(strName.Substring(2), elm, strName == "onmouseover" ? elm : null);
+			List<Delegate> calls = new List<Delegate>();
+			lock (m_Handlers)
+			{
+				foreach (string key in new string[] { strName, "v1:" + strName })
+				{
+					Delegate d;
+					if (m_Handlers.TryGetValue(key, out d) && d != null)
+						calls.AddRange(d.GetInvocationList());
+				}
+			}
+			bool bGoOn = true;
+			foreach (Delegate d in calls)
+			{
+				object result = d.Method.GetParameters().Length == 1 ? d.DynamicInvoke(evt) : d.DynamicInvoke();
+				if (result is bool && (bool)result == false)
+					bGoOn = false;
+			}
+			if (evt.returnValue is bool && (bool)evt.returnValue == false)
+				bGoOn = false;
+			return bGoOn;
+		}
+
+		event HTMLDocumentEvents2_onclickEventHandler HTMLDocumentEvents2_Event.onclick { add { AddHandler("onclick", value); } remove { RemoveHandler("onclick", value); } }
+		event HTMLDocumentEvents2_ondblclickEventHandler HTMLDocumentEvents2_Event.ondblclick { add { AddHandler("ondblclick", value); } remove { RemoveHandler("ondblclick", value); } }
+		event HTMLDocumentEvents2_onkeypressEventHandler HTMLDocumentEvents2_Event.onkeypress { add { AddHandler("onkeypress", value); } remove { RemoveHandler("onkeypress", value); } }
+		event HTMLDocumentEvents2_onkeydownEventHandler HTMLDocumentEvents2_Event.onkeydown { add { AddHandler("onkeydown", value); } remove { RemoveHandler("onkeydown", value); } }
+		event HTMLDocumentEvents2_onkeyupEventHandler HTMLDocumentEvents2_Event.onkeyup { add { AddHandler("onkeyup", value); } remove { RemoveHandler("onkeyup", value); } }
+		event HTMLDocumentEvents2_onmousedownEventHandler HTMLDocumentEvents2_Event.onmousedown { add { AddHandler("onmousedown", value); } remove { RemoveHandler("onmousedown", value); } }
+		event HTMLDocumentEvents2_onmouseupEventHandler HTMLDocumentEvents2_Event.onmouseup { add { AddHandler("onmouseup", value); } remove { RemoveHandler("onmouseup", value); } }
+		event HTMLDocumentEvents2_onmouseoverEventHandler HTMLDocumentEvents2_Event.onmouseover { add { AddHandler("onmouseover", value); } remove { RemoveHandler("onmouseover", value); } }
+		event HTMLDocumentEvents2_onmouseoutEventHandler HTMLDocumentEvents2_Event.onmouseout { add { AddHandler("onmouseout", value); } remove { RemoveHandler("onmouseout", value); } }
+		event HTMLDocumentEvents2_onfocusinEventHandler HTMLDocumentEvents2_Event.onfocusin { add { AddHandler("onfocusin", value); } remove { RemoveHandler("onfocusin", value); } }
+		event HTMLDocumentEvents2_onfocusoutEventHandler HTMLDocumentEvents2_Event.onfocusout { add { AddHandler("onfocusout", value); } remove { RemoveHandler("onfocusout", value); } }
+		event HTMLDocumentEvents2_onchangeEventHandler HTMLDocumentEvents2_Event.onchange { add { AddHandler("onchange", value); } remove { RemoveHandler("onchange", value); } }
+
+		event HTMLDocumentEvents_onclickEventHandler HTMLDocumentEvents_Event.onclick { add { AddHandler("v1:onclick", value); } remove { RemoveHandler("v1:onclick", value); } }
+		event HTMLDocumentEvents_ondblclickEventHandler HTMLDocumentEvents_Event.ondblclick { add { AddHandler("v1:ondblclick", value); } remove { RemoveHandler("v1:ondblclick", value); } }
+		event HTMLDocumentEvents_onkeypressEventHandler HTMLDocumentEvents_Event.onkeypress { add { AddHandler("v1:onkeypress", value); } remove { RemoveHandler("v1:onkeypress", value); } }
+		event HTMLDocumentEvents_onkeydownEventHandler HTMLDocumentEvents_Event.onkeydown { add { AddHandler("v1:onkeydown", value); } remove { RemoveHandler("v1:onkeydown", value); } }
+		event HTMLDocumentEvents_onkeyupEventHandler HTMLDocumentEvents_Event.onkeyup { add { AddHandler("v1:onkeyup", value); } remove { RemoveHandler("v1:onkeyup", value); } }
+		event HTMLDocumentEvents_onmousedownEventHandler HTMLDocumentEvents_Event.onmousedown { add { AddHandler("v1:onmousedown", value); } remove { RemoveHandler("v1:onmousedown", value); } }
+		event HTMLDocumentEvents_onmouseupEventHandler HTMLDocumentEvents_Event.onmouseup { add { AddHandler("v1:onmouseup", value); } remove { RemoveHandler("v1:onmouseup", value); } }
+		event HTMLDocumentEvents_onmouseoverEventHandler HTMLDocumentEvents_Event.onmouseover { add { AddHandler("v1:onmouseover", value); } remove { RemoveHandler("v1:onmouseover", value); } }
+		event HTMLDocumentEvents_onmouseoutEventHandler HTMLDocumentEvents_Event.onmouseout { add { AddHandler("v1:onmouseout", value); } remove { RemoveHandler("v1:onmouseout", value); } }
+		#endregion
+	}
+
+	/// <summary>The window of a page or of a frame: its name and its document.</summary>
+	public class HTMLWindow2Class : DispHTMLWindow2
+	{
+		private string m_Name;
+		private HTMLDocumentClass m_Doc;
+		private HTMLWindow2Class m_Parent;
+
+		public HTMLWindow2Class(string strName, HTMLDocumentClass doc, HTMLWindow2Class parent)
+		{
+			m_Name = strName ?? "";
+			m_Doc = doc;
+			m_Parent = parent;
+		}
+
+		public string name { get { return m_Name; } set { m_Name = value; } }
+		public IHTMLDocument2 document { get { return m_Doc; } }
+		public FramesCollection frames { get { return m_Doc.frames; } }
+		public IHTMLWindow2 parent { get { return m_Parent ?? this; } }
+		public IHTMLWindow2 top { get { return m_Parent == null ? this : m_Parent.top; } }
+		public int length { get { return m_Doc.frames.length; } }
+		public object item(ref object pvarIndex) { return m_Doc.frames.item(ref pvarIndex); }
+	}
+
+	/// <summary>The windows of the FRAME and IFRAME elements of a page, in page order.</summary>
+	public class FramesCollectionClass : FramesCollection
+	{
+		private List<HTMLFrameElementClass> m_Frames;
+
+		public FramesCollectionClass(HTMLDocumentClass doc)
+		{
+			m_Frames = doc.AllNodes().Where(n => n.Name == "frame" || n.Name == "iframe")
+				.Select(n => (HTMLFrameElementClass)doc.WrapElement(n)).ToList();
+		}
+
+		public int length { get { return m_Frames.Count; } }
+
+		public object item(ref object pvarIndex)
+		{
+			HTMLFrameElementClass frame = null;
+			string strName = pvarIndex as string;
+			if (strName != null)
+				frame = m_Frames.FirstOrDefault(f => f.name == strName);
+			else
+			{
+				int n = Convert.ToInt32(pvarIndex);
+				if (n < 0 || n >= m_Frames.Count)
+					throw new ArgumentOutOfRangeException("pvarIndex");
+				frame = m_Frames[n];
+			}
+			return frame == null ? null : frame.ContentWindow;
+		}
+	}
+
+	/// <summary>The event object handed to the document's event handlers.</summary>
+	public class HTMLEventObjClass : IHTMLEventObj
+	{
+		private string m_Type;
+		private IHTMLElement m_Src;
+		private IHTMLElement m_To;
+
+		public HTMLEventObjClass(string strType, IHTMLElement src, IHTMLElement to)
+		{
+			m_Type = strType;
+			m_Src = src;
+			m_To = to;
+		}
+
+		public string type { get { return m_Type; } }
+		public IHTMLElement srcElement { get { return m_Src; } }
+		public IHTMLElement fromElement { get { return null; } }
+		public IHTMLElement toElement { get { return m_To; } }
+		public object returnValue { get; set; }
+		public bool cancelBubble { get; set; }
+		public int keyCode { get; set; }
+		public int button { get { return m_Type.StartsWith("mouse") || m_Type == "click" ? 1 : 0; } }
+		public bool altKey { get { return false; } }
+		public bool ctrlKey { get { return false; } }
+		public bool shiftKey { get { return false; } }
+		public int clientX { get { return 0; } }
+		public int clientY { get { return 0; } }
+		public int x { get { return 0; } }
+		public int y { get { return 0; } }
+	}
+}
+
+namespace System
+{
+	/// <summary>
+	/// The element collection (getElementsByTagName, all, ...). A browser hands these out as plain
+	/// COM objects, and the program checks for that type name before it uses one, so the stand-in's
+	/// collection carries the same name.
+	/// </summary>
+	public class __ComObject : mshtml.IHTMLElementCollection
+	{
+		private List<mshtml.IHTMLElement> m_Items;
+
+		public __ComObject(List<mshtml.IHTMLElement> items)
+		{
+			m_Items = items;
+		}
+
+		public int length
+		{
+			get { return m_Items.Count; }
+			set { if (value < m_Items.Count) m_Items.RemoveRange(value, m_Items.Count - value); }
+		}
+
+		/// <summary>
+		/// A number picks by position; a name picks the elements whose id or name it is (the
+		/// index-th of them when an index is given, the one when there is one, else all of them).
+		/// </summary>
+		public object item(object name, object index)
+		{
+			if (name == null || name is Reflection.Missing)
+				name = index;
+			if (name is string && !(index is int))
+			{
+				int n;
+				if (int.TryParse((string)name, out n))
+					name = n;
+			}
+			if (!(name is string))
+			{
+				int n = Convert.ToInt32(name);
+				return n >= 0 && n < m_Items.Count ? m_Items[n] : null;
+			}
+			List<mshtml.IHTMLElement> matches = m_Items.Where(e => e.id == (string)name
+				|| (e.getAttribute("name") as string) == (string)name).ToList();
+			if (index is int)
+				return (int)index >= 0 && (int)index < matches.Count ? matches[(int)index] : null;
+			if (matches.Count == 0)
+				return null;
+			if (matches.Count == 1)
+				return matches[0];
+			return new __ComObject(matches);
+		}
+
+		public object tags(object tagName)
+		{
+			string strTag = Convert.ToString(tagName).ToUpperInvariant();
+			return new __ComObject(m_Items.Where(e => e.tagName == strTag).ToList());
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return m_Items.ToList().GetEnumerator();
+		}
+	}
+}

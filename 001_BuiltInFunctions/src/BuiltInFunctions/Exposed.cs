@@ -2,7 +2,6 @@ using WebAutomationReferences;
 using BrowserUtils;
 using Common;
 using System;
-using ExecuteFunction;
 using mshtml;
 using SHDocVw;
 using System.IO;
@@ -47,29 +46,29 @@ namespace BuiltInFunctions
                 case "contains":
                     bRtn = (strMyTitle.IndexOf(strTitle) >= 0);
                     if (bRtn == false)
-                        m_ErrorMessage.Add(Globals.enState.failed,"'" + strTitle + "' could not be found within the browser title '" + strMyTitle + "'. " + tmp);
+                        m_ErrorMessage.Add(Globals.enState.Error,"'" + strTitle + "' could not be found within the browser title '" + strMyTitle + "'. " + tmp);
                     break;
 
                 case "equals":
                     bRtn = (strMyTitle == strTitle);
                     if (bRtn == false)
-                        m_ErrorMessage.Add(Globals.enState.failed,"'" + strTitle + "' is not equal to the browser title '" + strMyTitle + "'. " + tmp);
+                        m_ErrorMessage.Add(Globals.enState.Error,"'" + strTitle + "' is not equal to the browser title '" + strMyTitle + "'. " + tmp);
                     break;
 
                 case "not equal":
                     bRtn = (strMyTitle != strTitle);
                     if (bRtn == false)
-                        m_ErrorMessage.Add(Globals.enState.failed,"'" + strTitle + "' is equal to the browser title '" + strMyTitle + "'. " + tmp);
+                        m_ErrorMessage.Add(Globals.enState.Error,"'" + strTitle + "' is equal to the browser title '" + strMyTitle + "'. " + tmp);
                     break;
 
                 case "not contained":
                     bRtn = (strMyTitle.IndexOf(strTitle) == -1);
                     if (bRtn == false)
-                        m_ErrorMessage.Add(Globals.enState.failed,"'" + strTitle + "' is within the browser title '" + strMyTitle + "'. " + tmp);
+                        m_ErrorMessage.Add(Globals.enState.Error,"'" + strTitle + "' is within the browser title '" + strMyTitle + "'. " + tmp);
                     break;
 
                 default:
-                    m_ErrorMessage.Add(Globals.enState.failed,"'" + strConditional + "' is not a valid conditional.");
+                    m_ErrorMessage.Add(Globals.enState.Error,"'" + strConditional + "' is not a valid conditional.");
                     break;
             }
           
@@ -125,7 +124,7 @@ namespace BuiltInFunctions
                 case "contains":
                     if (bRtn == false)
                     {
-                        m_ErrorMessage.Add(Globals.enState.failed,"Could not find search text. " + strErrPostFix);
+                        m_ErrorMessage.Add(Globals.enState.Error,"Could not find search text. " + strErrPostFix);
                         bRtn = false;
                     }
                     break;
@@ -133,7 +132,7 @@ namespace BuiltInFunctions
                 case "not contained":
                     if (bRtn == true)
                     {
-                        m_ErrorMessage.Add(Globals.enState.failed,"Search text was found. " + strErrPostFix);
+                        m_ErrorMessage.Add(Globals.enState.Error,"Search text was found. " + strErrPostFix);
                         bRtn = false;
                     }
                     else
@@ -141,7 +140,7 @@ namespace BuiltInFunctions
                     break;
 
                 default:
-                    m_ErrorMessage.Add(Globals.enState.failed,"'" + strConditional + "' is not a valid conditional.");
+                    m_ErrorMessage.Add(Globals.enState.Error,"'" + strConditional + "' is not a valid conditional.");
                     break;
             }
 
@@ -166,7 +165,7 @@ namespace BuiltInFunctions
         {
             if (nTotal < 0)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Total number has to be greater then zero in order to ever be true.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Total number has to be greater then zero in order to ever be true.");
                 return false;
             }
 
@@ -200,10 +199,10 @@ namespace BuiltInFunctions
                     break;
 
                 default:
-                    m_ErrorMessage.Add(Globals.enState.failed,"'" + strCompare + "' is not a valid comparison type.");
+                    m_ErrorMessage.Add(Globals.enState.Error,"'" + strCompare + "' is not a valid comparison type.");
                     return false;
             }
-            m_ErrorMessage.Add(Globals.enState.failed,"Total number of html elements is '" + arMatchingList.Count + "' and is not '" + strCompare + "' to the passed in value '" + nTotal + "'.");
+            m_ErrorMessage.Add(Globals.enState.Error,"Total number of html elements is '" + arMatchingList.Count + "' and is not '" + strCompare + "' to the passed in value '" + nTotal + "'.");
             return false;
         }
 
@@ -351,7 +350,7 @@ namespace BuiltInFunctions
 
             if (htmlElm == null)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Could not find the html element on the page.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Could not find the html element on the page.");
                 return false;
             }
             return true;
@@ -365,13 +364,13 @@ namespace BuiltInFunctions
 
             if (htmlElm == null)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Could not find the html element on the page.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Could not find the html element on the page.");
                 return false;
             }
 
             if (!(htmlElm is IHTMLInputElement))
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"The html element found was not a Radio or CheckBox. Thus do know how to handle tag: '" + htmlElm.tagName);
+                m_ErrorMessage.Add(Globals.enState.Error,"The html element found was not a Radio or CheckBox. Thus do know how to handle tag: '" + htmlElm.tagName);
                 return false;
             }
 
@@ -438,14 +437,14 @@ namespace BuiltInFunctions
         {
             if (htmlElm == null)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Must pass in an element.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Must pass in an element.");
                 return false;
             }
 
             // tagName is compared in upper case as the browser reports it.
             if (htmlElm.tagName != "FORM")
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Passed in html element is not of type FORM.  Passed in type '" + htmlElm.tagName + "'.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Passed in html element is not of type FORM.  Passed in type '" + htmlElm.tagName + "'.");
                 return false;
             }
 
@@ -500,7 +499,7 @@ namespace BuiltInFunctions
             }
             else
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Unknown desired effect '" + DesiredEffect + "'.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Unknown desired effect '" + DesiredEffect + "'.");
                 return false;
             }
 
@@ -730,7 +729,7 @@ namespace BuiltInFunctions
         {
             if (!(HtmlBaseStruct is HtmlElementStruct.SELECT))
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Html Base Structure is not of type SELECT, it is of type " + HtmlBaseStruct.TagName);
+                m_ErrorMessage.Add(Globals.enState.Error,"Html Base Structure is not of type SELECT, it is of type " + HtmlBaseStruct.TagName);
                 return false;
             }
 
@@ -758,7 +757,7 @@ namespace BuiltInFunctions
 
             if (strOption == MAGIC && strValue == MAGIC)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"You need to look for at least one of the values.");
+                m_ErrorMessage.Add(Globals.enState.Error,"You need to look for at least one of the values.");
                 return false;
             }
 
@@ -770,14 +769,14 @@ namespace BuiltInFunctions
             {
                 nIndex = FindSelectOption((IHTMLElement)selElm,strOption,bSensitive);
                 if (nIndex < 0)
-                    m_ErrorMessage.Add(Globals.enState.notapplicable,"Could not find the option value '" + strOption + "' with case sensitive set to: " + bSensitive + ".");
+                    m_ErrorMessage.Add(Globals.enState.Warning,"Could not find the option value '" + strOption + "' with case sensitive set to: " + bSensitive + ".");
             }
 
             if (strValue != MAGIC && nIndex < 0)
             {
                 nIndex = FindSelectValue((IHTMLElement)selElm,strValue,bSensitive);
                 if (nIndex < 0)
-                    m_ErrorMessage.Add(Globals.enState.notapplicable,"Could not find the select value '" + strValue + "' with case sensitive set to: " + bSensitive + ".");
+                    m_ErrorMessage.Add(Globals.enState.Warning,"Could not find the select value '" + strValue + "' with case sensitive set to: " + bSensitive + ".");
             }
 
             // An index of -1 clears the selection, which is how a failed search turns into the
@@ -785,15 +784,15 @@ namespace BuiltInFunctions
             selElm.selectedIndex = nIndex;
             if (selElm.selectedIndex == -1)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Could not find the appropriate option to meet your search criteria.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Could not find the appropriate option to meet your search criteria.");
                 return false;
             }
 
-            // A value mismatch after a match by text is logged as not applicable and does not fail
+            // A value mismatch after a match by text is logged as a warning and does not fail
             // the step.
             if (strValue.Length > 0)
                 if ((bSensitive == true && selElm.value != strValue) || (bSensitive == false && selElm.value.ToLower() != strValue.ToLower()))
-                    m_ErrorMessage.Add(Globals.enState.notapplicable,"The value '" + strValue + "' does not match the selected option's value '" + selElm.value + "' with case sensitive set to: " + bSensitive + ".");
+                    m_ErrorMessage.Add(Globals.enState.Warning,"The value '" + strValue + "' does not match the selected option's value '" + selElm.value + "' with case sensitive set to: " + bSensitive + ".");
 
             PrivateCommon.FireEvent(htmlElm,"OnChange",true);
 
@@ -851,7 +850,7 @@ namespace BuiltInFunctions
         {
             if (myGlobals.g_BrowserMgr == null || myGlobals.g_BrowserMgr.IExplorer == null)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Browser is not currently on a page.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Browser is not currently on a page.");
                 return false;
             }
 
@@ -864,7 +863,7 @@ namespace BuiltInFunctions
         {
             if (myGlobals.g_BrowserMgr == null || myGlobals.g_BrowserMgr.IExplorer == null)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Browser is not currently on a page.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Browser is not currently on a page.");
                 return false;
             }
 
@@ -912,7 +911,7 @@ namespace BuiltInFunctions
                 span = new TimeSpan(DateTime.Now.Ticks-startTime.Ticks);
                 if (span.TotalMilliseconds > MILLISECONDSTIMEOUT)
                 {
-                    m_ErrorMessage.Add(Globals.enState.failed,"Max wait time has been reach and the title '" + myGlobals.g_BrowserMgr.Title + "' still does not contain the string '" + strTitle + "'.");
+                    m_ErrorMessage.Add(Globals.enState.Error,"Max wait time has been reach and the title '" + myGlobals.g_BrowserMgr.Title + "' still does not contain the string '" + strTitle + "'.");
                     return false;
                 }
             }
@@ -938,7 +937,7 @@ namespace BuiltInFunctions
 
             if (nRetryCount.type != "System.Int32")
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Value Structure of type '" + nRetryCount.type + "' is not supported.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Value Structure of type '" + nRetryCount.type + "' is not supported.");
                 return false;
             }
             
@@ -947,7 +946,7 @@ namespace BuiltInFunctions
             {
                 // Clearing obj means the next call takes the null branch and waits once again.
                 nRetryCount.obj = null;
-                m_ErrorMessage.Add(Globals.enState.notvalid,"Retry count has been exceeded.");
+                m_ErrorMessage.Add(Globals.enState.Informational,"Retry count has been exceeded.");
                 return false;
             }
             nLimit--;
@@ -970,7 +969,7 @@ namespace BuiltInFunctions
 
             if (nMaxWait.type != "System.Int32")
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Value Structure of type '" + nMaxWait.type + "' is not supported.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Value Structure of type '" + nMaxWait.type + "' is not supported.");
                 return false;
             }
             
@@ -978,7 +977,7 @@ namespace BuiltInFunctions
             if (nLimit < 0)
             {
                 nMaxWait.obj = null;
-                m_ErrorMessage.Add(Globals.enState.notvalid,"Max wait has been exceeded.");
+                m_ErrorMessage.Add(Globals.enState.Informational,"Max wait has been exceeded.");
                 return false;
             }
 
@@ -1006,7 +1005,7 @@ namespace BuiltInFunctions
 
             if (HtmlBaseStruct == null || Event == null || Event.Length == 0)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Invalid parameter.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Invalid parameter.");
                 return false;
             }
 
@@ -1033,7 +1032,7 @@ namespace BuiltInFunctions
 
             if (Command == null || Command.Length==0)
             {
-                m_ErrorMessage.Add(Globals.enState.notapplicable,"Command is blank.");
+                m_ErrorMessage.Add(Globals.enState.Warning,"Command is blank.");
                 return true;
             }
 
@@ -1057,11 +1056,11 @@ namespace BuiltInFunctions
             //Wait for the last bit of output.
             p.WaitForExit();
 
-            m_ErrorMessage.Add(Globals.enState.notvalid,"Command's Standard Out:\r\n" + strBatch);
+            m_ErrorMessage.Add(Globals.enState.Informational,"Command's Standard Out:\r\n" + strBatch);
 
             if (VerifyReturnString.Length > 0 && strBatch.IndexOf(VerifyReturnString) <= -1)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Could not find '" + VerifyReturnString + "' within the standard out.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Could not find '" + VerifyReturnString + "' within the standard out.");
                 return false;
             }
             return true;
@@ -1182,17 +1181,17 @@ namespace BuiltInFunctions
 
                         if (varStruct == null)
                         {
-                            m_ErrorMessage.Add(Globals.enState.failed,"Could not find the variable '" + strPart + "'");
+                            m_ErrorMessage.Add(Globals.enState.Error,"Could not find the variable '" + strPart + "'");
                             return null;
                         }
 
                         if (!varStruct.objTypeStruct.SupportedTypes("System.String"))
                         {
-                            m_ErrorMessage.Add(Globals.enState.failed,"Convert Type '" + varStruct.objTypeStruct.TypeDescription + "' to a string is not supported.");
+                            m_ErrorMessage.Add(Globals.enState.Error,"Convert Type '" + varStruct.objTypeStruct.TypeDescription + "' to a string is not supported.");
                             return null;
                         }
 
-                        varStruct.objTypeStruct.ApplyFormat(varStruct.obj,varStruct.type,"System.String",varStruct.Format,ref objValue);
+                        varStruct.objTypeStruct.ApplyFormat(varStruct.obj,varStruct.type,"System.String",varStruct.Format,out objValue);
                         strPart = (string)objValue;
                     }
 
@@ -1340,7 +1339,7 @@ namespace BuiltInFunctions
             doc = ExtractMatchingDocument(HtmlBaseStruct,IExplorer);
             if (doc == null)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Could not extract the element.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Could not extract the element.");
                 return null;
             }
 
@@ -1378,14 +1377,14 @@ namespace BuiltInFunctions
         {
             if (arhtmlElm == null)
             {
-                m_ErrorMessage.Add(Globals.enState.notapplicable,"Array list is empty.");
+                m_ErrorMessage.Add(Globals.enState.Warning,"Array list is empty.");
                 return null;
             }
 
             // Positions are 1-based. 0, negative values or values past Count return null.
             if (nXth <= 0 || nXth > arhtmlElm.Count)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Index is out of range. Total # of elements '" + arhtmlElm.Count + "'.  Passed in index '" + nXth + "'");
+                m_ErrorMessage.Add(Globals.enState.Error,"Index is out of range. Total # of elements '" + arhtmlElm.Count + "'.  Passed in index '" + nXth + "'");
                 return null;
             }
 
@@ -1407,7 +1406,7 @@ namespace BuiltInFunctions
             int nCount = 0;
             if (arrayHtmlElements == null || arrayHtmlElements.Count == 0)
             {
-                m_ErrorMessage.Add(Globals.enState.notapplicable,"Array list is empty.");
+                m_ErrorMessage.Add(Globals.enState.Warning,"Array list is empty.");
                 return null;
             }
             else
@@ -1464,7 +1463,7 @@ namespace BuiltInFunctions
             doc = ExtractMatchingDocument(HtmlBaseStruct,myGlobals.g_BrowserMgr.IExplorer);
             if (doc == null)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Could not extract document.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Could not extract document.");
                 return null;
             }
 
@@ -1484,14 +1483,14 @@ namespace BuiltInFunctions
 
             if (doc == null)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"Document can not be null.");
+                m_ErrorMessage.Add(Globals.enState.Error,"Document can not be null.");
                 return null;
             }
             HtmlElmsObj = ((DispHTMLDocument)doc).getElementsByTagName(HtmlBaseStruct.TagName);
 
             if (HtmlElmsObj == null)
             {
-                m_ErrorMessage.Add(Globals.enState.failed,"No elements could be found with the tag name '" + HtmlBaseStruct.TagName + "'");
+                m_ErrorMessage.Add(Globals.enState.Error,"No elements could be found with the tag name '" + HtmlBaseStruct.TagName + "'");
                 return null;
             }
 
@@ -1504,10 +1503,10 @@ namespace BuiltInFunctions
             // if getElementsByTagName() succeeded.
             if (HtmlElms != null)
             {
-                // A differing element count from recording is logged as not applicable and does
+                // A differing element count from recording is logged as a warning and does
                 // not stop the search.
                 if (HtmlBaseStruct.Quantity != HtmlElms.length)
-                    m_ErrorMessage.Add(Globals.enState.notapplicable,"The number of elements found is different then when recorded. When recorded '" + HtmlBaseStruct.Quantity + "' Current page '" + HtmlElms.length + "'");
+                    m_ErrorMessage.Add(Globals.enState.Warning,"The number of elements found is different then when recorded. When recorded '" + HtmlBaseStruct.Quantity + "' Current page '" + HtmlElms.length + "'");
                 
                 foreach (object element in HtmlElms)
                 {
@@ -1524,7 +1523,7 @@ namespace BuiltInFunctions
             }
 
             if (ALmatchingHtmlElm.Count != HtmlBaseStruct.TotalIdenticalIndex)
-                m_ErrorMessage.Add(Globals.enState.notvalid,"Did not find the element with the elements properties, but it was found by its ID.");
+                m_ErrorMessage.Add(Globals.enState.Informational,"Did not find the element with the elements properties, but it was found by its ID.");
 
             return ALmatchingHtmlElm;
         }

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using mshtml;
+using SHDocVw;
+using Xunit;
+
+namespace FunctionalTester.Tests
+{
+	// The browser stand-in, driven through the calls the program's code makes on it.
+	public class InternetExplorerTests : IDisposable
+	{
+		private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ietest" + Guid.NewGuid().ToString("N"));
+
+		public InternetExplorerTests()
+		{
+			Directory.CreateDirectory(m_Dir);
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(m_Dir, true);
+		}
+
+		private string Page(string strName, string strHtml)
+		{
+			string strPath = Path.Combine(m_Dir, strName);
+			File.WriteAllText(strPath, strHtml);
+			return new Uri(strPath).AbsoluteUri;
+		}
+
+		private static void Go(InternetExplorer ie, string strUrl)
+		{
+			object o = System.Reflection.Missing.Value;
+			ie.Navigate(strUrl, ref o, ref o, ref o, ref o);
+		}
+
+		[Fact]
+		public void NavigateReadsTitleElementsTextAndRaisesEvents()
+		{
+			string url = Page("a.htm", "<html><head><title>First &amp; Page</title></head><body><p id=p1>Hello <b>world</b></p><input name=q value=x></body></html>");
+			InternetExplorer ie = new InternetExplorer();
+			List<string> events = new List<string>();
+			ie.BeforeNavigate2 += delegate (object p, ref object u, ref object f, ref object t, ref object d, ref object h, ref bool c) { events.Add("before"); };
+			ie.NavigateComplete2 += delegate (object p, ref object u) { events.Add("navigated"); };
+			ie.TitleChange += delegate (string t) { events.Add("title:" + t); };
+			ie.DocumentComplete += delegate (object p, ref object u) { events.Add("complete " + ie.ReadyState); };
+
+			Go(ie, url);
+
+			Assert.Equal(new[] { "before", "navigated", "title:First & Page", "complete READYSTATE_COMPLETE" }, events);
+			Assert.Equal(url, ie.LocationURL);
+			Assert.False(ie.Busy);
+			HTMLDocument doc = (HTMLDocument)ie.Document;
+			Assert.Equal("First & Page", ((DispHTMLDocument)doc).title);
+			Assert.Contains("Hello world", doc.body.innerText);
+			IHTMLElementCollection inputs = doc.getElementsByTagName("INPUT");
+			Assert.Equal("System.__ComObject", inputs.GetType().ToString());
+			IHTMLElement input = (IHTMLElement)inputs.item(0, null);
+			Assert.Equal("INPUT", input.tagName);
+			Assert.Equal("x", ((IHTMLInputElement)input).value);
+			Assert.Same(input, doc.all.item(input.sourceIndex, null));
+			Assert.Equal("P", ((IHTMLElement)doc.all.item("p1", null)).tagName);
+		}
+
+		[Fact]
+		public void ClickOnAnchorNavigatesUnlessAHandlerCancelsAndHistoryWalksBack()
+		{
+			string second = Page("b.htm", "<title>Second</title><body>two</body>");
+			string first = Page("a.htm", "<title>First</title><body><a id=go href='b.htm'>next</a></body>");
+			InternetExplorer ie = new InternetExplorer();
+			Go(ie, first);
+			HTMLDocument doc = (HTMLDocument)ie.Document;
+			bool bAllow = false;
+			IHTMLElement clicked = null;
+			((HTMLDocumentEvents2_Event)doc).onclick += delegate (IHTMLEventObj e) { clicked = e.srcElement; return bAllow; };
+			IHTMLElement anchor = doc.getElementById("go");
+
+			anchor.click();
+			Assert.Same(anchor, clicked);
+			Assert.Equal(first, ie.LocationURL);
+
+			bAllow = true;
+			anchor.click();
+			Assert.Equal(second, ie.LocationURL);
+			Assert.Equal("Second", ((DispHTMLDocument)ie.Document).title);
+
+			ie.GoBack();
+			Assert.Equal(first, ie.LocationURL);
+			ie.GoForward();
+			Assert.Equal(second, ie.LocationURL);
+		}
+
+		[Fact]
+		public void BeforeNavigate2CancelKeepsThePage()
+		{
+			string first = Page("a.htm", "<title>First</title>");
+			string second = Page("b.htm", "<title>Second</title>");
+			InternetExplorer ie = new InternetExplorer();
+			Go(ie, first);
+			ie.BeforeNavigate2 += delegate (object p, ref object u, ref object f, ref object t, ref object d, ref object h, ref bool c) { c = true; };
+			Go(ie, second);
+			Assert.Equal(first, ie.LocationURL);
+		}
+
+		[Fact]
+		public void SetTextCheckedAndSelectionGoWithTheSubmittedForm()
+		{
+			string url = Page("f.htm", "<form id=f action='done.htm'><input name=user><input type=checkbox name=agree>"
+				+ "<input type=radio name=r value=a checked><input type=radio name=r value=b>"
+				+ "<select name=s><option>one<option value=2>two</select><textarea name=t>old</textarea></form>");
+			Page("done.htm", "<title>Done</title>");
+			InternetExplorer ie = new InternetExplorer();
+			Go(ie, url);
+			HTMLDocument doc = (HTMLDocument)ie.Document;
+			IHTMLElementCollection inputs = doc.getElementsByTagName("INPUT");
+			((IHTMLInputElement)inputs.item(0, null)).value = "a b";
+			((IHTMLInputElement)inputs.item(1, null)).@checked = true;
+			((IHTMLInputElement)inputs.item(3, null)).@checked = true;
+			IHTMLSelectElement select = (IHTMLSelectElement)doc.getElementsByTagName("SELECT").item(0, null);
+			select.selectedIndex = 1;
+			((IHTMLTextAreaElement)doc.getElementsByTagName("TEXTAREA").item(0, null)).value = "new";
+
+			Assert.False(((IHTMLInputElement)inputs.item(2, null)).@checked);
+			Assert.Equal("2", select.value);
+			Assert.Equal("two", ((HTMLSelectElementClass)select.options).firstChild.nextSibling.firstChild.nodeValue);
+
+			((IHTMLFormElement)doc.getElementById("f")).submit();
+
+			Assert.Equal(new Uri(new Uri(url), "done.htm").AbsoluteUri + "?user=a+b&agree=on&r=b&s=2&t=new", ie.LocationURL);
+			Assert.Equal("Done", ((DispHTMLDocument)ie.Document).title);
+		}
+
+		[Fact]
+		public void PostFormSendsItsFieldsToTheLocalServer()
+		{
+			HttpListener listener = new HttpListener();
+			int port = 20000 + new Random().Next(20000);
+			string prefix = "http://127.0.0.1:" + port + "/";
+			listener.Prefixes.Add(prefix);
+			listener.Start();
+			string body = null;
+			Thread server = new Thread(() =>
+			{
+				for (int i = 0; i < 2; i++)
+				{
+					HttpListenerContext ctx = listener.GetContext();
+					string answer = "<title>Form</title><form method=post action='/post'><input name=a value='1 2'><input type=submit name=go value=Send></form>";
+					if (ctx.Request.HttpMethod == "POST")
+					{
+						body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+						answer = "<title>Thanks</title>";
+					}
+					byte[] data = Encoding.UTF8.GetBytes(answer);
+					ctx.Response.OutputStream.Write(data, 0, data.Length);
+					ctx.Response.Close();
+				}
+			});
+			server.Start();
+			try
+			{
+				InternetExplorer ie = new InternetExplorer();
+				Go(ie, prefix + "form");
+				HTMLDocument doc = (HTMLDocument)ie.Document;
+				((IHTMLElement)doc.getElementsByTagName("INPUT").item(1, null)).click();
+				Assert.Equal("a=1+2&go=Send", body);
+				Assert.Equal(prefix + "post", ie.LocationURL);
+				Assert.Equal("Thanks", ((DispHTMLDocument)ie.Document).title);
+			}
+			finally
+			{
+				server.Join(5000);
+				listener.Stop();
+			}
+		}
+
+		[Fact]
+		public void FramesAreTheirOwnDocuments()
+		{
+			Page("inner.htm", "<title>Inner</title><body><span id=s>in frame</span></body>");
+			string url = Page("top.htm", "<title>Top</title><frameset><frame name=main src='inner.htm'></frameset>");
+			InternetExplorer ie = new InternetExplorer();
+			Go(ie, url);
+			DispHTMLDocument doc = (DispHTMLDocument)ie.Document;
+			Assert.Equal(1, ((IHTMLFramesCollection2)doc.frames).length);
+			object index = 0;
+			DispHTMLWindow2 window = (DispHTMLWindow2)doc.frames.item(ref index);
+			HTMLDocument frameDoc = (HTMLDocument)window.document;
+			Assert.Equal("main", frameDoc.parentWindow.name);
+			Assert.Equal("in frame", frameDoc.getElementById("s").innerText);
+		}
+	}
+}

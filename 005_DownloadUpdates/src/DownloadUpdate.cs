@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Net;
 using XmlMgr;
+using Common;
 
 using System.Diagnostics;
 
@@ -355,7 +356,7 @@ namespace DownloadUpdates
 			try
 			{
 				string strFullFolder = Path.GetFullPath(strFolder);
-				if ( !strFullFolder.EndsWith("\\") )
+				if ( !strFullFolder.EndsWith(Path.DirectorySeparatorChar.ToString()) )
 					strFullFolder += "\\";
 
 				return Path.GetFullPath(strPath).StartsWith(strFullFolder, StringComparison.OrdinalIgnoreCase);
@@ -515,13 +516,13 @@ namespace DownloadUpdates
 						 webFileStruct.dateTime == localFileStruct.dateTime )
 					{						
 						if ( !localFileStruct.NeedToDownload && !localFileStruct.NeedToCopyToDestination &&
-							  File.Exists(m_strDestinationFolder + webFileStruct.FileName.Replace("Remove.dll", "")) )
+							  File.Exists(m_strDestinationFolder + webFileStruct.FileName.Replace(".Remove.dll", "")) )
 						{
 							webFileStruct.NeedToDownload              = false;
 							webFileStruct.NeedToCopyToDestination     = false;
 						}
 						else if ( !localFileStruct.NeedToDownload &&  localFileStruct.NeedToCopyToDestination &&
-								   File.Exists(m_strBaseOutputPath + localFileStruct.FileName.Replace("Remove.dll", "")) )
+								   File.Exists(m_strBaseOutputPath + localFileStruct.FileName.Replace(".Remove.dll", "")) )
 						{
 							webFileStruct.NeedToDownload              = false;
 							webFileStruct.NeedToCopyToDestination     = true;
@@ -667,7 +668,7 @@ namespace DownloadUpdates
 			
 			this.lblDescription.Text = "Connecting to the internet...";
 
-			if ( Common.WebConnection.SatusReturn.Success != Common.WebConnection.GetWebPage( this.m_strWebSiteFileBase, ref strReturnData))
+			if ( Common.WebConnection.SatusReturn.Ok != Common.WebConnection.GetWebPage( this.m_strWebSiteFileBase, ref strReturnData))
 			{
 				this.lblDescription.Text = "Had a problem connecting to the internet.";
 				MessageBox.Show(this, "Had a problem connecting to the internet and collecting necessary information. Close this application and try again later.", "Downloading File", MessageBoxButtons.OK, MessageBoxIcon.Stop);
@@ -707,7 +708,7 @@ namespace DownloadUpdates
 			for ( xmlNode = xmlMgr.GetXmlNode("files/file") ; xmlNode != null; xmlNode=xmlNode.NextSibling)
 			{
 				// Each node element will strore a structure
-				dtTemp = Common.Parser.DateTimeParser(xmlMgr.GetValue(xmlNode, "date", DateTime.MinValue.ToString("mm/dd/yyyy")));
+				dtTemp = Common.Parser.DateTimeParser(xmlMgr.GetValue(xmlNode, "date", DateTime.MinValue.ToString("MM/dd/yyyy")));
 				strReturnData = xmlMgr.GetValue(xmlNode, "filename", "");
 
 				// Strip off the base
@@ -728,7 +729,7 @@ namespace DownloadUpdates
 
 		private void btnPause_Click(object sender, System.EventArgs e)
 		{
-            if (this.btnPause.State == Buttons.enButtonState.Highlight)
+            if (this.btnPause.State == Buttons.enButtonState.Selected)
             {
                 m_bPause = true;
                 this.btnPause.text = "Resume";
@@ -745,14 +746,14 @@ namespace DownloadUpdates
 			string strPath;
 
 			// Initialize Program paths
-			int iIndexOFForwardSlash = Application.ExecutablePath.LastIndexOf("\\");
+			int iIndexOFForwardSlash = Application.ExecutablePath.LastIndexOf(Path.DirectorySeparatorChar);
 
 			IntPtr hWnd = Win32Api.Win32Api.FindWindow(null, this.Text);
 			
 			Globals.PATH_BasePath	   = Application.ExecutablePath.Substring(0, iIndexOFForwardSlash);
 		
 			// Get the INI path, ensure it's there
-			 strPath = Globals.PATH_BasePath + "\\" + "NorteMex.ini";
+			 strPath = Globals.PATH_BasePath + "\\" + "MidaniaUpdateManager.ini";
 
 			if ( !INIXmlMgr.OpenXmlFile(strPath) )
 				INIXmlMgr.CreateXmlFile(strPath, "INI");

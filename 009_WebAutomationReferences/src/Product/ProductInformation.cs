@@ -13,6 +13,13 @@ namespace Product
 		public	const	double	myProductVersion		= 2.27;
 		public	const	string	myCompanyName			= "Ixmerio Technologies";
 
+		public	enum	VersionReleaseTypes
+		{
+			Alpha,
+			Beta,
+			Release
+		}
+
 		public	static	string	PATH_BasePath;
 		public	static	string	PATH_ScriptPath;
 		public	static	string	PATH_ExposedDLLPath;

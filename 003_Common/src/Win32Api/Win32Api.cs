@@ -78,6 +78,18 @@ namespace Win32Api
 		[DllImport("user32.dll")]
 		private static extern bool GetWindowRect(System.IntPtr hWnd, ref System.Drawing.Rectangle rectangle);
 
+		/// <summary>
+		/// The window's place on the screen. GetWindowRect fills left, top, right and bottom, which
+		/// are turned here into a position and a size. False when there is no such window.
+		/// </summary>
+		public static bool GetHWndWindowRect(System.IntPtr hWnd, out System.Drawing.Rectangle rectangle)
+		{
+			System.Drawing.Rectangle rect = System.Drawing.Rectangle.Empty;
+			bool bResult = GetWindowRect(hWnd, ref rect);
+			rectangle = System.Drawing.Rectangle.FromLTRB(rect.X, rect.Y, rect.Width, rect.Height);
+			return bResult;
+		}
+
 		[DllImport("User32")]
 		public static extern System.IntPtr FindWindow(string lpClassName, string lpWindowName);
 		

@@ -482,7 +482,7 @@ namespace VariableEditor
 			}
 			else
 			{
-				Globals.ShowError("Unknown value selected.  You may need to add a new type for this.","menuAddItem_Click");
+				WebAutomationReferences.Globals.ShowError("Unknown value selected.  You may need to add a new type for this.","menuAddItem_Click");
 				return;
 			}
 

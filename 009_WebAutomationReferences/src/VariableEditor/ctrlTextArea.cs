@@ -213,7 +213,7 @@ namespace VariableEditor
 			// The System.String handler is looked up once and then cached. If it is not
 			// registered, GetTypeStruct returns null and the next line throws.
 			if(m_StringTypeStruct == null)
-				m_StringTypeStruct = Globals.g_TypesCollection.GetTypeStruct("System.String");
+				m_StringTypeStruct = WebAutomationReferences.Globals.g_TypesCollection.GetTypeStruct("System.String");
 			return m_StringTypeStruct.SetXmlValue(valueStruct);
 		}
 		/// <summary>
@@ -223,7 +223,7 @@ namespace VariableEditor
 		public object GetXmlValue(ValueStruct valueStruct)
 		{
 			if(m_StringTypeStruct == null)
-				m_StringTypeStruct = Globals.g_TypesCollection.GetTypeStruct("System.String");
+				m_StringTypeStruct = WebAutomationReferences.Globals.g_TypesCollection.GetTypeStruct("System.String");
 			object objReturn = m_StringTypeStruct.GetXmlValue(valueStruct);
 			return objReturn;
 		}

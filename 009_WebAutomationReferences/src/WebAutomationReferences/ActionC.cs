@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Xml;
-using Globals;
+using Globals = WebAutomationReferences.Globals;
 using Common;
 using XmlMgr;
 using ElroLor.TelnoTro ;

@@ -217,7 +217,7 @@ namespace WebAutomationReferences
 			{
 				if (doc == null || ((mshtml.DispHTMLDocument)doc).documentElement == null)
 					return "";
-				strReturn = Parser.GoodString(((mshtml.DispHTMLDocument)doc).documentElement.outerText);
+				strReturn = Common.Parser.GoodString(((mshtml.DispHTMLDocument)doc).documentElement.outerText);
 
 				for (int nFrameIndex = 0; nFrameIndex < ((mshtml.IHTMLFramesCollection2)((mshtml.DispHTMLDocument)doc).frames).length; nFrameIndex++)
 				{
@@ -242,7 +242,7 @@ namespace WebAutomationReferences
 			{
 				if (doc == null || ((mshtml.DispHTMLDocument)doc).documentElement == null)
 					return "";
-				strReturn = Parser.GoodString(((mshtml.DispHTMLDocument)doc).documentElement.outerHTML);
+				strReturn = Common.Parser.GoodString(((mshtml.DispHTMLDocument)doc).documentElement.outerHTML);
 
 				for (int nFrameIndex = 0; nFrameIndex < ((mshtml.IHTMLFramesCollection2)((mshtml.DispHTMLDocument)doc).frames).length; nFrameIndex++)
 				{

@@ -599,8 +599,8 @@ namespace WebAutomationReferences
 	      Debug.Assert(!(structTop == null),"Should not be null");
 	      Debug.Assert(!(xmlNode == null),"Should not be null");
 
-	      strDisplay = m_XmlMgr.GetAttributeValue(xmlNode, "description");
-	      strVarName = m_XmlMgr.GetAttributeValue(xmlNode, "name");
+	      strDisplay = m_XmlMgr.GetAttributeValue(xmlNode, "description", "");
+	      strVarName = m_XmlMgr.GetAttributeValue(xmlNode, "name", "");
 	
 	      Debug.Assert(!(strVarName.Length == 0),"There has to be a name or else there is nothing to tie this to");
    
@@ -613,7 +613,7 @@ namespace WebAutomationReferences
          paramElm = m_XmlMgr.GetNthNode_XmlNode(structTop,"","param",nLoop);
          if (paramElm != null)
          {
-				if (strVarName == m_XmlMgr.GetAttributeValue(paramElm, "name"))
+				if (strVarName == m_XmlMgr.GetAttributeValue(paramElm, "name", ""))
             {
          	   strAlt = paramElm.InnerText;
 	            break;
@@ -649,7 +649,7 @@ namespace WebAutomationReferences
 		
 		   if (declareElm != null)
 		   {
-   		   if (strVarName == m_XmlMgr.GetAttributeValue(declareElm, "name"))
+   		   if (strVarName == m_XmlMgr.GetAttributeValue(declareElm, "name", ""))
    		   {
       	      System.Xml.XmlNode		descriptionElm = null;
       	      System.Xml.XmlNode		selectElm = null;
@@ -686,7 +686,7 @@ namespace WebAutomationReferences
    			   	   	   bool bSelected = false;
       			   	   XmlAttributeCollection myCollection = paramElm.Attributes;
       				   
-         					strValue = m_XmlMgr.GetValue(paramElm);
+         					strValue = m_XmlMgr.GetValue(paramElm, "");
 		   	   		      for (int i = 0;i < myCollection.Count;i++)
 		   	   		      {
 		   	   	   	      XmlAttribute myAttr = myCollection[i];

@@ -32,7 +32,7 @@ namespace WebAutomationReferences
 		private System.Windows.Forms.MouseButtons m_MyLastMouseButton = MouseButtons.Right;
 		private DocumentView m_DocumentView;
 		private ElroLor.CalriRen.TreeNode m_treeNode;
-		private ElroLor.TelnoTro.OTTEventArgs m_LastOTTEventArgs = null;
+		private ElroLor.TelnoTro.OTTEventArgs m_LastOTTEventArgs;
 
 		private System.Windows.Forms.ContextMenu menuCriteria;
 		private System.Windows.Forms.MenuItem menuDeleteAction;

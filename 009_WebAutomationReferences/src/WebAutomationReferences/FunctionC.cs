@@ -3,9 +3,8 @@ using System.Runtime;
 using System.Xml;
 using System.Diagnostics;
 using System.Windows.Forms;
-using Globals;
+using Globals = WebAutomationReferences.Globals;
 using Common;
-using Conversions;
 
 namespace WebAutomationReferences
 {

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing.Imaging;
 using Microsoft.Win32;
-using LorvaFen;
 using System.Xml.XPath;
 
 namespace WebAutomationReferences

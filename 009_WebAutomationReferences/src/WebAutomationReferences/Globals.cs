@@ -18,7 +18,6 @@ using BrowserUtils;
 using nsTypesCollection;
 using VariableEditor;
 using ImageTools;
-using OTTViewRefs;
 
 namespace WebAutomationReferences
 {
@@ -312,13 +311,13 @@ namespace WebAutomationReferences
                 // If any Find here throws or returns nothing usable, the exception stops the
                 // chain. Forms assigned earlier stay set, later ones are skipped, and the method
                 // returns false.
-                m_MemberArray.Find(Globals.BuiltInFunctions.Click).ActionForm = new WebAutomationReferences.ActionForms.frmClickElm();
-                m_MemberArray.Find(Globals.BuiltInFunctions.ForEach).ActionForm = new WebAutomationReferences.ActionForms.frmForEach();
-                m_MemberArray.Find(Globals.BuiltInFunctions.SetText).ActionForm = new WebAutomationReferences.ActionForms.frmSetText();
-                m_MemberArray.Find(Globals.BuiltInFunctions.Checkable).ActionForm = new WebAutomationReferences.ActionForms.frmCheckable();
-                m_MemberArray.Find(Globals.BuiltInFunctions.NavigateTo).ActionForm = new WebAutomationReferences.ActionForms.frmNavigateTo();
+                m_MemberArray.Find(Globals.BuiltInFunctions.Click).ActionForm = new WebAutomationReferences.frmClickElm();
+                m_MemberArray.Find(Globals.BuiltInFunctions.ForEach).ActionForm = new WebAutomationReferences.frmForEach();
+                m_MemberArray.Find(Globals.BuiltInFunctions.SetText).ActionForm = new WebAutomationReferences.frmSetText();
+                m_MemberArray.Find(Globals.BuiltInFunctions.Checkable).ActionForm = new WebAutomationReferences.frmCheckable();
+                m_MemberArray.Find(Globals.BuiltInFunctions.NavigateTo).ActionForm = new WebAutomationReferences.frmNavigateTo();
                 m_MemberArray.Find(Globals.BuiltInFunctions.SubmitForm).ActionForm = new WebAutomationReferences.ActionForms.frmSubmitForm();
-                m_MemberArray.Find(Globals.BuiltInFunctions.WaitOnBrowser).ActionForm = new WebAutomationReferences.ActionForms.frmWaitOnBrowser();
+                m_MemberArray.Find(Globals.BuiltInFunctions.WaitOnBrowser).ActionForm = new WebAutomationReferences.frmWaitOnBrowser();
                 // The WaitOnBrowser variants share the one frmWaitOnBrowser instance, so any state
                 // left on that form carries over between them.
                 m_MemberArray.Find(Globals.BuiltInFunctions.WaitOnBrowserUntil).ActionForm = m_MemberArray.Find(Globals.BuiltInFunctions.WaitOnBrowser).ActionForm;
@@ -330,15 +329,15 @@ namespace WebAutomationReferences
                 m_MemberArray.Find(Globals.BuiltInFunctions.SelectDropDownRandom).ActionForm = m_MemberArray.Find(Globals.BuiltInFunctions.SelectDropDown).ActionForm;
                 m_MemberArray.Find(Globals.BuiltInFunctions.SelectDropDownIndexed).ActionForm = m_MemberArray.Find(Globals.BuiltInFunctions.SelectDropDown).ActionForm;
                 m_MemberArray.Find(Globals.BuiltInFunctions.SelectDropDownVariable).ActionForm = m_MemberArray.Find(Globals.BuiltInFunctions.SelectDropDown).ActionForm;
-                m_MemberArray.Find(Globals.BuiltInFunctions.ActionCollection).ActionForm = new WebAutomationReferences.ActionForms.frmActionEditForm();
+                m_MemberArray.Find(Globals.BuiltInFunctions.ActionCollection).ActionForm = new WebAutomationReferences.frmActionEditForm();
                 // IF, ELSEIF and WHILE each get their own frmActionEditForm. ELSE gets no action
                 // form here.
-                m_MemberArray.Find(Globals.BuiltInFunctions.IF).ActionForm = new WebAutomationReferences.ActionForms.frmActionEditForm();
-                m_MemberArray.Find(Globals.BuiltInFunctions.ELSEIF).ActionForm = new WebAutomationReferences.ActionForms.frmActionEditForm();
-                m_MemberArray.Find(Globals.BuiltInFunctions.WHILE).ActionForm = new WebAutomationReferences.ActionForms.frmActionEditForm();
-                m_MemberArray.Find(Globals.BuiltInFunctions.TitleContains).ActionForm = new WebAutomationReferences.ActionForms.frmTitleContains();
-                m_MemberArray.Find(Globals.BuiltInFunctions.InnerText).ActionForm = new WebAutomationReferences.ActionForms.frmInnerText();
-                m_MemberArray.Find(Globals.BuiltInFunctions.InnerHtml).ActionForm = new WebAutomationReferences.ActionForms.frmInnerText();
+                m_MemberArray.Find(Globals.BuiltInFunctions.IF).ActionForm = new WebAutomationReferences.frmActionEditForm();
+                m_MemberArray.Find(Globals.BuiltInFunctions.ELSEIF).ActionForm = new WebAutomationReferences.frmActionEditForm();
+                m_MemberArray.Find(Globals.BuiltInFunctions.WHILE).ActionForm = new WebAutomationReferences.frmActionEditForm();
+                m_MemberArray.Find(Globals.BuiltInFunctions.TitleContains).ActionForm = new WebAutomationReferences.frmTitleContains();
+                m_MemberArray.Find(Globals.BuiltInFunctions.InnerText).ActionForm = new WebAutomationReferences.frmInnerText();
+                m_MemberArray.Find(Globals.BuiltInFunctions.InnerHtml).ActionForm = new WebAutomationReferences.frmInnerText();
             } 
 //ENDGENERATED CODE
             catch (Exception exc) 
@@ -351,9 +350,9 @@ namespace WebAutomationReferences
             try
             {
                 // Only these three entries get a function form here.
-                m_MemberArray.Find(Globals.BuiltInFunctions.TitleContains).FunctionForm = new WebAutomationReferences.FunctionForms.frmTitleContains();
-                m_MemberArray.Find(Globals.BuiltInFunctions.InnerText).FunctionForm = new WebAutomationReferences.FunctionForms.frmInnerText();
-                m_MemberArray.Find(Globals.BuiltInFunctions.InnerHtml).FunctionForm = new WebAutomationReferences.FunctionForms.frmInnerText();
+                m_MemberArray.Find(Globals.BuiltInFunctions.TitleContains).FunctionForm = new WebAutomationReferences.frmTitleContains();
+                m_MemberArray.Find(Globals.BuiltInFunctions.InnerText).FunctionForm = new WebAutomationReferences.frmInnerText();
+                m_MemberArray.Find(Globals.BuiltInFunctions.InnerHtml).FunctionForm = new WebAutomationReferences.frmInnerText();
             } 
 //ENDGENERATED CODE
             catch (Exception exc) 

@@ -337,7 +337,7 @@ namespace WebAutomationReferences
 							}
 
 							// Create a ValueStruct
-							value = new ValueStruct(arParamTypes[Function.Variables.Count].ToString());
+							value = new ValueStruct(arParamTypes[Function.Variables.Count].ToString(), null);
 							
 							// Set the name
 							value.Name = m_XmlMgr.GetAttributeValue(node,"name","");
@@ -352,9 +352,9 @@ namespace WebAutomationReferences
 							{ // Look for ability to create base object type
 								strValueStruct = m_XmlMgr.GetAttributeValue(node,"ValueStructDefault", null);
 								if(strValueStruct != null)
-									value.obj  = new ValueStruct(strValueStruct);
+									value.obj  = new ValueStruct(strValueStruct, null);
 								else // use a generic string
-									value.obj  = new ValueStruct("System.String");
+									value.obj  = new ValueStruct("System.String", null);
 							}
 							else
 								value.obj = null;
@@ -393,7 +393,7 @@ namespace WebAutomationReferences
 				if(node.Name.ToLower() == "returns")
 				{
 					// The last returns tag wins when there are several.
-					Function.Return				= new ValueStruct(methodInfo.ReturnType.ToString());
+					Function.Return				= new ValueStruct(methodInfo.ReturnType.ToString(), null);
 					Function.Return.Store			= true;
 					Function.Return.Description	= node.InnerText;
 				}

@@ -43,7 +43,7 @@ namespace WebAutomationReferences
 
 		private string ParmXPath
 		{
-			get { return Common.XmlHelper.CreateXPath(xmlNode, m_RefScriptMgr.BaseXPath) + "/" + Globals.g_ParameterSectionXPath + "/"; }
+			get { return XmlHelper.CreateXPath(xmlNode, m_RefScriptMgr.BaseXPath) + "/" + Globals.g_ParameterSectionXPath + "/"; }
 		}
         
 
@@ -116,7 +116,7 @@ namespace WebAutomationReferences
 				m_RefScriptMgr.SetTitle(xmlNode, "", Title);
 
 				// write out the reference
-				string strRef = Win32Api.Win32Api.GenerateRelativePath(Ref, scriptMgr.Filename );
+				string strRef = Win32Api.GenerateRelativePath(Ref, scriptMgr.Filename );
 				m_RefScriptMgr.xmlMgr.SetValue( xmlNode, "Ref", strRef );
 
 				// write the parameters out
@@ -179,7 +179,7 @@ namespace WebAutomationReferences
                             "' to version " + 2.27.ToString("0.00") + "." + 
                             "\r\n\r\n" + 
                             "If you notice any problems while playing the script back, try editing the action or delete it and record the action again.\r\n" +
-                            "Or if you have purchased the product already or are planning to, you can send the script '" + Product.ProductInformation.PATH_BackupPath + Common.Common.JustFilename(strFilename, true) + "' to support@functionaltester.example and we will try our best to convert it for you.", 
+                            "Or if you have purchased the product already or are planning to, you can send the script '" + Product.ProductInformation.PATH_BackupPath + Common.JustFilename(strFilename, true) + "' to support@functionaltester.example and we will try our best to convert it for you.", 
                             "Functional Tester", MessageBoxButtons.OK, MessageBoxIcon.Information );
                     }
                 }
@@ -216,7 +216,7 @@ namespace WebAutomationReferences
 		public bool LoadScriptlet(ScriptMgr RefScriptMgr, XmlNode xmlNode)
 		{	
 			string strpath = RefScriptMgr.xmlMgr.GetValue( xmlNode, "Ref", "");
-			Ref = Win32Api.Win32Api.GetFullPathFromRelativePath( RefScriptMgr.Filename, strpath);
+			Ref = Win32Api.GetFullPathFromRelativePath( RefScriptMgr.Filename, strpath);
 			return LoadScriptlet(RefScriptMgr, xmlNode, Ref);
 		}
 

@@ -1,5 +1,4 @@
 using System;
-using Cytera.iDash.OTT_Window;
 
 namespace WebAutomationReferences
 {

@@ -65,7 +65,7 @@ namespace WebAutomationReferences
         private ElroLor.TelnoTro.OTTEventArgs m_LastOTTEventArgs;
         ValueStruct m_RtnValueStruct;
 
-        private TelnoTro.ListViewItem m_ListViewIemToRemove = null;
+        private ElroLor.TelnoTro.ListViewItem m_ListViewIemToRemove = null;
 
         private System.ComponentModel.Container components = null;
         
@@ -554,7 +554,7 @@ namespace WebAutomationReferences
             {
                 // The return cell and a parameter not bound to a variable are edited in place; the
                 // id of a Variable cell is its index into the function's Variables.
-                if(ottEventArgs.listViewSubItemControl.Type == "ReturnVariable" || (ottEventArgs.listViewSubItemControl.Type == "Variable" && !((FunctionC)ottEventArgs.listViewItem.Tag).Variables[Parser.Int32Parser(ottEventArgs.listViewSubItemControl.id)].Extract))
+                if(ottEventArgs.listViewSubItemControl.Type == "ReturnVariable" || (ottEventArgs.listViewSubItemControl.Type == "Variable" && !((FunctionC)ottEventArgs.listViewItem.Tag).Variables[Common.Parser.Int32Parser(ottEventArgs.listViewSubItemControl.id)].Extract))
                     bEditLocal = true;
 
                 if(CommonOTTView.HandleGeneric_LabelClicked(CriteriaView,ottEventArgs,bEditLocal))
@@ -766,7 +766,7 @@ namespace WebAutomationReferences
             // Tag is a MemberStruct.
             if(m_frmAction.Updated)
             {
-                AddSelectedRule((TelnoTro.ListViewItem)m_frmAction.Value);
+                AddSelectedRule((ElroLor.TelnoTro.ListViewItem)m_frmAction.Value);
                 ThingsHaveChanged = true;
             }
         }
@@ -820,7 +820,7 @@ namespace WebAutomationReferences
         private void menuEditValue_Click(object sender, System.EventArgs e)
         {
             Debug.Assert(m_LastOTTEventArgs.listViewItem != null && m_LastOTTEventArgs.listViewItem.Tag != null,"The last row needs to be set before calling this function");
-            int index = Parser.Int32Parser(m_LastOTTEventArgs.listViewSubItemControl.id);
+            int index = Common.Parser.Int32Parser(m_LastOTTEventArgs.listViewSubItemControl.id);
             ValueStruct valueStruct;
             FunctionC functionC;
             if(!CommonOTTView.ExtractInformation(m_LastOTTEventArgs,index,out functionC,out valueStruct))

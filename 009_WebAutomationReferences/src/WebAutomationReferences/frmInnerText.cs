@@ -56,7 +56,7 @@ namespace WebAutomationReferences
 		private bool m_bDetailViewVisable = false;
 		private Buttons.Button btnViewBrowserStuff;
 		private bool m_bEditingAFunction = false;
-		private CalriRen.TreeNode m_treeNode=null;
+		private ElroLor.CalriRen.TreeNode m_treeNode=null;
 		#endregion
 
 		#region  "Windows Form Designer generated code"-Vice versa.
@@ -340,7 +340,7 @@ namespace WebAutomationReferences
 			get{return m_ReturnDialogResult;}
 		}
 
-		public bool LoadAction(CalriRen.TreeNode	treeNode)
+		public bool LoadAction(ElroLor.CalriRen.TreeNode	treeNode)
 		{
 			if (treeNode == null)
 				return false;

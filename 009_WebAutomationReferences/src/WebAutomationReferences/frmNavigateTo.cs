@@ -349,11 +349,11 @@ namespace WebAutomationReferences
 				// Alt is filled only when a format is set.
 				if (functionC.Variables[0].Format.Length > 0)
 				{
-					strURLReadOnly = XmlHelper.XmlSafeStr(functionC.Variables[0].Alt);
+					strURLReadOnly = Common.XmlHelper.XmlSafeStr(functionC.Variables[0].Alt);
 				}
 
 				strValueForDisplay = "<Font Style=\"" + functionC.Variables[0].Style + "\" Alt=\"" + strURLReadOnly + "\">" + 
-						XmlHelper.XmlSafeStr(CommonOTTView.DisplayString(functionC.Variables[0].Text, 50)) + "</Font>";
+						Common.XmlHelper.XmlSafeStr(CommonOTTView.DisplayString(functionC.Variables[0].Text, 50)) + "</Font>";
 			}
 
 			return "<Font Style=\"Function\">NavigateTo</Font> " + strValueForDisplay;
@@ -619,7 +619,7 @@ namespace WebAutomationReferences
 			// Text without ">" is taken as plain and wrapped in the StringDesc style. The style
 			// names must match those registered in the constructor.
 			if(strText.IndexOf(">") == -1)
-				strText = "<Font Style=\"StringDesc\">" + XmlHelper.XmlSafeStr(strText) + "</Font>";
+				strText = "<Font Style=\"StringDesc\">" + Common.XmlHelper.XmlSafeStr(strText) + "</Font>";
 			lstvText.ScrollBars = false;
 			lstvText.Items.Clear();
 			lstvText.Items.Add(strText.Replace("DescriptiveText", "LocalDesc"));

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Common;
 using Buttons;
 
-using ExceptionRouter;
 
 namespace WebAutomationReferences
 {

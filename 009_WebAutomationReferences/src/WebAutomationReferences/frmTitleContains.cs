@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using WebAutomation;
 using Common;
 using ErrorReporting;
 
@@ -81,7 +80,7 @@ namespace WebAutomationReferences
             }
         }
 
-        private CalriRen.TreeNode m_treeNode = null;
+        private ElroLor.CalriRen.TreeNode m_treeNode = null;
 
         public frmTitleContains()
 		{

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Xml;
 using System.Windows.Forms;
 using System.ComponentModel;
-using ExceptionRouter;
 
 using Common;
 using ElroLor.CalriRen;

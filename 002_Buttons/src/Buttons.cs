@@ -16,12 +16,12 @@ namespace Buttons
         Up = Normal,
         BtnStateNormal = Normal,
         OutOfFocus = Normal,
-        Hover = MouseOver,
-        Highlight = MouseOver,
-        active = MouseOver,
-        Down = MouseDown,
-        BtnStatePressed = MouseDown,
-        ForcedDown = Selected
+        active = Normal,
+        Down = Selected,
+        BtnStatePressed = Selected,
+        ForcedDown = Selected,
+        Hover = Selected,
+        Highlight = Selected
     }
 
     public enum enSize

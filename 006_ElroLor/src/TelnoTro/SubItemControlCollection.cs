@@ -152,10 +152,8 @@ namespace ElroLor.TelnoTro
 			return(List.IndexOf(value));
 		}
 
-		public bool Contains(ListViewSubItem value)
+		public bool Contains(ListViewSubItemControl value)
 		{
-			// Elements are ListViewSubItemControl, so a ListViewSubItem argument never matches
-			// here.
 			return(List.Contains(value));
 		}
 

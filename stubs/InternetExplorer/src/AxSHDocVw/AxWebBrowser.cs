@@ -151,10 +151,23 @@ namespace AxSHDocVw
 
 		private void Browser_DocumentComplete(object pDisp, ref object URL)
 		{
-			mshtml.IHTMLDocument2 doc = m_Browser.Document as mshtml.IHTMLDocument2;
-			m_txtPage.Text = doc == null || doc.body == null ? "" : doc.body.innerText.Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
+			m_txtPage.Text = TextOf(m_Browser.Document as mshtml.IHTMLDocument2).Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
 			if (DocumentComplete != null)
 				DocumentComplete(this, new DWebBrowserEvents2_DocumentCompleteEvent(pDisp, URL));
+		}
+
+		/// <summary>The text of a page and of the pages in its frames.</summary>
+		private static string TextOf(mshtml.IHTMLDocument2 doc)
+		{
+			if (doc == null || doc.body == null)
+				return "";
+			string strText = doc.body.innerText;
+			for (int i = 0; i < doc.frames.length; i++)
+			{
+				object index = i;
+				strText += TextOf(((mshtml.IHTMLWindow2)doc.frames.item(ref index)).document);
+			}
+			return strText;
 		}
 
 		private void Browser_TitleChange(string Text)

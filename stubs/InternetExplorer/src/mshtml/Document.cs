@@ -390,7 +390,7 @@ namespace mshtml
 			{
 				int n = Convert.ToInt32(pvarIndex);
 				if (n < 0 || n >= m_Frames.Count)
-					throw new ArgumentOutOfRangeException("pvarIndex");
+					throw new System.Runtime.InteropServices.COMException("Invalid argument.", unchecked((int)0x80070057));
 				frame = m_Frames[n];
 			}
 			return frame == null ? null : frame.ContentWindow;

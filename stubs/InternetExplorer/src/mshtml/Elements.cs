@@ -185,7 +185,7 @@ namespace mshtml
 				sb.Append(HtmlEntity.DeEntitize(((HtmlTextNode)node).Text));
 				return;
 			}
-			if (node.NodeType == HtmlNodeType.Comment || node.Name == "script" || node.Name == "style")
+			if (node.NodeType == HtmlNodeType.Comment || node.Name == "script" || node.Name == "style" || node.Name == "head")
 				return;
 			if (node.Name == "br")
 			{
@@ -292,8 +292,21 @@ namespace mshtml
 		/// <summary>Raises the document's onclick handlers; unless one cancels, does the element's default action.</summary>
 		public void click()
 		{
+			object state = BeforeClick();
 			if (Doc.FireDocumentEvent("onclick", this))
 				DefaultAction();
+			else
+				CancelClick(state);
+		}
+
+		/// <summary>What changes before the handlers see the click (a check box is already ticked then).</summary>
+		protected virtual object BeforeClick()
+		{
+			return null;
+		}
+
+		protected virtual void CancelClick(object state)
+		{
 		}
 
 		protected virtual void DefaultAction()
@@ -400,12 +413,46 @@ namespace mshtml
 			{
 				if (value && type == "radio" && name != "")
 				{
-					HtmlNode scope = FindForm() != null ? FindForm().HtmlNode : Doc.Html.DocumentNode;
-					foreach (HtmlNode n in scope.Descendants("input"))
-						if (n != Node && n.GetAttributeValue("type", "").ToLowerInvariant() == "radio" && HtmlEntity.DeEntitize(n.GetAttributeValue("name", "")) == name)
-							n.Attributes.Remove("checked");
+					foreach (HtmlNode n in RadioGroup())
+						n.Attributes.Remove("checked");
 				}
 				SetFlag("checked", value);
+			}
+		}
+
+		private List<HtmlNode> RadioGroup()
+		{
+			HtmlNode scope = FindForm() != null ? FindForm().HtmlNode : Doc.Html.DocumentNode;
+			return scope.Descendants("input").Where(n => n.GetAttributeValue("type", "").ToLowerInvariant() == "radio"
+				&& HtmlEntity.DeEntitize(n.GetAttributeValue("name", "")) == name).ToList();
+		}
+
+		protected override object BeforeClick()
+		{
+			if (type == "checkbox")
+			{
+				bool bOld = @checked;
+				@checked = !bOld;
+				return bOld;
+			}
+			if (type == "radio")
+			{
+				List<HtmlNode> old = RadioGroup().Where(n => n.Attributes["checked"] != null).ToList();
+				@checked = true;
+				return old;
+			}
+			return null;
+		}
+
+		protected override void CancelClick(object state)
+		{
+			if (type == "checkbox")
+				@checked = (bool)state;
+			else if (type == "radio")
+			{
+				SetFlag("checked", false);
+				foreach (HtmlNode n in (List<HtmlNode>)state)
+					n.SetAttributeValue("checked", "checked");
 			}
 		}
 
@@ -417,12 +464,6 @@ namespace mshtml
 		{
 			switch (type)
 			{
-				case "checkbox":
-					@checked = !@checked;
-					break;
-				case "radio":
-					@checked = true;
-					break;
 				case "submit":
 				case "image":
 					if (FindForm() != null)

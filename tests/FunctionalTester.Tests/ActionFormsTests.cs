@@ -1,0 +1,111 @@
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using WebAutomationReferences;
+using Xunit;
+
+namespace FunctionalTester.Tests
+{
+    /// <summary>The rules the action picker and the variable list carry for inserting and binding actions.</summary>
+    public class ActionFormsTests
+    {
+        static MemberStruct Member(string title, params string[] filters)
+        {
+            var member = new MemberStruct();
+            member.xmlMgr.LoadXmlStr("<member><expose><description><text>" + title + "</text></description></expose></member>");
+            member.FilterArray = filters;
+            return member;
+        }
+
+        [Fact]
+        public void ActionPickerListsOnlyTheMembersOfTheAskedFilter()
+        {
+            var saved = Globals.g_MemberArray;
+            var members = new MemberCollectionClass.MemberCollection();
+            MemberStruct click = Member("Click", "base", "all"), title = Member("TitleContains", " Verify ", "all");
+            members.Add(click);
+            members.Add(title);
+            Globals.g_MemberArray = members;
+            try
+            {
+                var picker = new frmActions();
+                var list = picker.Controls.OfType<ElroLor.TelnoTro.ListView>().Single();
+
+                // Insert action asks for "base", insert verification for "verify" (FT.5.cs, FT.7.cs).
+                picker.LoadBasedOffFilter("verify");
+                Assert.Same(title, list.Items.Cast<ElroLor.TelnoTro.ListViewItem>().Single().Tag);
+                picker.LoadBasedOffFilter("base");
+                Assert.Same(click, list.Items.Cast<ElroLor.TelnoTro.ListViewItem>().Single().Tag);
+                picker.LoadBasedOffFilter("all");
+                Assert.Equal(2, list.Items.Count);
+                Assert.False(picker.Updated);
+            }
+            finally
+            {
+                Globals.g_MemberArray = saved;
+            }
+        }
+
+        static DialogResult Pick(ValueStruct value, string name, bool bForceExtraction)
+        {
+            var list = new VariableList();
+            list.LoadLastValue(null, value, bForceExtraction);
+            list.Controls.OfType<ComboBox>().Single().Text = name;
+            typeof(VariableList).GetMethod("btnOK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { null, null });
+            return list.Return;
+        }
+
+        [Fact]
+        public void VariableListBindsAReturnByNameAndAnArgumentByVariableName()
+        {
+            // A return is stored under its Name (ScriptPlaybackMgr), an argument extracts VariableName.
+            var ret = new ValueStruct("System.Boolean", null) { Store = true };
+            Assert.Equal(DialogResult.OK, Pick(ret, "bFound", false));
+            Assert.Equal("bFound", ret.Name);
+            Assert.True(ret.Store);
+            Assert.Equal(ValueStruct.enArrayLocation.Script, ret.ArrayLocation);
+
+            var arg = new ValueStruct("System.String", null);
+            Assert.Equal(DialogResult.OK, Pick(arg, "strUser", false));
+            Assert.True(arg.Extract);
+            Assert.Equal("strUser", arg.VariableName);
+            Assert.Equal("", arg.Name);
+
+            // A ForEach loop variable of type ValueStruct is handed over by reference.
+            var loopVar = new ValueStruct("WebAutomationReferences.ValueStruct", null) { Store = true };
+            Pick(loopVar, "item", true);
+            Assert.True(loopVar.Extract);
+            Assert.False(loopVar.Store);
+            Assert.Equal("item", loopVar.VariableName);
+
+            // Without a name nothing is bound.
+            Assert.Equal(DialogResult.Cancel, Pick(new ValueStruct("System.String", null), " ", false));
+        }
+
+        [Fact]
+        public void RecordedElementVariableIsSavedAndReloadedAsItsTag()
+        {
+            Globals.LoadAllTypes();
+            string file = System.IO.Path.GetTempFileName();
+            var script = new ScriptMgr();
+            script.SetScriptToDefault();
+            var element = new HtmlElementStruct.BASE();
+            element.TagName = "SELECT";
+            element.ID = "country";
+            var value = new ValueStruct("WebAutomationReferences.HtmlElementStruct+BASE", element);
+            value.scriptMgr = script;
+            value.xmlNode = script.xmlMgr.CreateXmlNode(script.xmlMgr.TopXmlNode, "Parm");
+            value.RefreshXmlValues();
+            Assert.True(script.SaveScriptAs(file));
+
+            var reloaded = new ScriptMgr();
+            Assert.True(reloaded.LoadScript(file));
+            var back = new ValueStruct(reloaded, reloaded.xmlMgr.GetXmlNode("Parm"));
+
+            // ctrlHtmlStruct rebuilds the subclass of the stored tag, which SelectDropDown(elm, BASE) requires.
+            Assert.IsType<HtmlElementStruct.SELECT>(back.obj);
+            Assert.Equal("country", ((HtmlElementStruct.BASE)back.obj).ID);
+            System.IO.File.Delete(file);
+        }
+    }
+}

@@ -310,7 +310,16 @@ namespace mshtml
 			bool bGoOn = true;
 			foreach (Delegate d in calls)
 			{
-				object result = d.Method.GetParameters().Length == 1 ? d.DynamicInvoke(evt) : d.DynamicInvoke();
+				object result;
+				try
+				{
+					result = d.GetType().GetMethod("Invoke").GetParameters().Length == 1 ? d.DynamicInvoke(evt) : d.DynamicInvoke();
+				}
+				catch (System.Reflection.TargetInvocationException e)
+				{
+					System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+					throw;
+				}
 				if (result is bool && (bool)result == false)
 					bGoOn = false;
 			}

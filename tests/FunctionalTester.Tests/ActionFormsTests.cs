@@ -7,6 +7,7 @@ using Xunit;
 namespace FunctionalTester.Tests
 {
     /// <summary>The rules the action picker and the variable list carry for inserting and binding actions.</summary>
+    [Collection("WinForms")]
     public class ActionFormsTests
     {
         static MemberStruct Member(string title, params string[] filters)

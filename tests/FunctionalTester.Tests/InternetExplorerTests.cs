@@ -6,11 +6,14 @@ using System.Text;
 using System.Threading;
 using mshtml;
 using SHDocVw;
+using WebAutomationReferences;
 using Xunit;
 
 namespace FunctionalTester.Tests
 {
-	// The browser stand-in, driven through the calls the program's code makes on it.
+	// The browser stand-in, through the browser manager where the program has one, else through
+	// the calls the program's code makes on it.
+	[Collection("WinForms")]
 	public class InternetExplorerTests : IDisposable
 	{
 		private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ietest" + Guid.NewGuid().ToString("N"));
@@ -38,32 +41,65 @@ namespace FunctionalTester.Tests
 			ie.Navigate(strUrl, ref o, ref o, ref o, ref o);
 		}
 
-		[Fact]
-		public void NavigateReadsTitleElementsTextAndRaisesEvents()
+		private static BrowserMgr LaunchBrowser()
 		{
-			string url = Page("a.htm", "<html><head><title>First &amp; Page</title></head><body><p id=p1>Hello <b>world</b></p><input name=q value=x></body></html>");
-			InternetExplorer ie = new InternetExplorer();
+			BrowserMgr mgr = new BrowserMgr();
+			mgr.EnsureBrowserIsLoaded(null);
+			Globals.g_GlobalRefs = new GlobalRefs();
+			Globals.g_GlobalRefs.g_BrowserMgr = mgr;
+			return mgr;
+		}
+
+		[Fact]
+		public void BrowserMgrNavigatesAndReadsTitleTextAndElements()
+		{
+			string url = Page("a.htm", "<html><head><title>First &amp; Page</title></head><body><p>Hello <b>world</b></p><input name=q value=x><input name=q value=y></body></html>");
+			BrowserMgr mgr = LaunchBrowser();
 			List<string> events = new List<string>();
-			ie.BeforeNavigate2 += delegate (object p, ref object u, ref object f, ref object t, ref object d, ref object h, ref bool c) { events.Add("before"); };
-			ie.NavigateComplete2 += delegate (object p, ref object u) { events.Add("navigated"); };
-			ie.TitleChange += delegate (string t) { events.Add("title:" + t); };
-			ie.DocumentComplete += delegate (object p, ref object u) { events.Add("complete " + ie.ReadyState); };
+			mgr.NavigateCompleteEvent += u => events.Add("navigated " + u);
+			mgr.DocumentCompleteEvent += () => events.Add("complete");
 
-			Go(ie, url);
+			mgr.Navigate(url);
 
-			Assert.Equal(new[] { "before", "navigated", "title:First & Page", "complete READYSTATE_COMPLETE" }, events);
-			Assert.Equal(url, ie.LocationURL);
-			Assert.False(ie.Busy);
-			HTMLDocument doc = (HTMLDocument)ie.Document;
-			Assert.Equal("First & Page", ((DispHTMLDocument)doc).title);
-			Assert.Contains("Hello world", doc.body.innerText);
-			IHTMLElementCollection inputs = doc.getElementsByTagName("INPUT");
-			Assert.Equal("System.__ComObject", inputs.GetType().ToString());
-			IHTMLElement input = (IHTMLElement)inputs.item(0, null);
-			Assert.Equal("INPUT", input.tagName);
-			Assert.Equal("x", ((IHTMLInputElement)input).value);
-			Assert.Same(input, doc.all.item(input.sourceIndex, null));
-			Assert.Equal("P", ((IHTMLElement)doc.all.item("p1", null)).tagName);
+			Assert.Equal(new[] { "navigated " + url, "complete" }, events);
+			Assert.Equal(url, mgr.URL);
+			Assert.Equal("First & Page", mgr.Title);
+			Assert.Contains("Hello world", mgr.innerText);
+			IHTMLElement second = (IHTMLElement)mgr.BaseHtmlDoc.getElementsByTagName("INPUT").item(1, null);
+			HtmlElementStruct.INPUT input = (HtmlElementStruct.INPUT)HtmlElementStruct.CreateStruct(second, 0);
+			Assert.Equal("INPUT", input.TagName);
+			Assert.Equal("q", input.Name);
+			Assert.Equal("y", input.Value);
+			Assert.Equal(2, input.Quantity);
+			Assert.False(input.LOCATION.WithinAFrame);
+		}
+
+		[Fact]
+		public void BeforeNavigateCancelKeepsThePage()
+		{
+			string first = Page("a.htm", "<title>First</title>");
+			string second = Page("b.htm", "<title>Second</title>");
+			BrowserMgr mgr = LaunchBrowser();
+			mgr.Navigate(first);
+			mgr.BeforeNavigateCompleteEvent += delegate (object p, ref object u, ref object f, ref object t, ref object d, ref object h, ref bool c) { c = true; };
+			mgr.Navigate(second);
+			Assert.Equal(first, mgr.URL);
+			Assert.Equal("First", mgr.Title);
+		}
+
+		[Fact]
+		public void FramesAreTheirOwnDocuments()
+		{
+			Page("inner.htm", "<title>Inner</title><body><span id=s>in frame</span></body>");
+			string url = Page("top.htm", "<title>Top</title><frameset><frame name=main src='inner.htm'></frameset>");
+			BrowserMgr mgr = LaunchBrowser();
+			mgr.Navigate(url);
+			HTMLDocument frameDoc = BrowserUtils.BrowserUtil.ExtractDoc(mgr.BaseHtmlDoc, 0);
+			Assert.Equal("main", frameDoc.parentWindow.name);
+			Assert.Contains("in frame", mgr.innerText);
+			HtmlElementStruct.BASE span = HtmlElementStruct.CreateStruct(frameDoc.getElementById("s"), 0);
+			Assert.True(span.LOCATION.WithinAFrame);
+			Assert.Equal(1, span.LOCATION.TotalFrames);
 		}
 
 		[Fact]
@@ -92,18 +128,6 @@ namespace FunctionalTester.Tests
 			Assert.Equal(first, ie.LocationURL);
 			ie.GoForward();
 			Assert.Equal(second, ie.LocationURL);
-		}
-
-		[Fact]
-		public void BeforeNavigate2CancelKeepsThePage()
-		{
-			string first = Page("a.htm", "<title>First</title>");
-			string second = Page("b.htm", "<title>Second</title>");
-			InternetExplorer ie = new InternetExplorer();
-			Go(ie, first);
-			ie.BeforeNavigate2 += delegate (object p, ref object u, ref object f, ref object t, ref object d, ref object h, ref bool c) { c = true; };
-			Go(ie, second);
-			Assert.Equal(first, ie.LocationURL);
 		}
 
 		[Fact]
@@ -175,22 +199,6 @@ namespace FunctionalTester.Tests
 				server.Join(5000);
 				listener.Stop();
 			}
-		}
-
-		[Fact]
-		public void FramesAreTheirOwnDocuments()
-		{
-			Page("inner.htm", "<title>Inner</title><body><span id=s>in frame</span></body>");
-			string url = Page("top.htm", "<title>Top</title><frameset><frame name=main src='inner.htm'></frameset>");
-			InternetExplorer ie = new InternetExplorer();
-			Go(ie, url);
-			DispHTMLDocument doc = (DispHTMLDocument)ie.Document;
-			Assert.Equal(1, ((IHTMLFramesCollection2)doc.frames).length);
-			object index = 0;
-			DispHTMLWindow2 window = (DispHTMLWindow2)doc.frames.item(ref index);
-			HTMLDocument frameDoc = (HTMLDocument)window.document;
-			Assert.Equal("main", frameDoc.parentWindow.name);
-			Assert.Equal("in frame", frameDoc.getElementById("s").innerText);
 		}
 	}
 }

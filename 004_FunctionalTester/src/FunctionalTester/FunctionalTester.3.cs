@@ -10,8 +10,6 @@ using System.Reflection;
 using System.Xml;
 
 using ActiveWindow;
-using ElroLor.OTTTextBox;
-using ElroLor.OTTToolBar;
 using ElroLor.CalriRen;
 using ElroLor.TelnoTro;
 using Product;
@@ -366,7 +364,7 @@ namespace FunctionalTester
 
 			// The base path is the executable's folder with no trailing backslash. The paths below
 			// therefore add their own "\\".
-			int nFindStr = System.Windows.Forms.Application.ExecutablePath.LastIndexOf("\\");
+			int nFindStr = System.Windows.Forms.Application.ExecutablePath.LastIndexOfAny(new char[] {'\\', '/'});
 			ProductInformation.PATH_BasePath = System.Windows.Forms.Application.ExecutablePath.Substring(0, nFindStr);
 
 			ProductInformation.PATH_ScriptPath = ProductInformation.PATH_BasePath + "\\Scripts\\";
@@ -508,7 +506,7 @@ namespace FunctionalTester
 			}
 
 			CloseOpenForm(null);
-			SetState(Globals.enCurrentState.CURRENTSTATE_EMPTY);
+			SetState(Globals.enCurrentState.Nothing);
 			
 			bResultBool = Globals.g_GlobalRefs.g_ScriptMgr.LoadScript(strFilename);
 
@@ -674,7 +672,7 @@ namespace FunctionalTester
 			Globals.CleanUpMemberStruct(Globals.g_MemberArray[0]);
 
 			btnStop_Click(null, null);
-			SetState(Globals.enCurrentState.CURRENTSTATE_DESTROY);
+			SetState(Globals.enCurrentState.ShuttingDown);
 
 			// The playback thread is aborted before the unsaved-changes check. A cancelled close
 			// therefore leaves the form open without playback.
@@ -791,8 +789,8 @@ namespace FunctionalTester
 				btnStop_Click(null, null);
 				ShowExpiredWindow();
 			}
-			else if(this.State == Globals.enCurrentState.CURRENTSTATE_RECORDING)
-				SetState(Globals.enCurrentState.CURRENTSTATE_EMPTY);
+			else if(this.State == Globals.enCurrentState.Recording)
+				SetState(Globals.enCurrentState.Nothing);
 			else
 			{
 				btnStop_Click(null, null);
@@ -805,7 +803,7 @@ namespace FunctionalTester
 				}
 				else
 				{
-					SetState(Globals.enCurrentState.CURRENTSTATE_RECORDING);
+					SetState(Globals.enCurrentState.Recording);
 					Globals.g_RecordMgr.StartRecording();
 				}
 			}
@@ -816,12 +814,12 @@ namespace FunctionalTester
 			ClearStatusWindow();
 			// Clears the active node in every state except recording, so after recording the last
 			// recorded node stays active.
-			if(State == Globals.enCurrentState.CURRENTSTATE_PAUSE)
+			if(State == Globals.enCurrentState.Pause)
 				Globals.g_TreeViewMgr.ActiveTreeNode = null;
-			else if(State != Globals.enCurrentState.CURRENTSTATE_RECORDING)
+			else if(State != Globals.enCurrentState.Recording)
 				Globals.g_TreeViewMgr.ActiveTreeNode = null;
 
-			SetState(Globals.enCurrentState.CURRENTSTATE_EMPTY);
+			SetState(Globals.enCurrentState.Nothing);
 			Globals.g_RecordMgr.StopRecording();
 
 		}

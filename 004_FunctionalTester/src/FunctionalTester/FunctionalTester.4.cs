@@ -11,16 +11,13 @@ using Microsoft.Win32;
 using SHDocVw;
 using WebAutomationReferences;
 using Product;
-using TreeNodeString;
 using ElroLor;
 using ElroLor.CalriRen;
 using ElroLor.TelnoTro;
 using XmlMgr;
-using RecentFile;
 using Common;
 using FunctionalTester.Settings;
 using ParseCommandLine;
-using XmlProfileMgr;
 
 namespace FunctionalTester
 {
@@ -41,12 +38,12 @@ namespace FunctionalTester
 				}
 
                 // Pressing play during playback acts as a pause toggle.
-                if ( State == Globals.enCurrentState.PLAY )
+                if ( State == Globals.enCurrentState.Playing )
                 {
-                    SetState( Globals.enCurrentState.PLAY_PAUSE );
+                    SetState( Globals.enCurrentState.Pause );
                     return;
                 }
-                else if ( State == Globals.enCurrentState.RECORDING )
+                else if ( State == Globals.enCurrentState.Recording )
                 {
                     btnStop_Click( null, null );
                     RecorderTreeView.SelectedNode = null;
@@ -55,11 +52,11 @@ namespace FunctionalTester
                 if ( Globals.g_TreeViewMgr.TopTreeNode == null )
                 {
                     MessageBox.Show( this, "No script has been loaded:\r\n\r\n ● Open a script by clicking on File->Open.\r\n ● Or create your own by clicking on the record button.\r\n", "Ixmerio Functional Tester", MessageBoxButtons.OK, MessageBoxIcon.Information );
-                    SetState( Globals.enCurrentState.READY );
+                    SetState( Globals.enCurrentState.Nothing );
                 }
                 else
                 {
-                    SetState( Globals.enCurrentState.PLAY );
+                    SetState( Globals.enCurrentState.Playing );
                     // Any open edit form is closed so that it cannot change the script while it
                     // plays.
                     CloseOpenForm( null );
@@ -78,10 +75,10 @@ namespace FunctionalTester
             {
                 // The thread idles here, polling every 100 ms, until play or a breakpoint resumes
                 // it. It exits only when the form is closing.
-                while (State != Globals.enCurrentState.PLAY && 
-                    State != Globals.enCurrentState.BREAKPOINT )
+                while (State != Globals.enCurrentState.Playing && 
+                    State != Globals.enCurrentState.PlayOne )
                 {
-                    if ( this.State == Globals.enCurrentState.CLOSING )
+                    if ( this.State == Globals.enCurrentState.ShuttingDown )
                         return;
                     Thread.Sleep(100);
                     Application.DoEvents();
@@ -118,7 +115,7 @@ namespace FunctionalTester
                         // shown.
                         if( m_Arguments["l"] != null || 
                             Globals.g_ReportGenerateState == Globals.ReportGenerateState.Always || 
-                            (Globals.g_ReportGenerateState == Globals.ReportGenerateState.PlaybackOnly && Globals.g_ReportView.Visible ))
+                            (Globals.g_ReportGenerateState == Globals.ReportGenerateState.OnlyIfReportViewer && Globals.g_ReportView.Visible ))
                         {
                             // CreateReport touches form controls, so it is marshalled onto the UI
                             // thread.
@@ -170,7 +167,7 @@ namespace FunctionalTester
 			XmlMgr.XmlMgr _xmlMgr;
 			ReportView.OverAllResults overAll ;
 			TimeSpan TotalTimeSpan;
-			Globals.enState Overallstate = Globals.enState.PASS;
+			Globals.enState Overallstate = Globals.enState.Successful;
 
 			try
             {
@@ -197,7 +194,7 @@ namespace FunctionalTester
 				overAll = new ReportView.OverAllResults(_xmlMgr);
 				overAll.ScriptName = filename;
 				overAll.ScriptLocation = scriptMgr.Filename;
-				overAll.OverallResult = Globals.enState.NONE;
+				overAll.OverallResult = Globals.enState.NotSet;
 				overAll.TotalTime = TimeSpan.Zero;
 				overAll.ReportCreationDate = System.DateTime.Now;
 
@@ -266,8 +263,8 @@ namespace FunctionalTester
 			TreeViewStruct ts;
 			// overallstate is what gets returned.  It will be accumulted over the entire tree.  No success or not means
 			// this tree failed
-			Globals.enState overallState = Globals.enState.PASS;
-			Globals.enState childState = Globals.enState.PASS;
+			Globals.enState overallState = Globals.enState.Successful;
+			Globals.enState childState = Globals.enState.Successful;
 
 			try
 			{
@@ -275,7 +272,7 @@ namespace FunctionalTester
 				// A missing XML parent or a null starting node ends the recursion. This is also
 				// the base case for leaf nodes, whose FirstNode is null.
 				if( xmlActionNode == null || xmlPagesNode == null || treeNode == null)
-					return Globals.enState.PASS;
+					return Globals.enState.Successful;
 
 				// Walks this node and all of its following siblings. Children are handled by the
 				// recursive call below, so the whole subtree is covered depth first.
@@ -303,7 +300,7 @@ namespace FunctionalTester
 					ar.FinishTime = ts.LastReturnStruct.FinishTime;
 					// The action refers to its captured page by an XPath to the Page element,
 					// rather than holding a copy of the HTML.
-					ar.Outpage = XmlHelper.CreateXPath(xmlPageNode);
+					ar.Outpage = Common.XmlHelper.CreateXPath(xmlPageNode);
 					ar.Domain = ts.LastReturnStruct.Domain;
 
 					xmlMgr.SetValue( xmlPageNode, "Html", fullpage);
@@ -344,29 +341,26 @@ namespace FunctionalTester
 					// always added to the single shared Pages node.
 					childState = LogActionsToReport(xmlMgr, xmlTempNode2, xmlPagesNode, treeNode.FirstNode, ref TotalTimeSpan );
 
-					// Nothing changes while both the node and its subtree passed. Otherwise
-					// FAILURE is set first, and then WARNING, or failing that ERROR, replaces it.
-					// For example, a child FAILURE with a node WARNING gives WARNING. The value is
-					// reassigned for each non-passing sibling, so the last such sibling decides
-					// the result.
-					if ( !(Globals.enState.PASS == childState && 
-						ts.LastReturnStruct.ReturnState == Globals.enState.PASS ) )
+					// Nothing changes while both the node and its subtree passed. Otherwise the
+					// worst state seen so far is kept: Exception, then Error, then Warning.
+					if ( !(Globals.enState.Successful == childState && 
+						ts.LastReturnStruct.ReturnState == Globals.enState.Successful ) )
 					{
-						if ( Globals.enState.FAILURE == childState ||
-							Globals.enState.FAILURE == ts.LastReturnStruct.ReturnState )
+						if ( Globals.enState.Error == childState ||
+							Globals.enState.Error == ts.LastReturnStruct.ReturnState )
 						{
-							overallState = Globals.enState.FAILURE;
+							if ( overallState != Globals.enState.Exception ) overallState = Globals.enState.Error;
 						}
 
-						if ( Globals.enState.WARNING == childState ||
-							Globals.enState.WARNING == ts.LastReturnStruct.ReturnState )
+						if ( Globals.enState.Warning == childState ||
+							Globals.enState.Warning == ts.LastReturnStruct.ReturnState )
 						{
-							overallState = Globals.enState.WARNING;
+							if ( overallState == Globals.enState.Successful ) overallState = Globals.enState.Warning;
 						}
-						else if ( Globals.enState.ERROR == childState ||
-							Globals.enState.ERROR == ts.LastReturnStruct.ReturnState )
+						if ( Globals.enState.Exception == childState ||
+							Globals.enState.Exception == ts.LastReturnStruct.ReturnState )
 						{
-							overallState = Globals.enState.ERROR;
+							overallState = Globals.enState.Exception;
 						}
 					}
 				}
@@ -425,7 +419,7 @@ namespace FunctionalTester
             UpdateTitle();
 
             // A new script starts recording straight away unless recording is already on.
-            if( this.State != Globals.enCurrentState.RECORDING )
+            if( this.State != Globals.enCurrentState.Recording )
                 btnRecord_Click(null, null);
 
         }
@@ -445,7 +439,7 @@ namespace FunctionalTester
                 TreeViewStruct tsStruct = (TreeViewStruct)node.Tag;
                 // Sub-scripts are saved separately after the main script. Saving stops at the
                 // first one that fails or is cancelled.
-                if (tsStruct != null && tsStruct.nodeType == Globals.NodeType.SCRIPTLET)
+                if (tsStruct != null && tsStruct.nodeType == Globals.NodeType.Scriptlet)
                 {
                     ScriptletC sc = (ScriptletC)tsStruct.Tag;
                     if (sc.scriptMgr.NeedToSave)
@@ -527,7 +521,7 @@ namespace FunctionalTester
         #region menuOpen_Click
         private void menuOpen_Click(object sender, System.EventArgs e)
         {
-            if (this.State != Globals.enCurrentState.READY)
+            if (this.State != Globals.enCurrentState.Nothing)
                 this.btnStop_Click(null, null);
 
             // check to see if we need to save current file first
@@ -648,7 +642,7 @@ namespace FunctionalTester
 
                 // Only parent actions carry recorded elements, so other node types stop after
                 // updating the view.
-                if (tStruct.nodeType != Globals.NodeType.PARENT_ACTION)
+                if (tStruct.nodeType != Globals.NodeType.Action)
                     return;
 
                 if (tStruct.actionC== null)
@@ -701,7 +695,7 @@ namespace FunctionalTester
                 {
                     tsStruct = (TreeViewStruct)treeNode.Tag;
 
-                    if (tsStruct.nodeType == Globals.NodeType.SCRIPTLET)
+                    if (tsStruct.nodeType == Globals.NodeType.Scriptlet)
                     {
                         this.ScriptletTreeViewStruct = tsStruct;
                         break;
@@ -959,7 +953,7 @@ namespace FunctionalTester
             ToNodeType = ToNodeStruct.nodeType;
 
             // Nothing can be dropped before the root.
-            if( !bDropAfter && ToNodeType == Globals.NodeType.ROOT)
+            if( !bDropAfter && ToNodeType == Globals.NodeType.ScriptTitle)
                 return false;
             
             // Drops on a conditional node are redirected. "Before" becomes after the previous
@@ -996,7 +990,7 @@ namespace FunctionalTester
                 // If the to node is not an if we are dropping after and we are droping a
                 // function node, then we want to select the above non function node and
                 // drop after it instead as a sibling
-                if (FromNodeType == Globals.NodeType.FUNCTION)
+                if (FromNodeType == Globals.NodeType.Action)
                 {
                     // Make sure if there is a Brother, that's the one that gets selected.
                     if (ToTreeNode.PrevNode != null)
@@ -1023,15 +1017,15 @@ namespace FunctionalTester
             ToNodeType = ToNodeStruct.nodeType;
 
             // The only nodes that can go after the ROOT node are:
-            if(ToNodeType == Globals.NodeType.ROOT)
+            if(ToNodeType == Globals.NodeType.ScriptTitle)
             {
                 bAsChild = true;
                 bDropAfter = true;
             }
             // Only functions can be dropped onto a scriptlet
-            else if (ToNodeType == Globals.NodeType.SCRIPTLET)
+            else if (ToNodeType == Globals.NodeType.Scriptlet)
             {
-                if (FromNodeType == Globals.NodeType.FUNCTION)
+                if (FromNodeType == Globals.NodeType.Action)
                 {
                     bAsChild = true;
                     bDropAfter = true;
@@ -1048,7 +1042,7 @@ namespace FunctionalTester
                 else
                     bAsChild = false;
             }
-            else if (FromNodeType == Globals.NodeType.FUNCTION && ToNodeFunc != null && Globals.ConditionalAction(ToNodeFunc.FunctionName))
+            else if (FromNodeType == Globals.NodeType.Action && ToNodeFunc != null && Globals.ConditionalAction(ToNodeFunc.FunctionName))
             {
                 bAsChild = true;
                 bDropAfter = true;
@@ -1058,7 +1052,7 @@ namespace FunctionalTester
                 bAsChild = true;
                 bDropAfter = true;
             }
-            else if(ToNodeType == Globals.NodeType.FUNCTION && Globals.BaseNodeType(FromNodeStruct))
+            else if(ToNodeType == Globals.NodeType.Action && Globals.BaseNodeType(FromNodeStruct))
             {
                 bAsChild = true;
                 bDropAfter = true;

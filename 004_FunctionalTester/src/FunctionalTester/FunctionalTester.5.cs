@@ -320,7 +320,7 @@ namespace FunctionalTester
 		private void menuPlayNext_Click(object sender, System.EventArgs e)
 		{
 			Globals.g_TreeViewMgr.ActiveTreeNode = RecorderTreeView.SelectedNode;
-			SetState(WebAutomationReferences.Globals.enCurrentState.Step);
+			SetState(WebAutomationReferences.Globals.enCurrentState.PlayOne);
 		}
 
 		private void menuComment_Click(object sender, System.EventArgs e)
@@ -624,7 +624,6 @@ namespace FunctionalTester
 		private void ReAlignChildXmlNodes(ScriptMgr scriptMgr, TreeNode treeNode, string strParentXPath) 
 		{
 			string strXPath;
-			int actionScriptlet = 1;
 			int actionC = 1;
 			int scriptlet = 1;
 			int comment = 1;
@@ -637,14 +636,6 @@ namespace FunctionalTester
 				treeViewStruct = (TreeViewStruct)treeNode.Nodes[i].Tag;
 				switch(treeViewStruct.nodeType) 
 				{
-					case WebAutomationReferences.Globals.NodeType.ActionC:
-						// ActionC nodes count with the counter named actionScriptlet and Action
-						// nodes with the counter named actionC; each type keeps its own 1-based
-						// XPath index, so the second Action child becomes "Action[2]" even when an
-						// ActionC sits between them.
-						strNode = treeViewStruct.nodeType.ToString() + "[" + actionScriptlet + "]";
-						actionScriptlet++;
-						break;
 					case WebAutomationReferences.Globals.NodeType.Action:
 						strNode = treeViewStruct.nodeType.ToString() + "[" + actionC + "]";
 						actionC++;

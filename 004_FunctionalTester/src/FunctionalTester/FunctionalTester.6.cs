@@ -8,14 +8,10 @@ using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
-using XmlTreeViewLibrary;
 
-using WindowsControls;
-using CommandLine;
 
 using WebAutomationReferences;
 
-using OS;
 using Common;
 
 namespace FunctionalTester
@@ -76,7 +72,7 @@ namespace FunctionalTester
             ValueStruct myValueStruct = (ValueStruct)lstvwScriptVariable.Items[nSelectedIndex].Tag;
             // Values are refreshed from the live script only in Ide state, so a run in progress is
             // not read mid-change.
-            if (State == Globals.enCurrentState.Ide)
+            if (State == Globals.enCurrentState.Nothing)
                 myValueStruct.RefreshValue();
 
             Globals.g_myfrmVariableEditor.LoadView(myValueStruct, false);
@@ -98,7 +94,7 @@ namespace FunctionalTester
         {
             System.Windows.Forms.DialogResult dlgResult = System.Windows.Forms.DialogResult.Cancel;
 
-            Globals.g_myfrmVariableEditor.LoadView(this.CurrentScriptMgr, ValueStruct.enArrayLocation.ScriptLevel);
+            Globals.g_myfrmVariableEditor.LoadView(this.CurrentScriptMgr, ValueStruct.enArrayLocation.Script);
             Globals.g_myfrmVariableEditor.ShowDialog();
             dlgResult = Globals.g_myfrmVariableEditor.Return;
             if (dlgResult == System.Windows.Forms.DialogResult.OK)
@@ -174,17 +170,78 @@ namespace FunctionalTester
             DoubleClickOnTreeNode(treeNode, default(ElroLor.TelnoTro.OTTEventArgs));
         }
 
+        // A scriptlet's title shows each parameter in controls whose id is the parameter's index.
+        private bool SelectScriptletParameter(ElroLor.CalriRen.TreeNode treeNode, ElroLor.TelnoTro.OTTEventArgs ottEventArgs)
+        {
+            int nIndex;
+            TreeViewStruct myTreeViewStruct = (TreeViewStruct)treeNode.Tag;
+
+            if (myTreeViewStruct.nodeType != Globals.NodeType.Scriptlet || ottEventArgs.listViewSubItemControl == null
+                || !int.TryParse(ottEventArgs.listViewSubItemControl.id, out nIndex))
+                return false;
+
+            m_SelectedScriptletTreeNode = treeNode;
+            m_SelectedScriptletC = (ScriptletC)myTreeViewStruct.Tag;
+            m_SelectedScriptletVariable = nIndex;
+            return true;
+        }
+
+        //edit what was double clicked: a scriptlet's parameter, or the action in its form
+        private void DoubleClickOnTreeNode(ElroLor.CalriRen.TreeNode treeNode, ElroLor.TelnoTro.OTTEventArgs ottEventArgs)
+        {
+            if (treeNode == null || treeNode.Tag == null)
+                return;
+
+            if (SelectScriptletParameter(treeNode, ottEventArgs))
+                menuEditParameter_Click(null, null);
+            else
+                LoadActionForm(treeNode, false);
+        }
+
+        //right click: the scriptlet parameter menu over a parameter, else the tree's menu
+        private void RecorderTreeView_MouseUp(object sender, MouseEventArgs e, ElroLor.TelnoTro.OTTEventArgs ottEventArgs)
+        {
+            ElroLor.CalriRen.TreeNode treeNode;
+
+            if (e.Button != MouseButtons.Right || ottEventArgs.listViewItem == null)
+                return;
+
+            treeNode = (ElroLor.CalriRen.TreeNode)ottEventArgs.listViewItem.Tag;
+            if (treeNode == null || treeNode.Tag == null)
+                return;
+
+            if (SelectScriptletParameter(treeNode, ottEventArgs))
+            {
+                m_SelectedScripletVariableLocation = RecorderTreeView.PointToScreen(new Point(e.X, e.Y));
+                ScriptletsMenu.Show(RecorderTreeView, new Point(e.X, e.Y));
+                return;
+            }
+
+            TreeViewStruct myTreeViewStruct = (TreeViewStruct)treeNode.Tag;
+            bool bBaseNode = Globals.BaseNodeType(myTreeViewStruct.nodeType);
+            menuEditAction.Enabled = myTreeViewStruct.nodeType == Globals.NodeType.Action;
+            menuCopy.Enabled = bBaseNode;
+            menuDelete.Enabled = myTreeViewStruct.nodeType != Globals.NodeType.ScriptTitle;
+            menuInsertValidation.Enabled = bBaseNode;
+            menuInsertConditional.Enabled = bBaseNode;
+            menuWhile.Enabled = bBaseNode;
+            menuOptional.Enabled = bBaseNode;
+            menuSetBreakpoint.Enabled = bBaseNode;
+            menuPlayNext.Enabled = bBaseNode;
+            TreeViewMenu.Show(RecorderTreeView, new Point(e.X, e.Y));
+        }
+
 
         private bool SaveScriptAs(ScriptMgr scriptMgr, string Title)
         {
             // The default script folder is created up front so it exists as the fallback location.
-            Product.ProductInformation.PATH_ScriptPath.CreateDirectory();
+            Common.Common.CreateDirectory(Product.ProductInformation.PATH_ScriptPath);
             SaveScriptDialog.Title = Title;
             SaveScriptDialog.Filter = "Nscr Files (*.nscr)|*.nscr";
             SaveScriptDialog.FileName = "";
             // The dialog opens next to the current script. A script that was never saved gives an
             // empty directory, and the default script path is used instead.
-            SaveScriptDialog.InitialDirectory = Globals.g_GlobalRefs.g_ScriptMgr.Filename.JustDirectory();
+            SaveScriptDialog.InitialDirectory = Common.Common.JustDirectory(Globals.g_GlobalRefs.g_ScriptMgr.Filename);
 
             if (SaveScriptDialog.InitialDirectory.Length == 0)
                 SaveScriptDialog.InitialDirectory = Product.ProductInformation.PATH_ScriptPath;
@@ -301,7 +358,7 @@ namespace FunctionalTester
                         // Any open action or detail form is closed before stepping, so the step
                         // does not run against a form that is still being edited.
                         CloseOpenForm(null);
-                        SetState(Globals.enCurrentState.Step);
+                        SetState(Globals.enCurrentState.PlayOne);
                         Cancel = true;
                     }
                     break;
@@ -570,7 +627,7 @@ namespace FunctionalTester
                             m_myActionC = null;
 
                             if (Globals.g_TreeViewMgr.ActiveTreeNode == null)
-                                Globals.g_WebAutomation.SetState(Globals.enCurrentState.Stopped);
+                                Globals.g_WebAutomation.SetState(Globals.enCurrentState.Nothing);
                         }
                         else
                         {
@@ -612,7 +669,7 @@ namespace FunctionalTester
             foreach (ElroLor.CalriRen.TreeNode treeNode in RecorderTreeView.AllNodes)
             {
                 TreeViewStruct myTreeViewStruct = (TreeViewStruct)treeNode.Tag;
-                if (myTreeViewStruct != null && myTreeViewStruct.nodeType == Globals.NodeType.Include)
+                if (myTreeViewStruct != null && myTreeViewStruct.nodeType == Globals.NodeType.Scriptlet)
                 {
                     // Each included scriptlet is asked about separately, before the main script.
                     // Cancel on any prompt aborts the whole change.
@@ -771,7 +828,7 @@ namespace FunctionalTester
                 }
                 else if (sender.Equals(btnPlay) || sender.Equals(picPlayButton))
                 {
-                    if (State != Globals.enCurrentState.Running)
+                    if (State != Globals.enCurrentState.Playing)
                     {
                         picPlayButton.Top = 4;
                         btnPlay.BackgroundImage = Image.FromStream(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(btnResource), true);
@@ -799,7 +856,7 @@ namespace FunctionalTester
                 }
                 else if (sender.Equals(btnPlay) || sender.Equals(picPlayButton))
                 {
-                    if (State != Globals.enCurrentState.Running)
+                    if (State != Globals.enCurrentState.Playing)
                     {
                         picPlayButton.Top = 3;
                         btnPlay.BackgroundImage = Image.FromStream(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(btnResource), true);
@@ -834,7 +891,7 @@ namespace FunctionalTester
                 }
                 else if (sender.Equals(btnPlay) || sender.Equals(picPlayButton))
                 {
-                    if (State != Globals.enCurrentState.Running)
+                    if (State != Globals.enCurrentState.Playing)
                     {
                         picPlayButton.Top = 3;
                         btnPlay.BackgroundImage = Image.FromStream(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(btnResource), true); ;

@@ -464,7 +464,7 @@ namespace FunctionalTester
 
 		private void menuAbout_Click(object sender, System.EventArgs e)
 		{
-			AboutForm m_AboutForm = new AboutForm();
+			Common.Aboutfrm m_AboutForm = new Common.Aboutfrm();
 			m_AboutForm.ShowDialog();
 		}
 
@@ -564,7 +564,7 @@ namespace FunctionalTester
 			// position, before the editor opens. This means the editor edits a literal value.
 			vsValue.Extract = false;
 			vsValue.VariableName = "";
-			vsValue.ArrayLocation = ValueStruct.enArrayLocation.Undefined;
+			vsValue.ArrayLocation = ValueStruct.enArrayLocation.None;
 			WebAutomationReferences.Globals.g_myfrmVariableEditor.LoadView(vsValue,false);
 			WebAutomationReferences.Globals.g_myfrmVariableEditor.ShowDialog();
 			dr = WebAutomationReferences.Globals.g_myfrmVariableEditor.Return;

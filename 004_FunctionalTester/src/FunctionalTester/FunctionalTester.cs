@@ -151,7 +151,7 @@ namespace FunctionalTester
 	
 					}
 					else if (WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.Playing || 
-						WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.FastPlay)
+						WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.Playing)
 					{
 						picPlayButton.Top = 4;
 						btnPlay.BackgroundImage =  Image.FromStream(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(@"FunctionalTester.Images.ButtonSelected.gif"), true);
@@ -168,18 +168,18 @@ namespace FunctionalTester
 						SetStatusWindows("Stopping","FunctionalTester.Images.StopButtonIcon.ico");
 	
 					}
-					else if (WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.Cleared )
+					else if (WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.Successful )
 					{	
 						SetButtonsToDefualts();		
 						Globals.g_TreeViewMgr.ManagedTreeView.Nodes[0].BackColor = System.Drawing.Color.LightGreen;	
 						ClearStatusWindow();
 					}
-					else if (WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.Paused  || 
-						WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.NotRecording || 
-						WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.Done )
+					else if (WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.Pause  || 
+						WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.Nothing || 
+						WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.PlayOne || WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.ShuttingDown )
 					{
 						SetButtonsToDefualts();
-						if(WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.Paused)
+						if(WebAutomationReferences.Globals.g_State==WebAutomationReferences.Globals.enCurrentState.Pause)
 						{
 							StartFlashStatusWindows("Paused","FunctionalTester.Images.PauseButtonIcon.ico");
 							toolTip1.SetToolTip(btnPlay, "Play loaded script");
@@ -357,6 +357,7 @@ namespace FunctionalTester
 				{
 					for(int counter=0; counter<args.Length;counter++)
 						m_strQuickLaunchFile = m_strQuickLaunchFile + args[counter] + " ";
+					m_strQuickLaunchFile = m_strQuickLaunchFile.TrimEnd();
 					if(!File.Exists(m_strQuickLaunchFile))
 					{
 						m_strQuickLaunchFile = null;

@@ -7,7 +7,6 @@ using System.IO;
 using System.Diagnostics;
 using XmlMgr;
 using ElroLor.CalriRen;
-using ElroLortyles.ElroLor;
 
 namespace FunctionalTester
 {

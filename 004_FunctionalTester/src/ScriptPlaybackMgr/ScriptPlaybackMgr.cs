@@ -30,7 +30,7 @@ namespace ScriptPlaybackMgr
 
 			myFunctionC.RetStruct.obj = objFunctionRet;
 					
-			if (myFunctionC.RetStruct.ArrayLocation == ValueStruct.enArrayLocation.Global)
+			if (myFunctionC.RetStruct.ArrayLocation == ValueStruct.enArrayLocation.Script)
 			{
 				vs = myScriptMgr.ScriptVarArray.FindByVarName(myFunctionC.RetStruct.Name);
 				if (vs == null)
@@ -76,19 +76,19 @@ namespace ScriptPlaybackMgr
 				{
 					// State can change through DoEvents or a function, so it is checked after each
 					// node.
-					if (TesterGlobals.g_WebAutomation.State != Globals.enCurrentState.Play && TesterGlobals.g_WebAutomation.State != Globals.enCurrentState.OneStep)
+					if (TesterGlobals.g_WebAutomation.State != Globals.enCurrentState.Playing && TesterGlobals.g_WebAutomation.State != Globals.enCurrentState.PlayOne)
 						break;
 					// A breakpoint stops before the node it sits on is run.
 					if (TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null && ((TreeViewStruct)TesterGlobals.g_TreeViewMgr.ActiveTreeNode.Tag).Breakpoint)
 					{
-						TesterGlobals.g_WebAutomation.SetState(Globals.enCurrentState.Stop);
+						TesterGlobals.g_WebAutomation.SetState(Globals.enCurrentState.Stopping);
 						break;
 					}
 					if (TesterGlobals.g_WebAutomation.menuSlowPlay.Checked)
 						System.Threading.Thread.Sleep(500);	
 					Application.DoEvents();
 					// One-step mode runs a single node and then pauses.
-					if (TesterGlobals.g_WebAutomation.State == Globals.enCurrentState.OneStep)
+					if (TesterGlobals.g_WebAutomation.State == Globals.enCurrentState.PlayOne)
 					{
 						TesterGlobals.g_FunctionalTester.SetPlayBackFocus();
 						TesterGlobals.g_WebAutomation.SetState(Globals.enCurrentState.Pause);
@@ -99,11 +99,11 @@ namespace ScriptPlaybackMgr
 				// step failed.
 				if (TesterGlobals.g_TreeViewMgr.ActiveTreeNode == null)
 				{
-					if (TesterGlobals.g_WebAutomation.State == Globals.enCurrentState.Play ||TesterGlobals.g_WebAutomation.State == Globals.enCurrentState.Pause)
+					if (TesterGlobals.g_WebAutomation.State == Globals.enCurrentState.Playing ||TesterGlobals.g_WebAutomation.State == Globals.enCurrentState.Pause)
 					{
 						if (TesterGlobals.g_TreeViewMgr.ManagedTreeView.Nodes[0].Selected)
 							TesterGlobals.g_TreeViewMgr.ManagedTreeView.Nodes[0].Selected = false;
-						TesterGlobals.g_WebAutomation.SetState(Globals.enCurrentState.PlayComplete);
+						TesterGlobals.g_WebAutomation.SetState(Globals.enCurrentState.Successful);
 					}
 				}
 			}
@@ -112,11 +112,11 @@ namespace ScriptPlaybackMgr
 			}
 			catch(Exception exc)
 			{
-				if (TesterGlobals.g_WebAutomation.State != Globals.enCurrentState.Aborted)
+				if (TesterGlobals.g_WebAutomation.State != Globals.enCurrentState.ShuttingDown)
 					Globals.ShowError(exc,"RunScript");
 			}
 			// One-step mode never stays active after a run, even after an exception.
-			if (TesterGlobals.g_WebAutomation.State == Globals.enCurrentState.OneStep)
+			if (TesterGlobals.g_WebAutomation.State == Globals.enCurrentState.PlayOne)
 				TesterGlobals.g_WebAutomation.SetState(Globals.enCurrentState.Pause);
 		}
 
@@ -141,7 +141,7 @@ namespace ScriptPlaybackMgr
 				return false;
 			}
 
-			if (myTreeViewStruct.nodeType == Globals.NodeType.scriptlet)
+			if (myTreeViewStruct.nodeType == Globals.NodeType.Scriptlet)
 			{
 				ValueStruct vsParameterInScriplet = null;
 				ValueStruct vsParameterInCaller = null;
@@ -200,7 +200,7 @@ namespace ScriptPlaybackMgr
 
 			// Nodes that are not actions, including scriptlets once their parameters are set,
 			// record timing and advance without running functions.
-			if (myTreeViewStruct.nodeType != Globals.NodeType.action)
+			if (myTreeViewStruct.nodeType != Globals.NodeType.Action)
 			{
 				EndActionReport(myActionTreeNode,true);
 				TesterGlobals.g_TreeViewMgr.MoveToNextNode();
@@ -234,7 +234,7 @@ namespace ScriptPlaybackMgr
 				try
 				{
 					strType = GetExtention(img.href);
-					if (Common.WebConnection.DownloadFile( img.href, ref objBinDataStream) == Common.WebConnection.SatusReturn.OK)
+					if (Common.WebConnection.DownloadFile( img.href, ref objBinDataStream) == Common.WebConnection.SatusReturn.Ok)
 					{
 						image = System.Drawing.Image.FromStream(objBinDataStream);
 					}
@@ -290,7 +290,7 @@ namespace ScriptPlaybackMgr
 				// The action's result is reset to pass before each function; RunFunction
 				// overwrites it on a failure.
 				myTreeViewStruct.LastReturnStruct.bActionReturn = true;
-				myTreeViewStruct.LastReturnStruct.ReturnState = Globals.enState.Pass;
+				myTreeViewStruct.LastReturnStruct.ReturnState = Globals.enState.Successful;
 				bRun = RunFunction(myTreeViewStruct,i,out bMoved);
 				if (!bRun)
 				{
@@ -358,11 +358,11 @@ namespace ScriptPlaybackMgr
 				!myFunctionC.EqualsFunctionStruct(Globals.BuiltInFunctions.WaitOnBrowser) &&
 				!myFunctionC.EqualsFunctionStruct(Globals.BuiltInFunctions.WaitOnBrowserUntil))
 			{				
-				if (TesterGlobals.g_FunctionalTester.State == Globals.enCurrentState.Pause || TesterGlobals.g_FunctionalTester.State == Globals.enCurrentState.PlayComplete || TesterGlobals.g_FunctionalTester.State == Globals.enCurrentState.Stop)
+				if (TesterGlobals.g_FunctionalTester.State == Globals.enCurrentState.Pause || TesterGlobals.g_FunctionalTester.State == Globals.enCurrentState.Successful || TesterGlobals.g_FunctionalTester.State == Globals.enCurrentState.Stopping)
 				{
 					return false;
 				}
-				TesterGlobals.g_FunctionalTester.SetState(Globals.enCurrentState.Timer);
+				TesterGlobals.g_FunctionalTester.SetState(Globals.enCurrentState.Playing);
 				TesterGlobals.g_TreeViewMgr.ActiveTreeNode = m_LastWaitOnBrowserTreeNode;
 				return true;
 			}
@@ -407,15 +407,15 @@ namespace ScriptPlaybackMgr
 					if (!myTreeViewStruct.Optional)
 					{
 						TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
-						if (myTreeViewStruct.LastReturnStruct.ReturnState == Globals.enState.Fail)
-							TesterGlobals.g_WebAutomation.SetState(Globals.enCurrentState.PlayFailed);
+						if (myTreeViewStruct.LastReturnStruct.ReturnState == Globals.enState.Error)
+							TesterGlobals.g_WebAutomation.SetState(Globals.enCurrentState.Error);
 						else if (myTreeViewStruct.LastReturnStruct.ReturnState == Globals.enState.Exception)
-							TesterGlobals.g_WebAutomation.SetState(Globals.enCurrentState.PlayException);
+							TesterGlobals.g_WebAutomation.SetState(Globals.enCurrentState.Exception);
 						bAlreadyMoved = true;
 						bRun = false;
 					}
 					else 
-						myTreeViewStruct.LastReturnStruct.ReturnState = Globals.enState.NonCriticalSegment;
+						myTreeViewStruct.LastReturnStruct.ReturnState = Globals.enState.Warning;
 				}
 			}
 			return bRun;
@@ -561,7 +561,7 @@ namespace ScriptPlaybackMgr
 
 			if (ms == null || ms.type == null)
 			{
-				myFunctionC.ErrorMessages.Add(Globals.enState.Fail,"Could not find this functions declaration.");
+				myFunctionC.ErrorMessages.Add(Globals.enState.Error,"Could not find this functions declaration.");
 				return null;
 			}
 

@@ -302,7 +302,7 @@ namespace TreeViewMgr
 			{
 				TreeViewStruct tvStruct = new TreeViewStruct();
 					
-				tvStruct.nodeType = Globals.NodeType.Script;
+				tvStruct.nodeType = Globals.NodeType.ScriptTitle;
 				tvStruct.Description = strScriptTitle;
 				tvStruct.scriptMgr = Globals.g_GlobalRefs.g_ScriptMgr;
 				tvStruct.xmlNode = tvStruct.scriptMgr.xmlMgr.TopXmlNode;
@@ -333,7 +333,7 @@ namespace TreeViewMgr
 			TreeViewStruct tvStruct = (TreeViewStruct) treeNode.Tag;
 			TreeViewStruct tvStructUsed;
 
-			if (tvStruct.nodeType == Globals.NodeType.Section || tvStruct.nodeType == Globals.NodeType.Script) 
+			if (tvStruct.nodeType == Globals.NodeType.Section || tvStruct.nodeType == Globals.NodeType.ScriptTitle) 
 				tvStructUsed = tvStruct;
 			else 
 				tvStructUsed = (TreeViewStruct) treeNode.Parent.Tag;
@@ -342,7 +342,7 @@ namespace TreeViewMgr
 			tnSection = FunctionalTester.Globals.g_TreeViewMgr.InsertSection(tvStructUsed.scriptMgr, tvStructUsed.treeNode, strXPath, true);
 
 			// if (node is not a section) then move the rest of the rest to the new section
-			if (tvStruct.nodeType != Globals.NodeType.Section && tvStruct.nodeType != Globals.NodeType.Script) 
+			if (tvStruct.nodeType != Globals.NodeType.Section && tvStruct.nodeType != Globals.NodeType.ScriptTitle) 
 			do 
 			{
 				// This test has to come before the move, because moving changes which node is
@@ -432,7 +432,7 @@ namespace TreeViewMgr
 				// Script and scriptlet nodes are containers, so the new section is appended as
 				// their child. Any other node gets the section beside it, before or after
 				// according to bAfter.
-				if (tvStruct.nodeType == Globals.NodeType.Script || tvStruct.nodeType == Globals.NodeType.Scriptlet) 
+				if (tvStruct.nodeType == Globals.NodeType.ScriptTitle || tvStruct.nodeType == Globals.NodeType.Scriptlet) 
 					this.AddTreeNode(treeNode, NewTreeNode);
 				else 
 					this.InsertTreeNode(treeNode, NewTreeNode, bAfter);

@@ -8,7 +8,7 @@ namespace WebAutomationReferences
 		/// <summary>
 		/// Starts a new browser window, hooks its events to this manager's handlers and shows it.
 		/// </summary>
-		private void LaunchABrowser()
+		public void LaunchABrowser()
 		{
 			m_IExplorer = new SHDocVw.InternetExplorer();
 

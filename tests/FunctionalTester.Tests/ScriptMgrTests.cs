@@ -154,6 +154,27 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void BrowserMgrLaunchesTheBrowserAndPassesItsEventsOn()
+        {
+            string page = WriteScript(TempDir(), "start.html", "<html><head><title>Start page</title></head><body>Hello</body></html>");
+            var browser = new BrowserMgr();
+            string navigated = null;
+            int completed = 0, downloads = 0;
+            browser.NavigateCompleteEvent += url => navigated = url;
+            browser.DocumentCompleteEvent += () => completed++;
+            browser.DownloadEndEvent += () => downloads++;
+
+            Assert.False(browser.EnsureBrowserIsLoaded(null));
+            Assert.True(browser.BrowserLoaded);
+            browser.Navigate(new Uri(page).AbsoluteUri);
+
+            Assert.Equal(new Uri(page).AbsoluteUri, navigated);
+            Assert.Equal(1, completed);
+            Assert.Equal(1, downloads);
+            Assert.Equal("Start page", browser.Title);
+        }
+
+        [Fact]
         public void TypesCollectionCallsTheEditorControlsMethods()
         {
             nsTypesCollection.TypeStruct int32 = Globals.g_TypesCollection.GetTypeStruct("System.Int32");

@@ -74,6 +74,7 @@ namespace ElroLor.CalriRen
 			m_Tree.MouseOverPreSelect = true;
 			// nodes are selected here, as TreeNodes
 			m_Tree.Selectable = false;
+			m_Tree.m_bDeferRowLocation = true;
 			m_Tree.MouseDown += new ElroLor.TelnoTro.MouseDown_EventHandler(Tree_MouseDown);
 			m_Tree.MouseUp += new ElroLor.TelnoTro.MouseUp_EventHandler(Tree_MouseUp);
 			m_Tree.DoubleClick += new ElroLor.TelnoTro.DoubleClick_EventHandler(Tree_DoubleClick);
@@ -172,20 +173,20 @@ namespace ElroLor.CalriRen
 		private void RootNodeAdded(TreeNode value)
 		{
 			value.m_Parent = null;
-			AttachNode(value);
+			AttachNode(value, true);
 		}
 		private void ChildNodeAdded(TreeNode value)
 		{
 			// the child collections of nodes that have left the tree stay hooked
 			if (value.Parent != null && value.Parent.m_TreeView == this)
-				AttachNode(value);
+				AttachNode(value, true);
 		}
 
 		/// <summary>
 		/// Gives the node and its subtree their rows at their pre-order positions: after the
 		/// last row of the previous sibling's subtree, or right after the parent's row.
 		/// </summary>
-		private void AttachNode(TreeNode node)
+		private void AttachNode(TreeNode node, bool bRefresh)
 		{
 			int nIndex = 0;
 			node.m_TreeView = this;
@@ -209,8 +210,9 @@ namespace ElroLor.CalriRen
 				SelectedNode = node;
 
 			for (int nI = 0; nI < node.Nodes.Count; nI++)
-				AttachNode(node.Nodes[nI]);
-			RefreshTreeNode(m_Tree, node);
+				AttachNode(node.Nodes[nI], false);
+			if (bRefresh)
+				RefreshTreeNode(m_Tree, node);
 		}
 		private static TreeNode LastRowOf(TreeNode node)
 		{
@@ -241,6 +243,8 @@ namespace ElroLor.CalriRen
 				RefreshTreeNode(m_Tree, node.PrevNode);
 			else if (node.Parent != null && node.Parent.m_TreeView == this)
 				RefreshTreeNode(m_Tree, node.Parent);
+			else
+				m_Tree.FlushRowLocation();
 		}
 
 		/// <summary>
@@ -306,7 +310,10 @@ namespace ElroLor.CalriRen
 			if (node.PrevNode != null && node.PrevNode.m_TreeView == this)
 				SetTreeImagesOfSubtree(node.PrevNode);
 			SetTreeImagesOfSubtree(node);
-			tree.RefreshHeightCalc();
+			if (tree == m_Tree)
+				m_Tree.FlushRowLocation();
+			else
+				tree.RefreshHeightCalc();
 		}
 		private void SetTreeImagesOfSubtree(TreeNode node)
 		{

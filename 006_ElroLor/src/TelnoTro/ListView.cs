@@ -339,6 +339,11 @@ namespace ElroLor.TelnoTro
 			int nTop = 0;
 			if (nIndex < 0)
 				nIndex = 0;
+			if (m_bDeferRowLocation)
+			{
+				m_nRowLocationFrom = Math.Min(m_nRowLocationFrom, nIndex);
+				return;
+			}
 			for (int nA = nIndex - 1; nA >= 0; nA--)
 				if (m_Items[nA].Visible)
 				{
@@ -354,6 +359,31 @@ namespace ElroLor.TelnoTro
 			}
 			pnlItems.ResumeLayout();
 			RefreshHeightCalc();
+		}
+
+		/// <summary>
+		/// Set by the tree view that owns this list: rows are restacked once, when the tree has
+		/// finished adding, removing, expanding or collapsing (FlushRowLocation), not once per
+		/// row.
+		/// </summary>
+		internal bool m_bDeferRowLocation = false;
+		private int m_nRowLocationFrom = int.MaxValue;
+		internal void FlushRowLocation()
+		{
+			int nIndex = m_nRowLocationFrom;
+			m_nRowLocationFrom = int.MaxValue;
+			m_bDeferRowLocation = false;
+			try
+			{
+				if (nIndex != int.MaxValue)
+					RefreshRowLocation(nIndex);
+				else
+					RefreshHeightCalc();
+			}
+			finally
+			{
+				m_bDeferRowLocation = true;
+			}
 		}
 
 		/// <summary>

@@ -154,6 +154,39 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void ScriptletParametersAreWrittenIntoTheCallingScriptAndReadBack()
+        {
+            string dir = TempDir();
+            string child = WriteScript(dir, "child.nscr",
+                "<Script><Title>Child</Title><ApplicationVersion>2.27</ApplicationVersion>" +
+                "<Parameters><Parm Type=\"System.String\" VariableName=\"site\"></Parm></Parameters>" +
+                "<Section><Title>Steps</Title></Section></Script>");
+            string caller = WriteScript(dir, "caller.nscr",
+                "<Script><Title>Caller</Title><ApplicationVersion>2.27</ApplicationVersion>" +
+                "<Section><Title>Main</Title><Scriptlet><Title>Child</Title><Ref>" + child + "</Ref></Scriptlet></Section></Script>");
+            var mgr = new ScriptMgr();
+            Assert.True(mgr.LoadScript(caller));
+            var scriptlet = new ScriptletC();
+            Assert.True(scriptlet.LoadScriptlet(mgr, mgr.xmlMgr.GetXmlNode("Section/Scriptlet")));
+            scriptlet.RefreshParameterList();
+
+            var value = new ValueStruct("System.String", null);
+            value.VariableName = "url";
+            value.Extract = true;
+            Assert.True(scriptlet.SetParameter(0, value));
+            Assert.True(mgr.SaveScript());
+
+            var reloaded = new ScriptMgr();
+            Assert.True(reloaded.LoadScript(caller));
+            Assert.Equal(1, reloaded.xmlMgr.GetTotalNode_XPath("Section/Scriptlet/Parameters/Parm"));
+            var again = new ScriptletC();
+            Assert.True(again.LoadScriptlet(reloaded, reloaded.xmlMgr.GetXmlNode("Section/Scriptlet")));
+            Assert.Equal(1, again.ParmCount);
+            Assert.Equal("url", again.GetParameter(0).VariableName);
+            Assert.True(again.GetParameter(0).Extract);
+        }
+
+        [Fact]
         public void BrowserMgrLaunchesTheBrowserAndPassesItsEventsOn()
         {
             string page = WriteScript(TempDir(), "start.html", "<html><head><title>Start page</title></head><body>Hello</body></html>");

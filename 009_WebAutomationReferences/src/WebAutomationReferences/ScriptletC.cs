@@ -127,7 +127,7 @@ namespace WebAutomationReferences
 
 		private void ParameterAdd(int nIndex)
 		{
-			string strNodeSectionXPath = null;
+			string strNodeSectionXPath = ParmXPath;
 			string strXPath = null;
 			ValueStruct myValueStruct = null;
 
@@ -139,9 +139,10 @@ namespace WebAutomationReferences
 			if(strXPath == null)
 			{
 				// it doesn't so make a new XML node and store the new xpath
-				strXPath = m_RefScriptMgr.xmlMgr.CreateXmlXPath(strNodeSectionXPath);
+				strXPath = m_RefScriptMgr.xmlMgr.CreateXmlXPath(strNodeSectionXPath + "Parm[" + nIndex + "]");
 				Parameters[nIndex].scriptMgr = m_RefScriptMgr;
 				Parameters[nIndex].xmlNode = m_RefScriptMgr.xmlMgr.GetXmlNode(strXPath);
+				Parameters[nIndex].RefreshXmlValues();
 			}
 			else
 			{
@@ -196,8 +197,8 @@ namespace WebAutomationReferences
 			// now load in the parameters
 			for (int x=0 ; x<m_ScriptMgr.Parameters.Count ; x++)
 			{
-				// XPath positions start at 1, so parameter x is read from Parm[x+1].
-				ValueStruct myValueStruct = new ValueStruct (m_RefScriptMgr, xmlNode, "Parameters/Parm[" + (x+1) + "]");
+				// XmlMgr counts positions from 0, so parameter x is read from Parm[x].
+				ValueStruct myValueStruct = new ValueStruct (m_RefScriptMgr, xmlNode, "Parameters/Parm[" + x + "]");
 				// Add returns the new item's index, which ParameterAdd uses to link it to the
 				// parent XML.
 				ParameterAdd(Parameters.Add(myValueStruct));

@@ -61,7 +61,7 @@ namespace ElroLor.TelnoTro
 
 		#region Constants
 		const int MARKERS_WIDTH = 16;
-		const int COLUMNS_HEADER_HEIGHT = 18;
+		const int COLUMNS_HEADER_HEIGHT = 22;
 		#endregion
 
 		#region Members

@@ -671,7 +671,7 @@ namespace ReportViewer
 			ElroLortyles.ElroLortyles.SetVisualDefaults(lvwFunctions);
 
 			if(m_strQuickLaunchFile != null)
-				LoadReport(m_strQuickLaunchFile);
+				LoadReport(m_strQuickLaunchFile.Trim());
 
 			this.lvwFunctions.Columns.Add("", 1);
 			this.lvwFunctions.Columns.Add("", 1);

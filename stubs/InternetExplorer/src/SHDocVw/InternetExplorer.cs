@@ -353,7 +353,7 @@ namespace SHDocVw
 		{
 			string strFinal = strUrl;
 			byte[] data = strUrl == "about:blank" ? null : Fetch(strUrl, postData, out strFinal);
-			string strHtml = data == null ? "" : Encoding.UTF8.GetString(data);
+			string strHtml = data == null ? "" : new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd();
 			return new HTMLDocumentClass(strFinal, strHtml, browser, frame);
 		}
 		#endregion

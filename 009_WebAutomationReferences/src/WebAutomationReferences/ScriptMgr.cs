@@ -35,8 +35,12 @@ namespace WebAutomationReferences
 			Globals.g_MembersSectionXPath = ScriptXmlElms.ScriptXmlElm.Members;
 		}
 
+		/// <summary>
+		/// Starts with an empty script, so xmlMgr can be used at once.
+		/// </summary>
 		public ScriptMgr()
 		{
+			m_xmlMgr.CreateEmptyScript(ScriptXmlElms.BASE_NODE);
 			m_ScriptVarArray.OnParameterAdd_Event += new OnValueAdded_EventHandler(ScriptVarArray_Changed);
 			m_ScriptVarArray.OnParameterUpdate_Event += new OnValueUpdated_EventHandler(ScriptVarArray_Changed);
 			m_ScriptVarArray.OnParameterRemoved_Event += new OnValueRemoved_EventHandler(ScriptVarArray_Removed);
@@ -181,8 +185,7 @@ namespace WebAutomationReferences
 				m_bLoading = false;
 			}
 
-			m_xmlMgr.xmlDocFile.RemoveAll();
-			m_xmlMgr.NeedToSave = false;
+			m_xmlMgr.CreateEmptyScript(ScriptXmlElms.BASE_NODE);
 			m_strFilename = "";
 			m_strCurSectionXPath = "";
 			m_strCurActionXPath = "";
@@ -195,7 +198,6 @@ namespace WebAutomationReferences
 		{
 			ClearLoadedScript();
 
-			m_xmlMgr.CreateEmptyScript(ScriptXmlElms.BASE_NODE);
 			SetTitle("", "<Font Style=\"Title\">" + XmlHelper.XmlSafeStr(Globals.DefaultStrings.ScriptTitle) + "</Font>");
 			m_xmlMgr.SetValue(ScriptXmlElms.ScriptXmlElm.AppVersion, Product.ProductInformation.myProductVersion);
 			m_xmlMgr.CreateXmlNode(ScriptXmlElms.ScriptXmlElm.Parameters);

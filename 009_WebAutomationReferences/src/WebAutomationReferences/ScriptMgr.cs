@@ -412,7 +412,8 @@ namespace WebAutomationReferences
 
 		/// <summary>
 		/// A value with no XML node gets a new node at the end of its list's section; a value
-		/// already bound to a node of this script is rewritten in place.
+		/// already in that section is rewritten in place. A value kept elsewhere (a function's
+		/// return value) is left as it is.
 		/// </summary>
 		private void WriteVariable(ValueStruct myValueStruct, string strSectionXPath, string strNodeName)
 		{
@@ -424,7 +425,7 @@ namespace WebAutomationReferences
 				myValueStruct.scriptMgr = this;
 				myValueStruct.xmlNode = m_xmlMgr.CreateNewXmlNode(strSectionXPath, strNodeName);
 			}
-			else if (myValueStruct.scriptMgr != this)
+			else if (myValueStruct.scriptMgr != this || myValueStruct.xmlNode.ParentNode != m_xmlMgr.GetXmlNode(strSectionXPath))
 				return;
 
 			myValueStruct.RefreshXmlValues();

@@ -1,0 +1,75 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+
+namespace FunctionalTester.Tests
+{
+    // The update check and the update manager against the vendor's server stand-in
+    // (stubs/UpdateServer) on 127.0.0.1, serving a release 2.28 of two files.
+    public class UpdateTests : IDisposable
+    {
+        readonly string m_strReleases = Path.Combine(Path.GetTempPath(), "UpdateTests_" + Guid.NewGuid().ToString("N"));
+        readonly Process m_Server;
+        readonly string m_strServer;
+
+        public UpdateTests()
+        {
+            string strRelease = Path.Combine(m_strReleases, "FunctionalTester", "2.28");
+            Directory.CreateDirectory(Path.Combine(strRelease, "sub"));
+            File.WriteAllText(Path.Combine(strRelease, "a.txt"), "first file");
+            File.WriteAllText(Path.Combine(strRelease, "sub", "b.txt"), "second file");
+
+            string strScript = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "stubs", "UpdateServer", "update_server.py"));
+            m_Server = Process.Start(new ProcessStartInfo("python3", "\"" + strScript + "\" --port 0 --releases \"" + m_strReleases + "\"")
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            m_strServer = m_Server.StandardOutput.ReadLine().Replace("Listening on ", "");
+        }
+
+        public void Dispose()
+        {
+            m_Server.Kill();
+            m_Server.WaitForExit();
+            Directory.Delete(m_strReleases, true);
+        }
+
+        [Fact]
+        public void UpdateManagerDownloadsTheReleaseAndCopiesItToTheDestination()
+        {
+            string strProduct = "UpdateTest" + Guid.NewGuid().ToString("N");
+            string strDestination = Path.Combine(m_strReleases, "installed");
+            Directory.CreateDirectory(strDestination);
+
+            // As the tester's Update Now starts it, without a program to start again.
+            var updater = new DownloadUpdates.DownloadUpdate(new[] { "ProductNameDesc=" + strProduct,
+                "DestinationFolder=" + strDestination, "WWWBase=" + m_strServer + "Updates/FunctionalTester/2.28/" });
+            string strStaging = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), strProduct);
+            try
+            {
+                updater.Show();
+                Assert.Equal("first file", File.ReadAllText(Path.Combine(strDestination, "a.txt")));
+                Assert.Equal("second file", File.ReadAllText(Path.Combine(strDestination, "sub", "b.txt")));
+                updater.Close();
+
+                // The list kept in the staging folder for resuming marks both files done.
+                var list = new XmlDocument();
+                list.Load(Path.Combine(strStaging, "WebList.xml"));
+                XmlNodeList files = list.SelectNodes("//file");
+                Assert.Equal(2, files.Count);
+                foreach (XmlNode file in files)
+                {
+                    Assert.Equal("False", file["NeedToDownload"].InnerText);
+                    Assert.Equal("False", file["NeedToCopyToDestination"].InnerText);
+                }
+            }
+            finally
+            {
+                updater.Dispose();
+                if (Directory.Exists(strStaging))
+                    Directory.Delete(strStaging, true);
+            }
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace FunctionalTester.Tests
+{
+    // TestData/LoginTest.nrpt is a report as the tester writes it: the script's title action with
+    // a section of three actions (the last one failed), a warning and an action that did not run.
+    public class ReportViewerTests
+    {
+        static readonly string ReportFile = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "TestData", "LoginTest.nrpt"));
+
+        static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        static ReportViewer.ReportViewer Open()
+        {
+            // As the tester starts it: ReportViewer.exe "<report.nrpt>"; Load opens the report.
+            var viewer = new ReportViewer.ReportViewer(new[] { ReportFile });
+            viewer.Show();
+            return viewer;
+        }
+
+        static ElroLor.CalriRen.TreeNode Node(ReportViewer.ReportViewer viewer, string title)
+        {
+            foreach (ElroLor.CalriRen.TreeNode node in Field<ElroLor.CalriRen.TreeView>(viewer, "ReporterTreeView").AllNodes)
+                if (node.Text.EndsWith(title))
+                    return node;
+            return null;
+        }
+
+        [Fact]
+        public void OpeningAReportShowsTheTreeTheCountsAndTheOverallResult()
+        {
+            var viewer = Open();
+            try
+            {
+                var tree = Field<ElroLor.CalriRen.TreeView>(viewer, "ReporterTreeView");
+                Assert.Single(tree.Nodes);
+                Assert.Equal(7, tree.AllNodes.Length);
+                Assert.Equal(3, Node(viewer, "Log in").Nodes.Count);
+                Assert.Contains("Name=\"Error\"", Node(viewer, "Click Log In").Text);
+                Assert.Contains("Name=\"Warning\"", Node(viewer, "Verify title contains Welcome").Text);
+                Assert.Equal(1, Field<int>(viewer, "m_nTotalErrors"));
+                Assert.Equal(1, Field<int>(viewer, "m_nTotalWarnings"));
+
+                Assert.Equal(Color.Red, Field<Panel>(viewer, "pnlDecriptiveTop").BackColor);
+                string page = File.ReadAllText(Field<string>(viewer, "PATH_TempPath") + "OverAllResults.htm");
+                Assert.Contains("LoginTest", page);
+                Assert.Contains("/tmp/scripts/LoginTest.nscr", page);
+                Assert.Contains("Error", page);
+                Assert.DoesNotContain("<!--", page);
+            }
+            finally { viewer.Close(); }
+        }
+
+        [Fact]
+        public void SelectingAnActionShowsItsFunctionsErrorsAndCapturedPage()
+        {
+            var viewer = Open();
+            try
+            {
+                MethodInfo select = viewer.GetType().GetMethod("ReporterTreeView_AfterTreeNodeSelect", BindingFlags.NonPublic | BindingFlags.Instance);
+                var failed = Node(viewer, "Click Log In");
+                select.Invoke(viewer, new object[] { null, failed });
+
+                Assert.Equal(Color.Red, Field<Panel>(viewer, "pnlDecriptiveTop").BackColor);
+                Assert.Equal(" 04sec 00ms", Field<Label>(viewer, "lblTotalTime").Text);
+                // the function's row and its error's row
+                Assert.Equal(2, Field<ElroLor.TelnoTro.ListView>(viewer, "lvwFunctions").Items.Count);
+                string page = File.ReadAllText(Field<string>(viewer, "PATH_TempPath") + failed.TreeIndex + ".htm");
+                Assert.Contains("<h1>Click Log In</h1>", page);
+
+                select.Invoke(viewer, new object[] { null, Node(viewer, "Verify title contains Welcome") });
+                Assert.Equal(Color.Yellow, Field<Panel>(viewer, "pnlDecriptiveTop").BackColor);
+
+                select.Invoke(viewer, new object[] { null, Node(viewer, "Log out") });
+                Assert.Equal("Didn't run", Field<Label>(viewer, "lblTotalTime").Text);
+            }
+            finally { viewer.Close(); }
+        }
+    }
+}

@@ -455,7 +455,7 @@ namespace FunctionalTester
 			dblProductVersion = xmlMgr.GetValue("ProductVersion", dblProductVersion);
 
 			strRequestURL = ProductInformation.CreateRequestURL("Upgrade", strProductName, nProductType, dblProductVersion);
-			if( WebConnection.GetWebPage(strRequestURL, ref strWebResult) != Common.WebConnection.SatusReturn.NoError)
+			if( WebConnection.GetWebPage(strRequestURL, ref strWebResult) != Common.WebConnection.SatusReturn.Ok)
 			{
 				System.Windows.Forms.MessageBox.Show(this, "Had a problem checking for update. Make sure you are connected to the internet and try again.", 
 					"Problem downloading", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -476,7 +476,7 @@ namespace FunctionalTester
 			strWWWBase = ProductInformation.IxmerioDomain + xmlMgr.GetValue("WWWBase", "");
 			
 			// MidaniaUpdateManager.exe
-			if(WebConnection.DownloadFile(strWWWBase, ProductInformation.PATH_BasePath + @"\..\Update Manager\MidaniaUpdateManager.exe") != Common.WebConnection.SatusReturn.NoError)
+			if(WebConnection.DownloadFile(strWWWBase, ProductInformation.PATH_BasePath + @"\..\Update Manager\MidaniaUpdateManager.exe") != Common.WebConnection.SatusReturn.Ok)
 			{
 				System.Windows.Forms.MessageBox.Show(this, "Had a problem downloading file '" + strWWWBase + "'. Make sure you are connected to the internet and try again. \r\n\r\nIf this persist, please contact Ixmerio Technologies support.", 
 					"Problem downloading", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -485,7 +485,7 @@ namespace FunctionalTester
 
 			// Common.dll
 			strWWWBase = strWWWBase.Replace(@"MidaniaUpdateManager.exe", @"Common.dll");
-			if(WebConnection.DownloadFile(strWWWBase, ProductInformation.PATH_BasePath + @"\..\Update Manager\Common.dll") != Common.WebConnection.SatusReturn.NoError)
+			if(WebConnection.DownloadFile(strWWWBase, ProductInformation.PATH_BasePath + @"\..\Update Manager\Common.dll") != Common.WebConnection.SatusReturn.Ok)
 			{
 				System.Windows.Forms.MessageBox.Show(this, "Had a problem downloading file '" + strWWWBase + "'. Make sure you are connected to the internet and try again. \r\n\r\nIf this persist, please contact Ixmerio Technologies support.", 
 					"Problem downloading", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -494,7 +494,7 @@ namespace FunctionalTester
 			
 			// Buttons.dll
 			strWWWBase = strWWWBase.Replace(@"Common.dll", @"Buttons.dll");
-			if(WebConnection.DownloadFile(strWWWBase, ProductInformation.PATH_BasePath + @"\..\Update Manager\Buttons.dll") != Common.WebConnection.SatusReturn.NoError)
+			if(WebConnection.DownloadFile(strWWWBase, ProductInformation.PATH_BasePath + @"\..\Update Manager\Buttons.dll") != Common.WebConnection.SatusReturn.Ok)
 			{
 				System.Windows.Forms.MessageBox.Show(this, "Had a problem downloading file '" + strWWWBase + "'. Make sure you are connected to the internet and try again. \r\n\r\nIf this persist, please contact Ixmerio Technologies support.", 
 					"Problem downloading", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -542,7 +542,7 @@ namespace FunctionalTester
 					UpdateVersion(lblCurrentVersion, (int)Product.ProductInformation.VersionReleaseTypes.Alpha, Globals.VERSION);
 
 					strRequestURL = ProductInformation.CreateRequestURL("Upgrade");
-					if( WebConnection.GetWebPage(strRequestURL, ref strWebResult) != Common.WebConnection.SatusReturn.NoError)
+					if( WebConnection.GetWebPage(strRequestURL, ref strWebResult) != Common.WebConnection.SatusReturn.Ok)
 					{
 						ErrorMsg = "Had a problem checking for update. Make sure you are connected to the internet and try again.";
 						return false;
@@ -562,6 +562,9 @@ namespace FunctionalTester
 			catch(Exception ex)
 			{
                 Globals.ShowError(ex, "NewVersionAvailable");
+				ErrorMsg = "Had a problem loading update result.  Please contact Ixmerio Technologies support.";
+				m_XmlMgr = null;
+				return false;
 			}
 			return true;
 		}

@@ -134,7 +134,7 @@ namespace WebAutomationReferences
 		{
 			get
 			{
-				string strDescription = "";
+				string strDescription = null;
 				object obj            = null;
 
 				// Cached after the first call, so later changes to ActionForm or Variables do not

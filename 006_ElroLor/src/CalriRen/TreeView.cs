@@ -371,7 +371,8 @@ namespace ElroLor.CalriRen
 			get { return m_SelectedNode; }
 			set
 			{
-				if (value != null && value.m_TreeView != this)
+				// a copy (TreeNode.Copy) knows the tree before it has a row in it
+				if (value != null && (value.m_TreeView != this || value.telnoTroItem.listView != m_Tree))
 					return;
 				if (!m_Tree.m_bAddToSelection)
 				{

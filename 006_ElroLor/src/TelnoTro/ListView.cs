@@ -876,7 +876,12 @@ namespace ElroLor.TelnoTro
 		public new Font DefaultFont
 		{
 			get { return m_DefaultFont; }
-			set { m_DefaultFont = value; }
+			set
+			{
+				m_DefaultFont = value;
+				// cells whose markup names no style take the list's font
+				this.Font = value;
+			}
 		}
 		public Color PreSelectColor
 		{

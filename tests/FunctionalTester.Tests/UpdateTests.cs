@@ -4,6 +4,9 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using Xunit;
+using DownloadForm = FunctionalTester.DownloadForm;
+using Tester = FunctionalTester.FunctionalTester;
+using TesterGlobals = FunctionalTester.Globals;
 
 namespace FunctionalTester.Tests
 {
@@ -33,6 +36,33 @@ namespace FunctionalTester.Tests
             m_Server.Kill();
             m_Server.WaitForExit();
             Directory.Delete(m_strReleases, true);
+        }
+
+        [Fact]
+        public void VersionCheckReportsANewerVersionAndNotAnEqualOne()
+        {
+            string strDomain = Product.ProductInformation.IxmerioDomain;
+            var previous = TesterGlobals.g_WebAutomation;
+            // The check asks the domain setting, as the admin menu's Local Host choice sets it.
+            Product.ProductInformation.IxmerioDomain = m_strServer;
+            TesterGlobals.g_WebAutomation = new Tester(new string[0]);
+            try
+            {
+                bool bNewer = false;
+                Assert.True(new DownloadForm().NewVersionAvailable(ref bNewer));
+                Assert.True(bNewer);
+
+                // The server's newest release is now this program's own version, 2.27.
+                Directory.Move(Path.Combine(m_strReleases, "FunctionalTester", "2.28"), Path.Combine(m_strReleases, "FunctionalTester", "2.27"));
+                Assert.True(new DownloadForm().NewVersionAvailable(ref bNewer));
+                Assert.False(bNewer);
+            }
+            finally
+            {
+                TesterGlobals.g_WebAutomation.Dispose();
+                TesterGlobals.g_WebAutomation = previous;
+                Product.ProductInformation.IxmerioDomain = strDomain;
+            }
         }
 
         [Fact]

@@ -1272,25 +1272,25 @@ namespace ElroLor.TelnoTro
 			DragOverPart(sender, e);
 		}
 		/// <summary>
-		/// The DragEnter handlers (the tree view's) may set the effect themselves and cancel the
-		/// list's own choice: a row takes Move on its own list and Copy on another.
+		/// A row takes Move on its own list and Copy on another, anything else None; the
+		/// DragEnter handlers (the tree view's) may then set another effect (a file), or cancel,
+		/// which refuses the drop.
 		/// </summary>
 		private void DragOverPart(object sender, DragEventArgs e)
 		{
 			bool bCancel = false;
 			ListViewItem dragItem = DragItemOf(e);
 			OTTEventArgs ottEventArgs = GetOTTEventArgs((Control)sender);
+			if (dragItem == null)
+				e.Effect = DragDropEffects.None;
+			else if (dragItem.listView == this)
+				e.Effect = DragDropEffects.Move;
+			else
+				e.Effect = DragDropEffects.Copy;
 			if (DragEnter_Internal != null)
 				DragEnter_Internal(sender, ref e, dragItem, ottEventArgs, ref bCancel);
-			if (!bCancel)
-			{
-				if (dragItem == null)
-					e.Effect = DragDropEffects.None;
-				else if (dragItem.listView == this)
-					e.Effect = DragDropEffects.Move;
-				else
-					e.Effect = DragDropEffects.Copy;
-			}
+			if (bCancel)
+				e.Effect = DragDropEffects.None;
 			if (dragItem != null && e.Effect != DragDropEffects.None)
 				ShowDropMarkerAt(dragItem, this.PointToClient(new Point(e.X, e.Y)));
 			else

@@ -364,8 +364,8 @@ namespace FunctionalTester
 
 			// The base path is the executable's folder with no trailing backslash. The paths below
 			// therefore add their own "\\".
-			int nFindStr = System.Windows.Forms.Application.ExecutablePath.LastIndexOfAny(new char[] {'\\', '/'});
-			ProductInformation.PATH_BasePath = System.Windows.Forms.Application.ExecutablePath.Substring(0, nFindStr);
+			int nFindStr = System.Reflection.Assembly.GetExecutingAssembly().Location.LastIndexOfAny(new char[] {'\\', '/'});
+			ProductInformation.PATH_BasePath = System.Reflection.Assembly.GetExecutingAssembly().Location.Substring(0, nFindStr);
 
 			ProductInformation.PATH_ScriptPath = ProductInformation.PATH_BasePath + "\\Scripts\\";
 			ProductInformation.PATH_ReportPath = ProductInformation.PATH_BasePath + "\\Reports\\";

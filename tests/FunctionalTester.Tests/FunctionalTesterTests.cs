@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+using TesterGlobals = FunctionalTester.Globals;
+using WAGlobals = WebAutomationReferences.Globals;
+
+namespace FunctionalTester.Tests
+{
+    /// <summary>The main program's own rules: the licence check and the command line.</summary>
+    public class FunctionalTesterTests
+    {
+        [Fact]
+        public void LicenceCheckExpiresTheProgramCountsStartsAndKeepsTheRegistration()
+        {
+            TesterGlobals.RegisterValues.bSentRegistryData = false;
+            TesterGlobals.CheckRegAndExpTime();
+            int nUsage = TesterGlobals.RegisterValues.nTotalUsage;
+
+            // expired: today is past ProductInformation.myExpireDate (2014-02-10)
+            Assert.True(TesterGlobals.RegisterValues.bExpired);
+
+            // the flag read from the settings file survives the deletion of its node
+            TesterGlobals.RegisterValues.bSentRegistryData = true;
+            TesterGlobals.CheckRegAndExpTime();
+            TesterGlobals.RegisterValues.bSentRegistryData = false;
+            TesterGlobals.CheckRegAndExpTime();
+
+            Assert.True(TesterGlobals.RegisterValues.bSentRegistryData);
+            Assert.Equal(nUsage + 2, TesterGlobals.RegisterValues.nTotalUsage);
+            Assert.True(TesterGlobals.RegisterValues.bExpired);
+        }
+
+        [Fact]
+        public void CommandLineGivesScriptRunAndReportSwitches()
+        {
+            var args = new ParseCommandLine.Arguments(new[] { "/s", "/tmp/My Scripts/a.nscr", "/r", "/l", "C:\\Reports\\a.nrpt" });
+
+            Assert.Equal("/tmp/My Scripts/a.nscr", args["s"]);
+            Assert.Equal("true", args["r"]);
+            Assert.True(Common.Parser.BooleanParser(args["r"], false));
+            Assert.Equal("C:\\Reports\\a.nrpt", args["l"]);
+            Assert.Null(args["x"]);
+            Assert.Null(new ParseCommandLine.Arguments(new[] { "/home/me/a.nscr" })["s"]);
+        }
+    }
+
+    /// <summary>
+    /// The program started as a user starts it: FunctionalTester.exe's Main in its own application
+    /// domain (so its folder is the program's folder), on its own thread. Message boxes and other
+    /// modal dialogs it opens are closed after a moment; their captions are kept.
+    /// </summary>
+    public class RunningTester : MarshalByRefObject, IDisposable
+    {
+        private AppDomain m_Domain;
+        private RunningTester m_Remote;
+        private FunctionalTester m_Form;
+        private List<string> m_Dialogs = new List<string>();
+
+        public RunningTester()
+        {
+            string strExe = new Uri(typeof(FunctionalTester).Assembly.CodeBase).LocalPath;
+            AppDomainSetup setup = new AppDomainSetup();
+            setup.ApplicationBase = Path.GetDirectoryName(strExe);
+            m_Domain = AppDomain.CreateDomain("FunctionalTester", null, setup);
+            m_Remote = (RunningTester)m_Domain.CreateInstanceFromAndUnwrap(new Uri(typeof(RunningTester).Assembly.CodeBase).LocalPath, typeof(RunningTester).FullName,
+                false, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { strExe }, null, null);
+        }
+
+        private RunningTester(string strExe)
+        {
+            Exception error = null;
+            Thread thread = new Thread(() => { try { AppDomain.CurrentDomain.ExecuteAssembly(strExe, new string[0]); } catch (Exception ex) { error = ex; } });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            for (int i = 0; i < 600 && (TesterGlobals.g_WebAutomation == null || !TesterGlobals.g_WebAutomation.IsHandleCreated); i++)
+                Thread.Sleep(100);
+            m_Form = TesterGlobals.g_WebAutomation;
+            if (m_Form == null) throw new Exception("not started: " + error + " base=" + Product.ProductInformation.PATH_BasePath);
+            // runs once the window's Load has finished
+            m_Form.Invoke(new MethodInvoker(() =>
+            {
+                System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
+                closer.Interval = 300;
+                closer.Tick += (s, e) => CloseDialogs();
+                closer.Start();
+            }));
+        }
+
+        public override object InitializeLifetimeService() { return null; }
+
+        private void CloseDialogs()
+        {
+            List<Form> forms = new List<Form>();
+            foreach (Form f in Application.OpenForms)
+                forms.Add(f);
+            foreach (Form f in forms)
+                if (f.Modal)
+                {
+                    lock (m_Dialogs) m_Dialogs.Add(f.Text);
+                    if (f.InvokeRequired) f.BeginInvoke(new MethodInvoker(f.Close)); else f.Close();
+                }
+        }
+
+        /// <summary>The captions of the dialogs shown so far.</summary>
+        public string[] Dialogs { get { if (m_Remote != null) return m_Remote.Dialogs; lock (m_Dialogs) return m_Dialogs.ToArray(); } }
+
+        /// <summary>Runs code in the program's domain, on the window's thread.</summary>
+        public T Run<T>(Func<FunctionalTester, T> code)
+        {
+            if (m_Remote != null)
+                return m_Remote.Run(code);
+            return (T)m_Form.Invoke(new Func<T>(() => code(m_Form)));
+        }
+
+        /// <summary>Calls one of the window's own methods.</summary>
+        public static object Call(FunctionalTester form, string strMethod, params object[] args)
+        {
+            foreach (MethodInfo method in typeof(FunctionalTester).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+                if (method.Name == strMethod && method.GetParameters().Length == args.Length)
+                    return method.Invoke(form, args);
+            throw new MissingMethodException(strMethod);
+        }
+
+        public void Dispose()
+        {
+            if (m_Remote != null)
+            {
+                m_Remote.Dispose();
+                AppDomain.Unload(m_Domain);
+                return;
+            }
+            m_Form.Invoke(new MethodInvoker(() => { WAGlobals.g_GlobalRefs.g_ScriptMgr.NeedToSave = false; m_Form.Close(); }));
+        }
+    }
+
+    /// <summary>The jobs of the running main window.</summary>
+    [Collection("WinForms")]
+    public class FunctionalTesterJobTests : IClassFixture<RunningTester>
+    {
+        private readonly RunningTester m_Tester;
+
+        public FunctionalTesterJobTests(RunningTester tester)
+        {
+            m_Tester = tester;
+        }
+
+        [Fact]
+        public void StartReadsTheSettingsLoadsTheMembersAndRecordShowsTheExpiredNotice()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                RunningTester.Call(form, "btnRecord_Click", null, null);
+                return File.Exists(Product.ProductInformation.PATH_BasePath + "/FunctionalTester.ini") + " "
+                    + (WAGlobals.g_MemberArray.Count > 0) + " "
+                    + (WAGlobals.g_GlobalRefs.g_BrowserMgr.IExplorer != null) + " "
+                    + form.State;
+            });
+            Thread.Sleep(1000);
+
+            Assert.Equal("True True True Nothing", strResult);
+            Assert.Contains("Ixmerio Functional Tester has expired", m_Tester.Dialogs);
+        }
+    }
+}

@@ -117,6 +117,35 @@ namespace FunctionalTester.Tests
             return (T)m_Form.Invoke(new Func<T>(() => code(m_Form)));
         }
 
+        public static ElroLor.CalriRen.TreeView Tree(FunctionalTester form)
+        {
+            return (ElroLor.CalriRen.TreeView)typeof(FunctionalTester).GetField("RecorderTreeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+        }
+
+        /// <summary>The tree as "type:text" lines, children indented.</summary>
+        public static string Outline(FunctionalTester form)
+        {
+            string strOutline = "";
+            foreach (ElroLor.CalriRen.TreeNode node in Tree(form).AllNodes)
+            {
+                int nDepth = 0;
+                for (ElroLor.CalriRen.TreeNode parent = node.Parent; parent != null; parent = parent.Parent)
+                    nDepth++;
+                strOutline += new string(' ', nDepth) + ((WebAutomationReferences.TreeViewStruct)node.Tag).nodeType + ":" + System.Text.RegularExpressions.Regex.Replace(node.Text, "<[^>]*>", "") + "\n";
+            }
+            return strOutline;
+        }
+
+        /// <summary>Selects a node as a click does, then runs a menu's handler.</summary>
+        public static void Menu(FunctionalTester form, ElroLor.CalriRen.TreeNode node, string strHandler)
+        {
+            ElroLor.CalriRen.TreeView tree = Tree(form);
+            tree.ClearAllSelected();
+            tree.SelectedNode = node;
+            node.Selected = true;
+            Call(form, strHandler, null, EventArgs.Empty);
+        }
+
         /// <summary>Calls one of the window's own methods.</summary>
         public static object Call(FunctionalTester form, string strMethod, params object[] args)
         {
@@ -164,6 +193,40 @@ namespace FunctionalTester.Tests
 
             Assert.Equal("True True True Nothing", strResult);
             Assert.Contains("Ixmerio Functional Tester has expired", m_Tester.Dialogs);
+        }
+    
+        [Fact]
+        public void NewScriptIsEditedSavedAndOpenedAgain()
+        {
+            string strOutline = m_Tester.Run(form =>
+            {
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-edit.nscr");
+                RunningTester.Call(form, "menuNew_Click", null, EventArgs.Empty);
+                ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+                ElroLor.CalriRen.TreeNode section = tree.Nodes[0].FirstNode;
+
+                // a title check after the section's start, a while loop around it, a comment, a second section
+                RunningTester.Menu(form, section, "menuValidatedTitle_Click");
+                ElroLor.CalriRen.TreeNode check = tree.SelectedNode;
+                RunningTester.Menu(form, check, "menuWhile_Click");
+                RunningTester.Menu(form, check, "menuSetBreakpoint_Click");
+                RunningTester.Menu(form, tree.Nodes[0].FirstNode.FirstNode, "menuComment_Click");
+                RunningTester.Menu(form, section, "mnuNewSection_Click");
+                string strEdited = RunningTester.Outline(form) + "breakpoint " + ((WebAutomationReferences.TreeViewStruct)check.Tag).Breakpoint + "\n";
+
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
+                RunningTester.Call(form, "LoadScript", strFile);
+                return strEdited + "--\n" + RunningTester.Outline(form);
+            });
+
+            string strTree = "ScriptTitle:Script Title\n"
+                + " Section:New Section\n"
+                + "  Comment:Double click to add comment\n"
+                + "  Action:WhileTrue\n"
+                + "   Section:New Section\n"
+                + "    Action:TitleVerification NotSetContains\n"
+                + " Section:New Section\n";
+            Assert.Equal(strTree + "breakpoint True\n--\n" + strTree, strOutline);
         }
     }
 }

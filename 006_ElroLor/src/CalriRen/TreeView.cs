@@ -406,7 +406,6 @@ namespace ElroLor.CalriRen
 			TreeNode[] selected = SelectedNodes;
 			for (int nI = 0; nI < selected.Length; nI++)
 				selected[nI].Selected = false;
-			m_SelectedNode = null;
 			m_Tree.ClearAllSelected();
 		}
 

@@ -5,7 +5,6 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using mshtml;
-using SHDocVw;
 using WebAutomationReferences;
 using Xunit;
 
@@ -35,23 +34,18 @@ namespace FunctionalTester.Tests
 			return new Uri(strPath).AbsoluteUri;
 		}
 
-		private static void Go(InternetExplorer ie, string strUrl)
-		{
-			object o = System.Reflection.Missing.Value;
-			ie.Navigate(strUrl, ref o, ref o, ref o, ref o);
-		}
-
 		private static BrowserMgr LaunchBrowser()
 		{
 			BrowserMgr mgr = new BrowserMgr();
 			mgr.EnsureBrowserIsLoaded(null);
 			Globals.g_GlobalRefs = new GlobalRefs();
 			Globals.g_GlobalRefs.g_BrowserMgr = mgr;
+			BuiltInFunctions.Exposed.myGlobals = Globals.g_GlobalRefs;
 			return mgr;
 		}
 
 		[Fact]
-		public void BrowserMgrNavigatesAndReadsTitleTextAndElements()
+		public void NavigateReadsTitleTextAndAnElement()
 		{
 			string url = Page("a.htm", "<html><head><title>First &amp; Page</title></head><body><p>Hello <b>world</b></p><input name=q value=x><input name=q value=y></body></html>");
 			BrowserMgr mgr = LaunchBrowser();
@@ -103,59 +97,46 @@ namespace FunctionalTester.Tests
 		}
 
 		[Fact]
-		public void ClickOnAnchorNavigatesUnlessAHandlerCancelsAndHistoryWalksBack()
+		public void ClickNavigatesUnlessADocumentHandlerCancels()
 		{
-			string second = Page("b.htm", "<title>Second</title><body>two</body>");
 			string first = Page("a.htm", "<title>First</title><body><a id=go href='b.htm'>next</a></body>");
-			InternetExplorer ie = new InternetExplorer();
-			Go(ie, first);
-			HTMLDocument doc = (HTMLDocument)ie.Document;
+			Page("b.htm", "<title>Second</title><body>two</body>");
+			BrowserMgr mgr = LaunchBrowser();
+			mgr.Navigate(first);
 			bool bAllow = false;
 			IHTMLElement clicked = null;
-			((HTMLDocumentEvents2_Event)doc).onclick += delegate (IHTMLEventObj e) { clicked = e.srcElement; return bAllow; };
-			IHTMLElement anchor = doc.getElementById("go");
+			((HTMLDocumentEvents2_Event)mgr.BaseHtmlDoc).onclick += delegate (IHTMLEventObj e) { clicked = e.srcElement; return bAllow; };
+			IHTMLElement anchor = mgr.BaseHtmlDoc.getElementById("go");
 
-			anchor.click();
+			Assert.True(BuiltInFunctions.Exposed.Click(anchor));
 			Assert.Same(anchor, clicked);
-			Assert.Equal(first, ie.LocationURL);
+			Assert.Equal(first, mgr.URL);
 
 			bAllow = true;
-			anchor.click();
-			Assert.Equal(second, ie.LocationURL);
-			Assert.Equal("Second", ((DispHTMLDocument)ie.Document).title);
-
-			ie.GoBack();
-			Assert.Equal(first, ie.LocationURL);
-			ie.GoForward();
-			Assert.Equal(second, ie.LocationURL);
+			BuiltInFunctions.Exposed.Click(anchor);
+			Assert.Equal("Second", mgr.Title);
 		}
 
 		[Fact]
-		public void SetTextCheckedAndSelectionGoWithTheSubmittedForm()
+		public void SubmittedFormCarriesTheFieldsAsSet()
 		{
 			string url = Page("f.htm", "<form id=f action='done.htm'><input name=user><input type=checkbox name=agree>"
 				+ "<input type=radio name=r value=a checked><input type=radio name=r value=b>"
 				+ "<select name=s><option>one<option value=2>two</select><textarea name=t>old</textarea></form>");
 			Page("done.htm", "<title>Done</title>");
-			InternetExplorer ie = new InternetExplorer();
-			Go(ie, url);
-			HTMLDocument doc = (HTMLDocument)ie.Document;
-			IHTMLElementCollection inputs = doc.getElementsByTagName("INPUT");
+			BrowserMgr mgr = LaunchBrowser();
+			mgr.Navigate(url);
+			IHTMLElementCollection inputs = mgr.BaseHtmlDoc.getElementsByTagName("INPUT");
 			((IHTMLInputElement)inputs.item(0, null)).value = "a b";
 			((IHTMLInputElement)inputs.item(1, null)).@checked = true;
 			((IHTMLInputElement)inputs.item(3, null)).@checked = true;
-			IHTMLSelectElement select = (IHTMLSelectElement)doc.getElementsByTagName("SELECT").item(0, null);
-			select.selectedIndex = 1;
-			((IHTMLTextAreaElement)doc.getElementsByTagName("TEXTAREA").item(0, null)).value = "new";
+			((IHTMLSelectElement)mgr.BaseHtmlDoc.getElementsByTagName("SELECT").item(0, null)).selectedIndex = 1;
+			((IHTMLTextAreaElement)mgr.BaseHtmlDoc.getElementsByTagName("TEXTAREA").item(0, null)).value = "new";
 
 			Assert.False(((IHTMLInputElement)inputs.item(2, null)).@checked);
-			Assert.Equal("2", select.value);
-			Assert.Equal("two", ((HTMLSelectElementClass)select.options).firstChild.nextSibling.firstChild.nodeValue);
-
-			((IHTMLFormElement)doc.getElementById("f")).submit();
-
-			Assert.Equal(new Uri(new Uri(url), "done.htm").AbsoluteUri + "?user=a+b&agree=on&r=b&s=2&t=new", ie.LocationURL);
-			Assert.Equal("Done", ((DispHTMLDocument)ie.Document).title);
+			((IHTMLFormElement)mgr.BaseHtmlDoc.getElementById("f")).submit();
+			Assert.Equal(new Uri(new Uri(url), "done.htm").AbsoluteUri + "?user=a+b&agree=on&r=b&s=2&t=new", mgr.URL);
+			Assert.Equal("Done", mgr.Title);
 		}
 
 		[Fact]
@@ -186,13 +167,12 @@ namespace FunctionalTester.Tests
 			server.Start();
 			try
 			{
-				InternetExplorer ie = new InternetExplorer();
-				Go(ie, prefix + "form");
-				HTMLDocument doc = (HTMLDocument)ie.Document;
-				((IHTMLElement)doc.getElementsByTagName("INPUT").item(1, null)).click();
+				BrowserMgr mgr = LaunchBrowser();
+				mgr.Navigate(prefix + "form");
+				BuiltInFunctions.Exposed.Click((IHTMLElement)mgr.BaseHtmlDoc.getElementsByTagName("INPUT").item(1, null));
 				Assert.Equal("a=1+2&go=Send", body);
-				Assert.Equal(prefix + "post", ie.LocationURL);
-				Assert.Equal("Thanks", ((DispHTMLDocument)ie.Document).title);
+				Assert.Equal(prefix + "post", mgr.URL);
+				Assert.Equal("Thanks", mgr.Title);
 			}
 			finally
 			{

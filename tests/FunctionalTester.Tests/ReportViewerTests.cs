@@ -9,6 +9,7 @@ namespace FunctionalTester.Tests
 {
     // TestData/LoginTest.nrpt is a report as the tester writes it: the script's title action with
     // a section of three actions (the last one failed), a warning and an action that did not run.
+    [Collection("WinForms")]
     public class ReportViewerTests
     {
         static readonly string ReportFile = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "TestData", "LoginTest.nrpt"));
@@ -55,6 +56,7 @@ namespace FunctionalTester.Tests
                 Assert.Contains("/tmp/scripts/LoginTest.nscr", page);
                 Assert.Contains("Error", page);
                 Assert.DoesNotContain("<!--", page);
+                Assert.Contains("/tmp/scripts/LoginTest.nscr", Field<AxSHDocVw.AxWebBrowser>(viewer, "webMain").PageText);
             }
             finally { viewer.Close(); }
         }
@@ -75,6 +77,7 @@ namespace FunctionalTester.Tests
                 Assert.Equal(2, Field<ElroLor.TelnoTro.ListView>(viewer, "lvwFunctions").Items.Count);
                 string page = File.ReadAllText(Field<string>(viewer, "PATH_TempPath") + failed.TreeIndex + ".htm");
                 Assert.Contains("<h1>Click Log In</h1>", page);
+                Assert.Contains("The page after this action.", Field<AxSHDocVw.AxWebBrowser>(viewer, "webMain").PageText);
 
                 select.Invoke(viewer, new object[] { null, Node(viewer, "Verify title contains Welcome") });
                 Assert.Equal(Color.Yellow, Field<Panel>(viewer, "pnlDecriptiveTop").BackColor);

@@ -64,6 +64,16 @@ namespace mshtml
 				}
 				root.AppendChild(html);
 			}
+			// A second HTML element (a page written after another) joins the first, as in the browser.
+			foreach (HtmlNode extra in root.ChildNodes.Where(n => n.NodeType == HtmlNodeType.Element && n.Name == "html" && n != html).ToList())
+			{
+				foreach (HtmlNode n in extra.ChildNodes.ToList())
+				{
+					n.Remove();
+					html.AppendChild(n);
+				}
+				extra.Remove();
+			}
 			if (html.Element("body") == null && html.Element("frameset") == null)
 			{
 				HtmlNode body = m_Doc.CreateElement("body");

@@ -37,10 +37,11 @@ namespace DownloadUpdates
 			int iCurrentId = Process.GetCurrentProcess().Id;
 			foreach ( Process process in Process.GetProcesses() )
 			{
-				string strName = process.ProcessName + ".exe";
+				string strName = "";
 				string strCmdLine = "/proc/" + process.Id + "/cmdline";
 				try
 				{
+					strName = process.ProcessName + ".exe";
 					if ( File.Exists(strCmdLine) )
 						foreach ( string strArg in File.ReadAllText(strCmdLine).Split('\0') )
 							if ( strArg.EndsWith(".exe", StringComparison.OrdinalIgnoreCase) )
@@ -49,7 +50,7 @@ namespace DownloadUpdates
 								break;
 							}
 				}
-				catch (IOException) {}
+				catch (Exception) { continue; }	// the process ended meanwhile
 
 				if ( process.Id != iCurrentId && string.Compare(strName, m_strAppName, true) == 0 )
 					return true;

@@ -52,6 +52,7 @@ namespace Common
 				{            
 					strReturnPage += Encoding.ASCII.GetString(buf, 0, count);
 				}
+				stream.Close();
 
 			}
 			catch (System.Net.WebException)
@@ -114,6 +115,8 @@ namespace Common
 			{
 				if (fileStream != null)
 					fileStream.Close();
+				if (stream != null)
+					stream.Close();
 			}
 			return saveResult;
 		}

@@ -164,7 +164,7 @@ namespace FunctionalTester
 			this.lblCurrentVersion.ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(83)), ((System.Byte)(83)), ((System.Byte)(83)));
 			this.lblCurrentVersion.Location = new System.Drawing.Point(16, 60);
 			this.lblCurrentVersion.Name = "lblCurrentVersion";
-			this.lblCurrentVersion.Size = new System.Drawing.Size(136, 16);
+			this.lblCurrentVersion.Size = new System.Drawing.Size(136, 17);
 			this.lblCurrentVersion.TabIndex = 3;
 			this.lblCurrentVersion.Text = "Alpha ?.XX";
 			this.lblCurrentVersion.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
@@ -207,7 +207,7 @@ namespace FunctionalTester
 			this.lblUpdateNow.Font = new System.Drawing.Font("Verdana", 9.75F, ((System.Drawing.FontStyle)(System.Drawing.FontStyle.Bold)), ((System.Drawing.GraphicsUnit)(System.Drawing.GraphicsUnit.Point)), ((System.Byte)(0)));
 			this.lblUpdateNow.Location = new System.Drawing.Point(4, 14);
 			this.lblUpdateNow.Name = "lblUpdateNow";
-			this.lblUpdateNow.Size = new System.Drawing.Size(104, 16);
+			this.lblUpdateNow.Size = new System.Drawing.Size(104, 17);
 			this.lblUpdateNow.TabIndex = 0;
 			this.lblUpdateNow.Text = "Update Now";
 			this.lblUpdateNow.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
@@ -222,7 +222,7 @@ namespace FunctionalTester
 			this.lblNewVersion.ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(83)), ((System.Byte)(83)), ((System.Byte)(83)));
 			this.lblNewVersion.Location = new System.Drawing.Point(16, 96);
 			this.lblNewVersion.Name = "lblNewVersion";
-			this.lblNewVersion.Size = new System.Drawing.Size(136, 16);
+			this.lblNewVersion.Size = new System.Drawing.Size(136, 17);
 			this.lblNewVersion.TabIndex = 8;
 			this.lblNewVersion.Text = "Alpha ?.XX";
 			this.lblNewVersion.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
@@ -236,7 +236,7 @@ namespace FunctionalTester
 			this.lblNewTitle.ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(83)), ((System.Byte)(83)), ((System.Byte)(83)));
 			this.lblNewTitle.Location = new System.Drawing.Point(16, 82);
 			this.lblNewTitle.Name = "lblNewTitle";
-			this.lblNewTitle.Size = new System.Drawing.Size(136, 16);
+			this.lblNewTitle.Size = new System.Drawing.Size(136, 17);
 			this.lblNewTitle.TabIndex = 9;
 			this.lblNewTitle.Text = "Update Version";
 			this.lblNewTitle.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;

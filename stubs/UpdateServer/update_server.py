@@ -16,6 +16,8 @@ Usage: python3 update_server.py --releases DIR [--port 80]
 import argparse
 import os
 import sys
+import threading
+import time
 from datetime import datetime
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qs, unquote, urlsplit
@@ -101,6 +103,13 @@ class Handler(BaseHTTPRequestHandler):
         self.send(404, b"Not found.", "text/plain")
 
 
+def stop_with_parent(parent):
+    """Ends the server when the process that started it (a shell, a test run) has ended."""
+    while os.getppid() == parent:
+        time.sleep(1)
+    os._exit(0)
+
+
 def main():
     parser = argparse.ArgumentParser(description=__doc__.splitlines()[0])
     parser.add_argument("--releases", required=True, help="folder of release files: <product>/<version>/...")
@@ -108,6 +117,7 @@ def main():
     args = parser.parse_args()
     Handler.releases = args.releases
     server = ThreadingHTTPServer(("127.0.0.1", args.port), Handler)
+    threading.Thread(target=stop_with_parent, args=(os.getppid(),), daemon=True).start()
     print("Listening on http://127.0.0.1:%d/" % server.server_address[1], flush=True)
     server.serve_forever()
 

@@ -12,6 +12,7 @@ namespace FunctionalTester.Tests
 {
     // The update check and the update manager against the vendor's server stand-in
     // (stubs/UpdateServer) on 127.0.0.1, serving a release 2.28 of two files.
+    [Collection("WinForms")]
     public class UpdateTests : IDisposable
     {
         readonly string m_strReleases = Path.Combine(Path.GetTempPath(), "UpdateTests_" + Guid.NewGuid().ToString("N"));

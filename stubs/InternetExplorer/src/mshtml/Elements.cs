@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using HtmlAgilityPack;
 
 namespace mshtml
@@ -174,28 +175,46 @@ namespace mshtml
 		internal static string TextOf(HtmlNode node)
 		{
 			StringBuilder sb = new StringBuilder();
-			AppendText(node, sb);
-			return sb.ToString();
+			AppendText(node, sb, false);
+			return sb.ToString().TrimEnd(' ');
 		}
 
-		private static void AppendText(HtmlNode node, StringBuilder sb)
+		/// <summary>Runs of white space in the page's text show as one space, except in PRE and TEXTAREA.</summary>
+		private static void AppendText(HtmlNode node, StringBuilder sb, bool bKeepSpace)
 		{
 			if (node.NodeType == HtmlNodeType.Text)
 			{
-				sb.Append(HtmlEntity.DeEntitize(((HtmlTextNode)node).Text));
+				string strText = HtmlEntity.DeEntitize(((HtmlTextNode)node).Text);
+				if (!bKeepSpace)
+				{
+					strText = Regex.Replace(strText, "[ \t\r\n\f]+", " ");
+					if (strText.StartsWith(" ") && (sb.Length == 0 || sb[sb.Length - 1] == ' ' || sb[sb.Length - 1] == '\n'))
+						strText = strText.Substring(1);
+				}
+				sb.Append(strText);
 				return;
 			}
 			if (node.NodeType == HtmlNodeType.Comment || node.Name == "script" || node.Name == "style" || node.Name == "head")
 				return;
 			if (node.Name == "br")
 			{
+				EndLine(sb);
 				sb.Append("\r\n");
 				return;
 			}
 			foreach (HtmlNode child in node.ChildNodes)
-				AppendText(child, sb);
+				AppendText(child, sb, bKeepSpace || node.Name == "pre" || node.Name == "textarea");
 			if (BlockTags.Contains(node.Name) && sb.Length > 0 && sb[sb.Length - 1] != '\n')
+			{
+				EndLine(sb);
 				sb.Append("\r\n");
+			}
+		}
+
+		private static void EndLine(StringBuilder sb)
+		{
+			while (sb.Length > 0 && sb[sb.Length - 1] == ' ')
+				sb.Length--;
 		}
 
 		/// <summary>The nearest FORM around the element, or null.</summary>

@@ -73,22 +73,21 @@ namespace FunctionalTester.Tests
         private RunningTester(string strExe)
         {
             Exception error = null;
+            // closes the dialogs from the start (the window's Load may already show one)
+            Thread closer = new Thread(() => { while (true) { Thread.Sleep(300); CloseDialogs(); } });
+            closer.IsBackground = true;
+            closer.Start();
             Thread thread = new Thread(() => { try { AppDomain.CurrentDomain.ExecuteAssembly(strExe, new string[0]); } catch (Exception ex) { error = ex; } });
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
             thread.Start();
-            for (int i = 0; i < 600 && (TesterGlobals.g_WebAutomation == null || !TesterGlobals.g_WebAutomation.IsHandleCreated); i++)
+            // the window's Load starts its threads near its end
+            FieldInfo userInputThread = typeof(FunctionalTester).GetField("m_CheckForUserInputThread", BindingFlags.Instance | BindingFlags.NonPublic);
+            for (int i = 0; i < 1200 && (TesterGlobals.g_WebAutomation == null || userInputThread.GetValue(TesterGlobals.g_WebAutomation) == null); i++)
                 Thread.Sleep(100);
             m_Form = TesterGlobals.g_WebAutomation;
-            if (m_Form == null) throw new Exception("not started: " + error + " base=" + Product.ProductInformation.PATH_BasePath);
-            // runs once the window's Load has finished
-            m_Form.Invoke(new MethodInvoker(() =>
-            {
-                System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
-                closer.Interval = 300;
-                closer.Tick += (s, e) => CloseDialogs();
-                closer.Start();
-            }));
+            if (m_Form == null || userInputThread.GetValue(m_Form) == null)
+                throw new Exception("not started: " + error);
         }
 
         public override object InitializeLifetimeService() { return null; }
@@ -96,13 +95,20 @@ namespace FunctionalTester.Tests
         private void CloseDialogs()
         {
             List<Form> forms = new List<Form>();
-            foreach (Form f in Application.OpenForms)
-                forms.Add(f);
+            try
+            {
+                foreach (Form f in Application.OpenForms)
+                    forms.Add(f);
+            }
+            catch (InvalidOperationException)
+            {
+                return;
+            }
             foreach (Form f in forms)
-                if (f.Modal)
+                if (f.Modal && f.IsHandleCreated)
                 {
                     lock (m_Dialogs) m_Dialogs.Add(f.Text);
-                    if (f.InvokeRequired) f.BeginInvoke(new MethodInvoker(f.Close)); else f.Close();
+                    f.BeginInvoke(new MethodInvoker(f.Close));
                 }
         }
 
@@ -114,7 +120,10 @@ namespace FunctionalTester.Tests
         {
             if (m_Remote != null)
                 return m_Remote.Run(code);
-            return (T)m_Form.Invoke(new Func<T>(() => code(m_Form)));
+            IAsyncResult result = m_Form.BeginInvoke(new Func<T>(() => code(m_Form)));
+            if (!result.AsyncWaitHandle.WaitOne(180000))
+                throw new TimeoutException("the window did not answer: " + string.Join(", ", Dialogs));
+            return (T)m_Form.EndInvoke(result);
         }
 
         public static ElroLor.CalriRen.TreeView Tree(FunctionalTester form)
@@ -160,10 +169,9 @@ namespace FunctionalTester.Tests
             if (m_Remote != null)
             {
                 m_Remote.Dispose();
-                AppDomain.Unload(m_Domain);
                 return;
             }
-            m_Form.Invoke(new MethodInvoker(() => { WAGlobals.g_GlobalRefs.g_ScriptMgr.NeedToSave = false; m_Form.Close(); }));
+            Run<bool>(form => { WAGlobals.g_GlobalRefs.g_ScriptMgr.NeedToSave = false; form.Close(); return true; });
         }
     }
 
@@ -227,6 +235,64 @@ namespace FunctionalTester.Tests
                 + "    Action:TitleVerification NotSetContains\n"
                 + " Section:New Section\n";
             Assert.Equal(strTree + "breakpoint True\n--\n" + strTree, strOutline);
+        }
+    
+        [Fact]
+        public void RecordingOnALocalPagePlaysBackWithItsCheckPassingAndWritesTheReport()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strDir = Path.Combine(Path.GetTempPath(), "ft-job-record");
+                Directory.CreateDirectory(strDir);
+                File.WriteAllText(Path.Combine(strDir, "one.htm"), "<html><head><title>Page One</title></head><body><a id='next' href='two.htm'>Next</a></body></html>");
+                File.WriteAllText(Path.Combine(strDir, "two.htm"), "<html><head><title>Page Two</title></head><body><p>Welcome</p></body></html>");
+                WebAutomationReferences.BrowserMgr browser = WAGlobals.g_GlobalRefs.g_BrowserMgr;
+                RunningTester.Call(form, "menuNew_Click", null, EventArgs.Empty);
+
+                // recording, started behind the licence check: the user opens page one and clicks its link
+                TesterGlobals.g_RecordMgr.StartRecording();
+                browser.Navigate(new Uri(Path.Combine(strDir, "one.htm")).AbsoluteUri);
+                ((mshtml.DispHTMLDocument)browser.BaseHtmlDoc).getElementById("next").click();
+                TesterGlobals.g_RecordMgr.StopRecording();
+
+                // a title check after the click
+                ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+                RunningTester.Menu(form, tree.AllNodes[tree.AllNodes.Length - 1], "menuValidatedTitle_Click");
+                WebAutomationReferences.TreeViewStruct check = (WebAutomationReferences.TreeViewStruct)tree.SelectedNode.Tag;
+                check.actionC.Functions[0].Variables[0].obj = "Page Two";
+                check.actionC.RefreshXmlValues();
+                string strRecorded = RunningTester.Outline(form);
+
+                // playback through the playback manager, node by node
+                TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
+                TesterGlobals.g_TreeViewMgr.SetActiveNode();
+                for (int n = 0; n < 50 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
+                    TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
+
+                string strChecks = "";
+                foreach (ElroLor.CalriRen.TreeNode node in tree.AllNodes)
+                    if (((WebAutomationReferences.TreeViewStruct)node.Tag).nodeType == WAGlobals.NodeType.Action)
+                        strChecks += ((WebAutomationReferences.TreeViewStruct)node.Tag).LastReturnStruct.ReturnState + " ";
+
+                // Tools > Generate Report
+                string[] before = Directory.Exists(Product.ProductInformation.PATH_ReportPath) ? Directory.GetFiles(Product.ProductInformation.PATH_ReportPath, "*.nrpt") : new string[0];
+                RunningTester.Call(form, "menuGenerateReport_Click", null, EventArgs.Empty);
+                string[] after = Directory.GetFiles(Product.ProductInformation.PATH_ReportPath, "*.nrpt");
+                XmlMgr.XmlMgr report = new XmlMgr.XmlMgr();
+                report.OpenXmlFile(after[after.Length - 1]);
+                return strRecorded + strChecks + "\nreports " + (after.Length - before.Length) + " " + report.GetValue("OverallResult", "");
+            });
+
+            string strPage = "\"" + new Uri(Path.Combine(Path.GetTempPath(), "ft-job-record", "one.htm")).AbsoluteUri.Replace(":", "~colon~") + "\"";
+            Assert.Equal("ScriptTitle:Script Title\n"
+                + " Section:New Section\n"
+                + "  Action:NavigateTo" + strPage + "\n"
+                + "  Action:WaitOnBrowser\n"
+                + "  Action:Click\"Next\"link\n"
+                + "  Action:WaitOnBrowser\n"
+                + "  Action:TitleVerification NotSetContains\n"
+                + "Successful Successful Successful Successful Successful \n"
+                + "reports 1 Successful", strResult);
         }
     }
 }

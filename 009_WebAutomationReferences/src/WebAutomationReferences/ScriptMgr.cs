@@ -239,7 +239,7 @@ namespace WebAutomationReferences
 
 		/// <summary>
 		/// Reads the Title below the node at strXPath (from xmlNode, or from the top when null).
-		/// False when that node does not exist; strTitle is null when it has no title.
+		/// False when that node does not exist; strTitle is left as it was when it has no title.
 		/// </summary>
 		public bool GetTitle(XmlNode xmlNode, string strXPath, ref string strTitle)
 		{
@@ -247,7 +247,7 @@ namespace WebAutomationReferences
 			if (myXmlNode == null)
 				return false;
 
-			strTitle = m_xmlMgr.GetValue(myXmlNode, ScriptXmlElms.ScriptXmlElm.Title, (string) null);
+			strTitle = m_xmlMgr.GetValue(myXmlNode, ScriptXmlElms.ScriptXmlElm.Title, strTitle);
 			return true;
 		}
 

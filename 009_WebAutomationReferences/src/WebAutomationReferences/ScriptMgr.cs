@@ -145,15 +145,9 @@ namespace WebAutomationReferences
 				return false;
 
 			m_bLoading = true;
-			try
-			{
-				LoadVariables(m_Parameters, ScriptXmlElms.ScriptXmlElm.Parameters);
-				LoadVariables(m_ScriptVarArray, ScriptXmlElms.ScriptXmlElm.Globals);
-			}
-			finally
-			{
-				m_bLoading = false;
-			}
+			LoadVariables(m_Parameters, ScriptXmlElms.ScriptXmlElm.Parameters);
+			LoadVariables(m_ScriptVarArray, ScriptXmlElms.ScriptXmlElm.Globals);
+			m_bLoading = false;
 
 			m_xmlMgr.NeedToSave = false;
 			return true;
@@ -173,17 +167,11 @@ namespace WebAutomationReferences
 		public void ClearLoadedScript()
 		{
 			m_bLoading = true;
-			try
-			{
-				m_ScriptVarArray.Clear();
-				m_LocalVarArray.Clear();
-				m_Parameters.Clear();
-				m_MemberArray.Clear();
-			}
-			finally
-			{
-				m_bLoading = false;
-			}
+			m_ScriptVarArray.Clear();
+			m_LocalVarArray.Clear();
+			m_Parameters.Clear();
+			m_MemberArray.Clear();
+			m_bLoading = false;
 
 			m_xmlMgr.CreateEmptyScript(ScriptXmlElms.BASE_NODE);
 			m_strFilename = "";

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -107,6 +108,58 @@ namespace FunctionalTester.Tests
             Assert.IsType<HtmlElementStruct.SELECT>(back.obj);
             Assert.Equal("country", ((HtmlElementStruct.BASE)back.obj).ID);
             System.IO.File.Delete(file);
+        }
+
+        static T Control<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, false)[0];
+        }
+
+        [Fact]
+        public void DropDownEditorTurnsTheChosenWayIntoItsSelectDropDownCall()
+        {
+            Product.ProductInformation.PATH_ExposedDLLPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+            if (Globals.g_GlobalRefs == null)
+                Globals.g_GlobalRefs = new GlobalRefs();
+            Globals.LoadAllTypes();
+            if (Globals.g_MemberArray.Find(Globals.BuiltInFunctions.SelectDropDown) == null)
+            {
+                Globals.g_MemberArray = new MemberCollectionClass.MemberCollection();
+                Assert.True(Globals.LoadAllMembers());
+            }
+            if (Globals.g_myDetailedView == null)
+                Globals.g_myDetailedView = new DetailedView();
+
+            var script = new ScriptMgr();
+            script.SetScriptToDefault();
+            var node = script.xmlMgr.CreateNewXmlNode(script.xmlMgr.TopXmlNode, "", "Action");
+            var action = new ActionC(script, node);
+            var select = new HtmlElementStruct.BASE();
+            select.TagName = "SELECT";
+            action.Functions.Add(Globals.BuiltInFunctions.FindHtmlElm, HtmlElementStruct.CreateStruct(select.Xml));
+            // index 2 counted from the bottom: the 3rd option from the bottom
+            action.Functions.Add(Globals.BuiltInFunctions.SelectDropDownIndexed, null, action.Functions[0].RetStruct, 2, false);
+            var treeViewStruct = new TreeViewStruct();
+            treeViewStruct.scriptMgr = script;
+            treeViewStruct.xmlNode = node;
+            treeViewStruct.actionC = action;
+            var treeNode = new ElroLor.CalriRen.TreeView().Nodes.Add("");
+            treeNode.Tag = treeViewStruct;
+
+            var form = (WebAutomationReferences.ActionForms.frmDropDown)Globals.g_MemberArray.Find(Globals.BuiltInFunctions.SelectDropDownIndexed).ActionForm;
+            Assert.True(form.LoadAction(treeNode));
+            Assert.Equal(3, Control<NumericUpDown>(form, "nudIndex").Value);
+            Assert.True(Control<CheckBox>(form, "chkFromBottom").Checked);
+
+            Control<RadioButton>(form, "rdbRandom").Checked = true;
+            Assert.True(action.BaseFunction.EqualsFunctionStruct(Globals.BuiltInFunctions.SelectDropDownRandom));
+            Assert.Equal(action.Functions[0].RetStruct.Name, action.BaseFunction.Variables[0].VariableName);
+
+            Control<TextBox>(form, "txtOption").Text = "Canada";
+            Control<RadioButton>(form, "rdbText").Checked = true;
+            FunctionC saved = new ActionC(script, node).BaseFunction;
+            Assert.True(saved.EqualsFunctionStruct(Globals.BuiltInFunctions.SelectDropDown));
+            Assert.Equal("Canada", saved.Variables[1].obj);
         }
     }
 }

@@ -17,6 +17,10 @@ namespace FunctionalTester.Tests
 	{
 		private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ietest" + Guid.NewGuid().ToString("N"));
 
+		// The program's globals as other tests left them; put back after each test.
+		private readonly GlobalRefs m_OldRefs = Globals.g_GlobalRefs;
+		private readonly GlobalRefs m_OldExposedRefs = BuiltInFunctions.Exposed.myGlobals;
+
 		public InternetExplorerTests()
 		{
 			Directory.CreateDirectory(m_Dir);
@@ -24,6 +28,8 @@ namespace FunctionalTester.Tests
 
 		public void Dispose()
 		{
+			Globals.g_GlobalRefs = m_OldRefs;
+			BuiltInFunctions.Exposed.myGlobals = m_OldExposedRefs;
 			Directory.Delete(m_Dir, true);
 		}
 
@@ -34,7 +40,7 @@ namespace FunctionalTester.Tests
 			return new Uri(strPath).AbsoluteUri;
 		}
 
-		private static BrowserMgr LaunchBrowser()
+		private BrowserMgr LaunchBrowser()
 		{
 			BrowserMgr mgr = new BrowserMgr();
 			mgr.EnsureBrowserIsLoaded(null);

@@ -785,7 +785,14 @@ namespace mshtml
 						continue;
 					if ((t == "submit" || t == "image" || t == "button" || t == "reset" || t == "file") && elm != submitter)
 						continue;
-					pairs.Add(Pair(strName, input.value));
+					if (t == "image")
+					{
+						// A picture button sends the point clicked; nothing is laid out, so 0,0.
+						pairs.Add(Pair(strName + ".x", "0"));
+						pairs.Add(Pair(strName + ".y", "0"));
+					}
+					else
+						pairs.Add(Pair(strName, input.value));
 				}
 				else if (elm is HTMLTextAreaElementClass)
 					pairs.Add(Pair(strName, ((HTMLTextAreaElementClass)elm).value));

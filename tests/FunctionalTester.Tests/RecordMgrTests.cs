@@ -1,0 +1,112 @@
+using System;
+using System.IO;
+using Xunit;
+using TesterGlobals = FunctionalTester.Globals;
+using WAGlobals = WebAutomationReferences.Globals;
+
+namespace FunctionalTester.Tests
+{
+	/// <summary>The record manager on the running main window, started behind the licence check.</summary>
+	[Collection("WinForms")]
+	public class RecordMgrTests : IClassFixture<RunningTester>
+	{
+		private readonly RunningTester m_Tester;
+
+		public RecordMgrTests(RunningTester tester)
+		{
+			m_Tester = tester;
+		}
+
+		[Fact]
+		public void RecordedTextCheckSelectionAndSubmitPlayBackOnTheirPage()
+		{
+			string strResult = m_Tester.Run(form =>
+			{
+				string strDir = Path.Combine(Path.GetTempPath(), "ft-record-form");
+				Directory.CreateDirectory(strDir);
+				File.WriteAllText(Path.Combine(strDir, "form.htm"), "<html><head><title>Form</title></head><body><form id=f action=done.htm method=get>" +
+					"<input id=t name=t value=''><input id=c type=checkbox name=c><select id=s name=s><option value=1>One</option><option value=2>Two</option></select>" +
+					"<input id=go type=submit name=go value=Send></form></body></html>");
+				File.WriteAllText(Path.Combine(strDir, "done.htm"), "<html><head><title>Done</title></head><body>thanks</body></html>");
+				WebAutomationReferences.BrowserMgr browser = WAGlobals.g_GlobalRefs.g_BrowserMgr;
+				WAGlobals.g_GlobalRefs.g_ScriptMgr.NeedToSave = false;
+				RunningTester.Call(form, "menuNew_Click", null, EventArgs.Empty);
+
+				TesterGlobals.g_RecordMgr.StartRecording();
+				browser.Navigate(new Uri(Path.Combine(strDir, "form.htm")).AbsoluteUri);
+				mshtml.DispHTMLDocument doc = (mshtml.DispHTMLDocument)browser.BaseHtmlDoc;
+				object o = null;
+				((mshtml.IHTMLInputElement)doc.getElementById("t")).value = "me";
+				((mshtml.IHTMLElement3)doc.getElementById("t")).FireEvent("onchange", ref o);
+				doc.getElementById("c").click();
+				((mshtml.IHTMLSelectElement)doc.getElementById("s")).selectedIndex = 1;
+				((mshtml.IHTMLElement3)doc.getElementById("s")).FireEvent("onchange", ref o);
+				doc.getElementById("go").click();
+				TesterGlobals.g_RecordMgr.StopRecording();
+				string strRecorded = RunningTester.Outline(form);
+
+				// played back from a fresh page: the fields are filled again and the form is sent
+				browser.Navigate("about:blank");
+				TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
+				TesterGlobals.g_TreeViewMgr.SetActiveNode();
+				for (int n = 0; n < 50 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
+					TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
+
+				string strStates = "";
+				foreach (ElroLor.CalriRen.TreeNode node in RunningTester.Tree(form).AllNodes)
+					if (((WebAutomationReferences.TreeViewStruct)node.Tag).nodeType == WAGlobals.NodeType.Action)
+						strStates += ((WebAutomationReferences.TreeViewStruct)node.Tag).LastReturnStruct.ReturnState + " ";
+				return strRecorded + strStates + browser.Title + " " + browser.URL.Substring(browser.URL.IndexOf('?'));
+			});
+
+			string[] lines = strResult.Split('\n');
+			Assert.StartsWith("  Action:NavigateTo", lines[2]);
+			Assert.StartsWith("  Action:WaitOnBrowser", lines[3]);
+			Assert.StartsWith("  Action:SetText", lines[4]);
+			Assert.StartsWith("  Action:Checkable", lines[5]);
+			Assert.StartsWith("  Action:SelectDropDown", lines[6]);
+			Assert.StartsWith("  Action:SubmitForm", lines[7]);
+			Assert.StartsWith("  Action:WaitOnBrowser", lines[8]);
+			Assert.Equal("Successful Successful Successful Successful Successful Successful Successful Done ?t=me&c=on&s=2", lines[9]);
+		}
+
+		[Fact]
+		public void ToolbarNavigationAndPlainClicksWithoutRecordAllAreNotRecorded()
+		{
+			string strResult = m_Tester.Run(form =>
+			{
+				string strDir = Path.Combine(Path.GetTempPath(), "ft-record-rules");
+				Directory.CreateDirectory(strDir);
+				File.WriteAllText(Path.Combine(strDir, "a.htm"), "<html><head><title>A</title></head><body><p id=p>text</p><img id=i src=x.gif></body></html>");
+				WebAutomationReferences.BrowserMgr browser = WAGlobals.g_GlobalRefs.g_BrowserMgr;
+				WAGlobals.g_GlobalRefs.g_ScriptMgr.NeedToSave = false;
+				RunningTester.Call(form, "menuNew_Click", null, EventArgs.Empty);
+				bool bRecordAll = FunctionalTester.INIValues.Settings.RecordAll;
+				bool bSmart = FunctionalTester.INIValues.Settings.SmartRecording;
+				FunctionalTester.INIValues.Settings.RecordAll = false;
+				FunctionalTester.INIValues.Settings.SmartRecording = false;
+				try
+				{
+					TesterGlobals.g_RecordMgr.StartRecording();
+					TesterGlobals.g_RecordMgr.m_bToolbarActive = true;
+					browser.Navigate(new Uri(Path.Combine(strDir, "a.htm")).AbsoluteUri);
+					mshtml.DispHTMLDocument doc = (mshtml.DispHTMLDocument)browser.BaseHtmlDoc;
+					doc.getElementById("p").click();
+					doc.getElementById("i").click();
+					TesterGlobals.g_RecordMgr.StopRecording();
+				}
+				finally
+				{
+					FunctionalTester.INIValues.Settings.RecordAll = bRecordAll;
+					FunctionalTester.INIValues.Settings.SmartRecording = bSmart;
+				}
+				return TesterGlobals.g_RecordMgr.m_bToolbarActive + "\n" + RunningTester.Outline(form);
+			});
+
+			string[] lines = strResult.Split('\n');
+			Assert.Equal("False", lines[0]);
+			Assert.StartsWith("  Action:Click", lines[3]);
+			Assert.Equal("", lines[4]);
+		}
+	}
+}

@@ -688,7 +688,13 @@ namespace ElroLor.TelnoTro
 		#region Selection
 		public ListViewItem SelectedItem
 		{
-			get { return m_SelectedItem; }
+			get
+			{
+				// a row unselected through its own Selected is no longer the selected one
+				if (m_SelectedItem != null && !m_SelectedItem.Selected)
+					m_SelectedItem = FirstSelected();
+				return m_SelectedItem;
+			}
 			set
 			{
 				if (value != null && value.listView != this)
@@ -714,7 +720,7 @@ namespace ElroLor.TelnoTro
 		{
 			get
 			{
-				if (m_SelectedItem == null)
+				if (SelectedItem == null)
 					return -1;
 				return m_SelectedItem.Index;
 			}

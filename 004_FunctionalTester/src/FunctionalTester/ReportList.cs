@@ -251,7 +251,7 @@ namespace FunctionalTester
 			string strArgs = "";
 			if (m_strSelectedReport != null && m_strSelectedReport.Length > 0)
 			{
-				ExecPath = Product.ProductInformation.PATH_BasePath + @"\ReportViewer.exe";
+				ExecPath = System.IO.Path.Combine(Product.ProductInformation.PATH_BasePath, "ReportViewer.exe");
 				// Quoted so a path with spaces reaches the viewer as one argument.
 				strArgs = "\"" + m_strSelectedReport + "\"";
 				System.Diagnostics.Process.Start(ExecPath, strArgs);

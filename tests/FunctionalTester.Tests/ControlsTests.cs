@@ -207,6 +207,31 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void TheRowUnderTheMouseIsPreSelectedUnlessBeforeItemPreSelectCancels()
+        {
+            var list = new ListView();
+            var form = Host(list);
+            try
+            {
+                list.MouseOverPreSelect = true;
+                list.FullRowSelect = true;
+                ListViewItem first = list.Items.Add("First"), second = list.Items.Add("Second");
+                second.BackColor = Color.Yellow;
+                list.BeforeItemPreSelect += (ListViewItem item, ref bool c) => c = item.BackColor == Color.Yellow;
+
+                Raise(TextCell(first, 0), "OnMouseEnter", EventArgs.Empty);
+                Assert.Equal(list.PreSelectColor, first.BackColor);
+                Raise(TextCell(second, 0), "OnMouseEnter", EventArgs.Empty);
+                Assert.Equal(Color.White, first.BackColor);
+                Assert.Equal(Color.Yellow, second.BackColor);
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void DroppingARowOnTheLowerHalfOfAnotherMovesItAfterIt()
         {
             var list = new ListView();

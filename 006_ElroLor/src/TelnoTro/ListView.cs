@@ -1050,6 +1050,7 @@ namespace ElroLor.TelnoTro
 			control.MouseUp += new MouseEventHandler(Part_MouseUp);
 			control.MouseMove += new MouseEventHandler(Part_MouseMove);
 			control.MouseEnter += new EventHandler(Part_MouseEnter);
+			control.MouseLeave += new EventHandler(Part_MouseLeave);
 			control.MouseHover += new EventHandler(Part_MouseHover);
 			control.DragEnter += new DragEventHandler(Part_DragEnter);
 			control.DragOver += new DragEventHandler(Part_DragOver);
@@ -1066,6 +1067,7 @@ namespace ElroLor.TelnoTro
 			control.MouseUp -= new MouseEventHandler(Part_MouseUp);
 			control.MouseMove -= new MouseEventHandler(Part_MouseMove);
 			control.MouseEnter -= new EventHandler(Part_MouseEnter);
+			control.MouseLeave -= new EventHandler(Part_MouseLeave);
 			control.MouseHover -= new EventHandler(Part_MouseHover);
 			control.DragEnter -= new DragEventHandler(Part_DragEnter);
 			control.DragOver -= new DragEventHandler(Part_DragOver);
@@ -1185,9 +1187,11 @@ namespace ElroLor.TelnoTro
 		{
 			PreSelect(GetOTTEventArgs((Control)sender).listViewItem);
 		}
-		protected override void OnMouseLeave(EventArgs e)
+		/// <summary>
+		/// The pre-selected row gets its colour back once the mouse is off the list.
+		/// </summary>
+		private void Part_MouseLeave(object sender, EventArgs e)
 		{
-			base.OnMouseLeave(e);
 			if (!this.ClientRectangle.Contains(this.PointToClient(Control.MousePosition)))
 				PreSelect(null);
 		}

@@ -71,6 +71,43 @@ namespace FunctionalTester.Tests
 		}
 
 		[Fact]
+		public void InsertedScriptletAndActionCollectionAreSavedAndLoadedAgain()
+		{
+			string strOutline = m_Tester.Run(form =>
+			{
+				string strDir = Path.Combine(Path.GetTempPath(), "ft-record-insert");
+				Directory.CreateDirectory(strDir);
+				string strScriptlet = Path.Combine(strDir, "part.nscr");
+				string strScript = Path.Combine(strDir, "whole.nscr");
+				WebAutomationReferences.ScriptMgr part = new WebAutomationReferences.ScriptMgr();
+				part.SetScriptToDefault();
+				part.SetTitle("", "Part");
+				part.SetSectionTitle(part.CreateNewSection(), "Inside");
+				part.SaveScriptAs(strScriptlet);
+
+				WAGlobals.g_GlobalRefs.g_ScriptMgr.NeedToSave = false;
+				RunningTester.Call(form, "menuNew_Click", null, EventArgs.Empty);
+				ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+				ElroLor.CalriRen.TreeNode section = tree.Nodes[0].FirstNode;
+				RunningTester.Call(form, "InsertScriptlet", section, strScriptlet, true);
+				RunningTester.Menu(form, section.FirstNode, "menuInsertActionCollection_Click");
+				string strInserted = RunningTester.Outline(form);
+
+				WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strScript);
+				RunningTester.Call(form, "LoadScript", strScript);
+				return strInserted + "--\n" + RunningTester.Outline(form);
+			});
+
+			string strTree = "ScriptTitle:Script Title\n"
+				+ " Section:New Section\n"
+				+ "  Action:ActionCollectionTrue\n"
+				+ "   Section:New Section\n"
+				+ "  Scriptlet:Part\n"
+				+ "   Section:Inside\n";
+			Assert.Equal(strTree + "--\n" + strTree, strOutline);
+		}
+
+		[Fact]
 		public void ToolbarNavigationAndPlainClicksWithoutRecordAllAreNotRecorded()
 		{
 			string strResult = m_Tester.Run(form =>

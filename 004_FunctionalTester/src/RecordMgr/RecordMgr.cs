@@ -363,10 +363,21 @@ namespace RecordMgr
 
 			scriptletC.xmlNode = scriptletXmlNode;
 			string strXPath = XmlHelper.CreateXPath(scriptletXmlNode, "Script") + "/";
+			TreeNode newTreeNode;
 
 			if (ts.nodeType == Globals.NodeType.Section)
-				return TesterGlobals.g_TreeViewMgr.AddScriptlet(scriptletC, ts.scriptMgr, treeNode, strXPath);
-			return TesterGlobals.g_TreeViewMgr.InsertScriptlet(scriptletC, ts.scriptMgr, treeNode, strXPath, bAfter);
+			{
+				newTreeNode = TesterGlobals.g_TreeViewMgr.AddScriptlet(scriptletC, ts.scriptMgr, treeNode, strXPath);
+				scriptletC.RefreshXmlValues();
+			}
+			else
+				newTreeNode = TesterGlobals.g_TreeViewMgr.InsertScriptlet(scriptletC, ts.scriptMgr, treeNode, strXPath, bAfter);
+
+			// As a loaded script shows its scriptlets: saves inside the scriptlet reach the window,
+			// and the scriptlet's own sections and actions appear under its node.
+			scriptletC.scriptMgr.xmlMgr.NeedToSaveChanged_Event += new XmlMgr.NeedToSaveChanged_EventHandler(TesterGlobals.g_WebAutomation.NeedToSaveChanged);
+			TesterGlobals.g_TreeViewMgr.LoadSection(scriptletC.scriptMgr, newTreeNode, "");
+			return newTreeNode;
 		}
 
 		/// <summary>
@@ -379,7 +390,9 @@ namespace RecordMgr
 			TreeViewStruct ts = (TreeViewStruct)newTreeNode.Tag;
 
 			ts.actionC.Functions[0].Variables[0].obj = true;
+			ts.actionC.UpdateGenericTitle();
 			ts.actionC.RefreshXmlValues();
+			newTreeNode.Text = ts.actionC.Title;
 			InsureActionLevel(ts);
 			return newTreeNode;
 		}

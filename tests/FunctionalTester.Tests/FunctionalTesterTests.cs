@@ -145,6 +145,13 @@ namespace FunctionalTester.Tests
             return strOutline;
         }
 
+        /// <summary>File > New, the last test's script left unchanged so that no save prompt comes.</summary>
+        public static void NewScript(FunctionalTester form)
+        {
+            WAGlobals.g_GlobalRefs.g_ScriptMgr.NeedToSave = false;
+            Call(form, "menuNew_Click", null, EventArgs.Empty);
+        }
+
         /// <summary>Selects a node as a click does, then runs a menu's handler.</summary>
         public static void Menu(FunctionalTester form, ElroLor.CalriRen.TreeNode node, string strHandler)
         {
@@ -209,7 +216,7 @@ namespace FunctionalTester.Tests
             string strOutline = m_Tester.Run(form =>
             {
                 string strFile = Path.Combine(Path.GetTempPath(), "ft-job-edit.nscr");
-                RunningTester.Call(form, "menuNew_Click", null, EventArgs.Empty);
+                RunningTester.NewScript(form);
                 ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
                 ElroLor.CalriRen.TreeNode section = tree.Nodes[0].FirstNode;
 
@@ -247,7 +254,7 @@ namespace FunctionalTester.Tests
                 File.WriteAllText(Path.Combine(strDir, "one.htm"), "<html><head><title>Page One</title></head><body><a id='next' href='two.htm'>Next</a></body></html>");
                 File.WriteAllText(Path.Combine(strDir, "two.htm"), "<html><head><title>Page Two</title></head><body><p>Welcome</p></body></html>");
                 WebAutomationReferences.BrowserMgr browser = WAGlobals.g_GlobalRefs.g_BrowserMgr;
-                RunningTester.Call(form, "menuNew_Click", null, EventArgs.Empty);
+                RunningTester.NewScript(form);
 
                 // recording, started behind the licence check: the user opens page one and clicks its link
                 TesterGlobals.g_RecordMgr.StartRecording();
@@ -293,6 +300,50 @@ namespace FunctionalTester.Tests
                 + "  Action:TitleVerification NotSetContains\n"
                 + "Successful Successful Successful Successful Successful \n"
                 + "reports 1 Successful", strResult);
+        }
+    
+        [Fact]
+        public void CommandLineOpensTheScriptGivenAndAsksForTheRun()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strFile = Path.Combine(Path.GetTempPath(), "ft job cmd.nscr");
+                File.WriteAllText(strFile, "");
+                FieldInfo quickLaunch = typeof(FunctionalTester).GetField("m_strQuickLaunchFile", BindingFlags.Instance | BindingFlags.NonPublic);
+                FieldInfo autoPlay = typeof(FunctionalTester).GetField("m_bAutoPlay", BindingFlags.Instance | BindingFlags.NonPublic);
+                FunctionalTester plain = new FunctionalTester(strFile.Split(' '));
+                FunctionalTester switches = new FunctionalTester(new[] { "/s", strFile, "/r", "/l", "out.nrpt" });
+                return strFile.Equals(quickLaunch.GetValue(plain)) + " " + autoPlay.GetValue(plain) + " "
+                    + strFile.Equals(quickLaunch.GetValue(switches)) + " " + autoPlay.GetValue(switches);
+            });
+
+            Assert.Equal("True False True True", strResult);
+        }
+
+        [Fact]
+        public void ReportTakesTheWorstResultOfItsActions()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                RunningTester.NewScript(form);
+                ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+                RunningTester.Menu(form, tree.Nodes[0].FirstNode, "menuValidatedTitle_Click");
+                ElroLor.CalriRen.TreeNode first = tree.SelectedNode;
+                RunningTester.Menu(form, first, "menuValidatedText_Click");
+                ElroLor.CalriRen.TreeNode second = tree.SelectedNode;
+
+                // a failed check followed by one with a warning: the report says Error
+                ((WebAutomationReferences.TreeViewStruct)first.Tag).LastReturnStruct.ReturnState = WAGlobals.enState.Error;
+                ((WebAutomationReferences.TreeViewStruct)second.Tag).LastReturnStruct.ReturnState = WAGlobals.enState.Warning;
+                RunningTester.Call(form, "menuGenerateReport_Click", null, EventArgs.Empty);
+                string[] reports = Directory.GetFiles(Product.ProductInformation.PATH_ReportPath, "Untitled*.nrpt");
+                Array.Sort(reports, (a, b) => File.GetLastWriteTimeUtc(a).CompareTo(File.GetLastWriteTimeUtc(b)));
+                XmlMgr.XmlMgr report = new XmlMgr.XmlMgr();
+                report.OpenXmlFile(reports[reports.Length - 1]);
+                return report.GetValue("OverallResult", "");
+            });
+
+            Assert.Equal("Error", strResult);
         }
     }
 }

@@ -199,6 +199,53 @@ namespace FunctionalTester.Tests
 		}
 
 		[Fact]
+		public void FireEventReachesThePageFromTheEventThread()
+		{
+			Open("<html><body><input id=t name=t value=x></body></html>");
+			string strFired = null;
+			((HTMLDocumentEvents2_Event)m_BrowserMgr.BaseHtmlDoc).onchange += delegate (IHTMLEventObj e) { strFired = e.type + ":" + e.srcElement.id; };
+			IHTMLElement input = ((DispHTMLDocument)m_BrowserMgr.BaseHtmlDoc).getElementById("t");
+
+			Exposed.Setup();
+			try
+			{
+				Assert.True(Exposed.FireEvent(HtmlElementStruct.CreateStruct(input, 0), "OnChange"));
+				for (int i = 0; i < 200 && strFired == null; i++)
+					System.Threading.Thread.Sleep(10);
+			}
+			finally
+			{
+				Exposed.CleanUp();
+			}
+			Assert.Equal("change:t", strFired);
+			Assert.False(Exposed.FireEvent(HtmlElementStruct.CreateStruct(input, 0), ""));
+		}
+
+		[Fact]
+		public void ShellCommandPassesOnlyWhenItsOutputHoldsTheText()
+		{
+			Exposed.ClearErrorMessage();
+			Assert.True(Exposed.ExecuteShellCommand("echo hello world", "hello"));
+			Assert.True(Logged(Globals.enState.Informational));
+			Assert.False(Exposed.ExecuteShellCommand("echo hello", "goodbye"));
+			Assert.True(Logged(Globals.enState.Error));
+		}
+
+		[Fact]
+		public void ForEachStepsThroughTheListOnceAndConditionsPassThrough()
+		{
+			System.Collections.ArrayList list = new System.Collections.ArrayList(new string[] { "a", "b" });
+			ValueStruct item = new ValueStruct("System.String", null);
+			ValueStruct index = new ValueStruct("System.Int32", 0);
+			string strSeen = "";
+			while (Exposed.ForEach(list, item, index))
+				strSeen += (string)item.obj;
+
+			Assert.Equal("ab", strSeen);
+			Assert.True(Exposed.IF(true) && Exposed.ELSE() && !Exposed.While(false) && Exposed.Not(false));
+		}
+
+		[Fact]
 		public void ElementCountsCompareTheMatchingElements()
 		{
 			Open("<html><body><input type=button name=b value=Go><input type=button name=b value=Go><input type=button name=b value=Go></body></html>");

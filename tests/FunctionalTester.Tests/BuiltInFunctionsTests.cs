@@ -84,6 +84,10 @@ namespace FunctionalTester.Tests
 			Assert.Same(Globals.g_GlobalRefs, Exposed.myGlobals);
 			Assert.NotNull(Globals.g_MemberArray.Find(Globals.BuiltInFunctions.ELSE));
 			Assert.Equal("verify", Globals.g_MemberArray.Find(Globals.BuiltInFunctions.TitleContains).FilterArray[0]);
+			// The description the editor shows: text, the parameters as links, a choice list for a declared one.
+			MemberStruct count = Globals.g_MemberArray.Find(Globals.BuiltInFunctions.TotalNumberOfElements);
+			Assert.StartsWith("<Font Type=\"Function\">Number of </Font><Font Type=\"Variable\" Style=\"BlueUnderline_Hand\" id=\"0\"", count.BaseDescription);
+			Assert.Contains("<Select Type=\"Variable\" id=\"2\"><Option value=\"LessThen\" >LessThen</Option>", count.ComplexDescription);
 			foreach (Globals.FunctionStruct f in new Globals.FunctionStruct[] {
 				Globals.BuiltInFunctions.Click, Globals.BuiltInFunctions.ForEach, Globals.BuiltInFunctions.SetText,
 				Globals.BuiltInFunctions.Checkable, Globals.BuiltInFunctions.NavigateTo, Globals.BuiltInFunctions.SubmitForm,

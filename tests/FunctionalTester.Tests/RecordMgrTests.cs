@@ -108,13 +108,14 @@ namespace FunctionalTester.Tests
 		}
 
 		[Fact]
-		public void ToolbarNavigationAndPlainClicksWithoutRecordAllAreNotRecorded()
+		public void ToolbarNavigationPlainClicksWithoutRecordAllAndLinkNavigationsAreNotRecorded()
 		{
 			string strResult = m_Tester.Run(form =>
 			{
 				string strDir = Path.Combine(Path.GetTempPath(), "ft-record-rules");
 				Directory.CreateDirectory(strDir);
-				File.WriteAllText(Path.Combine(strDir, "a.htm"), "<html><head><title>A</title></head><body><p id=p>text</p><img id=i src=x.gif></body></html>");
+				File.WriteAllText(Path.Combine(strDir, "a.htm"), "<html><head><title>A</title></head><body><p id=p>text</p><a href=b.htm><b id=b>go</b></a></body></html>");
+				File.WriteAllText(Path.Combine(strDir, "b.htm"), "<html><head><title>B</title></head><body>b</body></html>");
 				WebAutomationReferences.BrowserMgr browser = WAGlobals.g_GlobalRefs.g_BrowserMgr;
 				WAGlobals.g_GlobalRefs.g_ScriptMgr.NeedToSave = false;
 				RunningTester.Call(form, "menuNew_Click", null, EventArgs.Empty);
@@ -129,7 +130,7 @@ namespace FunctionalTester.Tests
 					browser.Navigate(new Uri(Path.Combine(strDir, "a.htm")).AbsoluteUri);
 					mshtml.DispHTMLDocument doc = (mshtml.DispHTMLDocument)browser.BaseHtmlDoc;
 					doc.getElementById("p").click();
-					doc.getElementById("i").click();
+					doc.getElementById("b").click();
 					TesterGlobals.g_RecordMgr.StopRecording();
 				}
 				finally
@@ -142,7 +143,9 @@ namespace FunctionalTester.Tests
 
 			string[] lines = strResult.Split('\n');
 			Assert.Equal("False", lines[0]);
+			// the bold text clicks its link, whose navigation is not recorded again
 			Assert.StartsWith("  Action:Click", lines[3]);
+			Assert.Contains("link", lines[3]);
 			Assert.Equal("", lines[4]);
 		}
 	}

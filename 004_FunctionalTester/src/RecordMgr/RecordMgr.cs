@@ -129,6 +129,14 @@ namespace RecordMgr
 			if (htmlElm == null)
 				return true;
 
+			// Text or a picture inside a link stands for the link.
+			for (IHTMLElement parent = htmlElm.parentElement; parent != null && htmlElm.tagName != "INPUT" && htmlElm.tagName != "BUTTON"; parent = parent.parentElement)
+				if (parent.tagName == "A")
+				{
+					htmlElm = parent;
+					break;
+				}
+
 			if (htmlElm is IHTMLInputElement)
 				strType = Parser.GoodString(((IHTMLInputElement)htmlElm).type).ToLower();
 

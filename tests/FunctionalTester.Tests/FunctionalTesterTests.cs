@@ -345,5 +345,36 @@ namespace FunctionalTester.Tests
 
             Assert.Equal("Error", strResult);
         }
+    
+        [Fact]
+        public void ScriptVariableDraggedToTheTopIsSavedFirst()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-variables.nscr");
+                RunningTester.NewScript(form);
+                WebAutomationReferences.ScriptMgr scriptMgr = WAGlobals.g_GlobalRefs.g_ScriptMgr;
+                foreach (string strName in new[] { "First", "Second" })
+                {
+                    WebAutomationReferences.ValueStruct variable = new WebAutomationReferences.ValueStruct("System.String", strName + " value");
+                    variable.Name = strName;
+                    scriptMgr.ScriptVarArray.Add(variable);
+                }
+                form.RefreshScriptVar(scriptMgr);
+
+                // the list moves the dragged row, then tells the window
+                ElroLor.TelnoTro.ListView list = (ElroLor.TelnoTro.ListView)typeof(FunctionalTester).GetField("lstvwScriptVariable", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                ElroLor.TelnoTro.ListViewItem second = list.Items[1];
+                list.Items.Remove(second);
+                list.Items.Insert(0, second);
+                RunningTester.Call(form, "lstvwScriptVariable_AfterItemMoved", list, null, second);
+
+                scriptMgr.SaveScriptAs(strFile);
+                RunningTester.Call(form, "LoadScript", strFile);
+                return scriptMgr.ScriptVarArray.Count + " " + scriptMgr.ScriptVarArray[0].Name + " " + scriptMgr.ScriptVarArray[1].Name;
+            });
+
+            Assert.Equal("2 Second First", strResult);
+        }
     }
 }

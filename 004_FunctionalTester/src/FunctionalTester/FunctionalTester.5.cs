@@ -143,8 +143,8 @@ namespace FunctionalTester
 			string strNewXPath = null;
 			string strItemToMoveXPath = null;
 			string strItemToMove = "";
-			TreeViewStruct NewVarStruct = null;
-			TreeViewStruct ItemToMovePath = (TreeViewStruct)listViewItem.Tag;
+			ValueStruct NewVarStruct = null;
+			ValueStruct ItemToMovePath = (ValueStruct)listViewItem.Tag;
 
 			strItemToMove = ItemToMovePath.xmlNode.OuterXml;
 			// The XML is deleted before the neighbour's XPath is read. The neighbour's path must
@@ -153,12 +153,12 @@ namespace FunctionalTester
 
 			if(listViewItem.Index > 0) 
 			{
-				NewVarStruct = (TreeViewStruct)lstvwScriptVariable.Items[listViewItem.Index - 1].Tag;
+				NewVarStruct = (ValueStruct)lstvwScriptVariable.Items[listViewItem.Index - 1].Tag;
 				strNewXPath = ItemToMovePath.scriptMgr.xmlMgr.InsertXml(NewVarStruct.XPath, strItemToMove, true);
             }
 			else if(listViewItem.Index < lstvwScriptVariable.Items.Count -1) 
 			{
-				NewVarStruct = (TreeViewStruct)lstvwScriptVariable.Items[listViewItem.Index+1].Tag;
+				NewVarStruct = (ValueStruct)lstvwScriptVariable.Items[listViewItem.Index+1].Tag;
 				strNewXPath = ItemToMovePath.scriptMgr.xmlMgr.InsertXml(NewVarStruct.XPath, strItemToMove, false);
             }
 			else 

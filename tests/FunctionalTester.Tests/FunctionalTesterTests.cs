@@ -29,7 +29,11 @@ namespace FunctionalTester.Tests
             TesterGlobals.RegisterValues.bSentRegistryData = false;
             TesterGlobals.CheckRegAndExpTime();
 
-            Assert.True(TesterGlobals.RegisterValues.bSentRegistryData);
+            bool bKept = TesterGlobals.RegisterValues.bSentRegistryData;
+            Common.RegistryUtil.DeleteRegistryValue(TesterGlobals.RegistryKey, "SentRegistration");
+            TesterGlobals.RegisterValues.bSentRegistryData = false;
+
+            Assert.True(bKept);
             Assert.Equal(nUsage + 2, TesterGlobals.RegisterValues.nTotalUsage);
             Assert.True(TesterGlobals.RegisterValues.bExpired);
         }

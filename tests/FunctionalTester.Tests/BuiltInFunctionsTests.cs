@@ -195,6 +195,12 @@ namespace FunctionalTester.Tests
 				Assert.True(Exposed.WaitOnBrowser(retries));
 				Assert.False(Exposed.WaitOnBrowser(retries));
 				Assert.True(Logged(Globals.enState.Informational));
+
+				// A budget of 100 ms is spent by one wait (at least its 600 ms quiet spell).
+				ValueStruct budget = new ValueStruct("System.Int32", 100);
+				Assert.True(Exposed.WaitOnBrowserUntil(budget));
+				Assert.True((int)budget.obj <= 100 - BrowserMgr.MIN_WAIT);
+				Assert.False(Exposed.WaitOnBrowserUntil(budget));
 			}
 			finally
 			{

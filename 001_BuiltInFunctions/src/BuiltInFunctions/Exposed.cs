@@ -983,7 +983,7 @@ namespace BuiltInFunctions
 
             DateTime start = DateTime.Now;
             bool retVal = myGlobals.g_BrowserMgr.WaitOnBrowser(false);
-            nLimit -= (DateTime.Now - start).Milliseconds;
+            nLimit -= (int)(DateTime.Now - start).TotalMilliseconds;
             nMaxWait.obj = nLimit;
 
             return retVal;

@@ -380,5 +380,30 @@ namespace FunctionalTester.Tests
 
             Assert.Equal("2 Second First", strResult);
         }
+    
+        [Fact]
+        public void ActionDraggedBelowAnotherIsSavedThere()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-move.nscr");
+                RunningTester.NewScript(form);
+                ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+                RunningTester.Menu(form, tree.Nodes[0].FirstNode, "menuValidatedTitle_Click");
+                ElroLor.CalriRen.TreeNode title = tree.SelectedNode;
+                RunningTester.Menu(form, title, "menuValidatedTotalNumofElem_Click");
+                ElroLor.CalriRen.TreeNode count = tree.SelectedNode;
+
+                // the title check dropped after the count check
+                form.TreeNodeMove(title, count, true, false);
+                string strMoved = RunningTester.Outline(form);
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
+                RunningTester.Call(form, "LoadScript", strFile);
+                return strMoved + "--\n" + RunningTester.Outline(form);
+            });
+
+            string strTree = "ScriptTitle:Script Title\n Section:New Section\n";
+            Assert.Matches("^" + strTree + "  Action:[^\\n]*Element[^\\n]*\\n  Action:TitleVerification[^\\n]*\\n--\\n" + strTree + "  Action:[^\\n]*Element[^\\n]*\\n  Action:TitleVerification[^\\n]*\\n$", strResult);
+        }
     }
 }

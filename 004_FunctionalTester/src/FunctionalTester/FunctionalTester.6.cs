@@ -222,6 +222,7 @@ namespace FunctionalTester
             menuEditAction.Enabled = myTreeViewStruct.nodeType == Globals.NodeType.Action;
             menuCopy.Enabled = bBaseNode;
             menuDelete.Enabled = myTreeViewStruct.nodeType != Globals.NodeType.ScriptTitle;
+            menuComment.Enabled = myTreeViewStruct.nodeType != Globals.NodeType.ScriptTitle;
             menuInsertValidation.Enabled = bBaseNode;
             menuInsertConditional.Enabled = bBaseNode;
             menuWhile.Enabled = bBaseNode;

@@ -405,5 +405,37 @@ namespace FunctionalTester.Tests
             string strTree = "ScriptTitle:Script Title\n Section:New Section\n";
             Assert.Matches("^" + strTree + "  Action:[^\\n]*Element[^\\n]*\\n  Action:TitleVerification[^\\n]*\\n--\\n" + strTree + "  Action:[^\\n]*Element[^\\n]*\\n  Action:TitleVerification[^\\n]*\\n$", strResult);
         }
+    
+        [Fact]
+        public void RegistrationIsRefusedByTheVendorServerStandInAndNotMarkedSent()
+        {
+            string strScript = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "stubs", "UpdateServer", "update_server.py"));
+            string strReleases = Path.Combine(Path.GetTempPath(), "ft-job-register");
+            Directory.CreateDirectory(strReleases);
+            System.Diagnostics.Process server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("python3", "\"" + strScript + "\" --port 0 --releases \"" + strReleases + "\"")
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            try
+            {
+                // the program's domain reads the server's address from the environment
+                Environment.SetEnvironmentVariable("FT_TEST_VENDOR_SERVER", server.StandardOutput.ReadLine().Replace("Listening on ", ""));
+                string strResult = m_Tester.Run(form =>
+                {
+                    string strDomain = Product.ProductInformation.IxmerioDomain;
+                    Product.ProductInformation.IxmerioDomain = Environment.GetEnvironmentVariable("FT_TEST_VENDOR_SERVER");
+                    TesterGlobals.RegisterValues.bSentRegistryData = false;
+                    SendUserInfoForm register = new SendUserInfoForm();
+                    typeof(SendUserInfoForm).GetMethod("btnSend_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(register, new object[] { null, EventArgs.Empty });
+                    Product.ProductInformation.IxmerioDomain = strDomain;
+                    return TesterGlobals.RegisterValues.bSentRegistryData.ToString();
+                });
+
+                Assert.Equal("False", strResult);
+            }
+            finally
+            {
+                server.Kill();
+                server.WaitForExit();
+            }
+        }
     }
 }

@@ -437,5 +437,36 @@ namespace FunctionalTester.Tests
                 server.WaitForExit();
             }
         }
+    
+        [Fact]
+        public void OptionsWriteTheSettingsTheProgramReads()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+                Settings.frmSettings.INIFile = form.m_MyXmlINIFile;
+                Settings.frmSettings options = new Settings.frmSettings();
+                typeof(Settings.frmSettings).GetMethod("frmSettings_Load", flags).Invoke(options, new object[] { null, EventArgs.Empty });
+                bool bRecordAll = FunctionalTester.INIValues.Settings.RecordAll;
+                string strReport = form.m_MyXmlINIFile.GetValue("Settings/Report/GenerateReport", "");
+
+                ((CheckBox)typeof(Settings.frmSettings).GetField("chkRecordAll", flags).GetValue(options)).Checked = !bRecordAll;
+                ((ComboBox)typeof(Settings.frmSettings).GetField("cboGenerateReport", flags).GetValue(options)).SelectedItem = "Always";
+                ((NumericUpDown)typeof(Settings.frmSettings).GetField("numImageBuffer", flags).GetValue(options)).Value = 40;
+                typeof(Settings.frmSettings).GetMethod("btnOK_Click", flags).Invoke(options, new object[] { null, EventArgs.Empty });
+
+                XmlMgr.XmlMgr saved = new XmlMgr.XmlMgr();
+                saved.OpenXmlFile(Product.ProductInformation.PATH_BasePath + "/FunctionalTester.ini");
+                string strSaved = (saved.GetValue("Settings/Recording/RecordAll", bRecordAll) != bRecordAll) + " "
+                    + saved.GetValue("Settings/Report/GenerateReport", "") + " " + saved.GetValue("Settings/Recording/ImageBuffer", 0) + " " + WAGlobals.g_ImageBuffer;
+
+                FunctionalTester.INIValues.Settings.RecordAll = bRecordAll;
+                form.m_MyXmlINIFile.SetValue("Settings/Report/GenerateReport", strReport);
+                form.m_MyXmlINIFile.SaveXmlFile();
+                return strSaved;
+            });
+
+            Assert.Equal("True Always 40 40", strResult);
+        }
     }
 }

@@ -729,7 +729,7 @@ namespace DownloadUpdates
 
 		private void btnPause_Click(object sender, System.EventArgs e)
 		{
-            if (this.btnPause.State == Buttons.enButtonState.Selected)
+            if (this.btnPause.State == Buttons.enButtonState.Highlight)
             {
                 m_bPause = true;
                 this.btnPause.text = "Resume";

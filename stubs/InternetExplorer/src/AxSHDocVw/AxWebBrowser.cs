@@ -1,7 +1,7 @@
 // Stand-in for the Internet Explorer web browser ActiveX control (AxSHDocVw interop: AxWebBrowser
 // and its DWebBrowserEvents2 event types). It is a plain Control, not a renderer: it navigates
 // through the SHDocVw stand-in (file:// and http://127.0.0.1 pages, parsed by HtmlAgilityPack),
-// raises the control's events (BeforeNavigate2 honouring cancel, DownloadBegin, TitleChange, ...)
+// raises the control's events (BeforeNavigate2 honouring cancel, DownloadBegin, TitleChange)
 // and shows the text of the page it has loaded.
 using System;
 using System.ComponentModel;
@@ -31,30 +31,6 @@ namespace AxSHDocVw
 		}
 	}
 
-	public class DWebBrowserEvents2_NavigateComplete2Event
-	{
-		public object pDisp;
-		public object uRL;
-
-		public DWebBrowserEvents2_NavigateComplete2Event(object pDisp, object uRL)
-		{
-			this.pDisp = pDisp;
-			this.uRL = uRL;
-		}
-	}
-
-	public class DWebBrowserEvents2_DocumentCompleteEvent
-	{
-		public object pDisp;
-		public object uRL;
-
-		public DWebBrowserEvents2_DocumentCompleteEvent(object pDisp, object uRL)
-		{
-			this.pDisp = pDisp;
-			this.uRL = uRL;
-		}
-	}
-
 	public class DWebBrowserEvents2_TitleChangeEvent
 	{
 		public string text;
@@ -66,18 +42,13 @@ namespace AxSHDocVw
 	}
 
 	public delegate void DWebBrowserEvents2_BeforeNavigate2EventHandler(object sender, DWebBrowserEvents2_BeforeNavigate2Event e);
-	public delegate void DWebBrowserEvents2_NavigateComplete2EventHandler(object sender, DWebBrowserEvents2_NavigateComplete2Event e);
-	public delegate void DWebBrowserEvents2_DocumentCompleteEventHandler(object sender, DWebBrowserEvents2_DocumentCompleteEvent e);
 	public delegate void DWebBrowserEvents2_TitleChangeEventHandler(object sender, DWebBrowserEvents2_TitleChangeEvent e);
 
 	public class AxWebBrowser : Control, ISupportInitialize
 	{
 		public event DWebBrowserEvents2_BeforeNavigate2EventHandler BeforeNavigate2;
-		public event DWebBrowserEvents2_NavigateComplete2EventHandler NavigateComplete2;
-		public event DWebBrowserEvents2_DocumentCompleteEventHandler DocumentComplete;
 		public event DWebBrowserEvents2_TitleChangeEventHandler TitleChange;
 		public event EventHandler DownloadBegin;
-		public event EventHandler DownloadComplete;
 
 		private SHDocVw.InternetExplorer m_Browser = new SHDocVw.InternetExplorer();
 		private TextBox m_txtPage = new TextBox();
@@ -91,22 +62,14 @@ namespace AxSHDocVw
 			Controls.Add(m_txtPage);
 
 			m_Browser.BeforeNavigate2 += Browser_BeforeNavigate2;
-			m_Browser.NavigateComplete2 += Browser_NavigateComplete2;
 			m_Browser.DocumentComplete += Browser_DocumentComplete;
 			m_Browser.TitleChange += Browser_TitleChange;
 			m_Browser.DownloadBegin += Browser_DownloadBegin;
-			m_Browser.DownloadComplete += Browser_DownloadComplete;
 		}
 
 		public ContainerControl ContainingControl { get; set; }
 
 		public AxHost.State OcxState { get; set; }
-
-		public object Document { get { return m_Browser.Document; } }
-		public string LocationURL { get { return m_Browser.LocationURL; } }
-		public string LocationName { get { return m_Browser.LocationName; } }
-		public bool Busy { get { return m_Browser.Busy; } }
-		public SHDocVw.tagREADYSTATE ReadyState { get { return m_Browser.ReadyState; } }
 
 		/// <summary>The text the control shows: the text of the loaded page.</summary>
 		public string PageText { get { return m_txtPage.Text; } }
@@ -124,16 +87,6 @@ namespace AxSHDocVw
 			m_Browser.Navigate(URL);
 		}
 
-		public void Navigate(string URL, ref object flags, ref object targetFrameName, ref object postData, ref object headers)
-		{
-			m_Browser.Navigate(URL, ref flags, ref targetFrameName, ref postData, ref headers);
-		}
-
-		public void GoBack() { m_Browser.GoBack(); }
-		public void GoForward() { m_Browser.GoForward(); }
-		public void Refresh2() { m_Browser.Refresh(); }
-		public void Stop() { m_Browser.Stop(); }
-
 		private void Browser_BeforeNavigate2(object pDisp, ref object URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers, ref bool Cancel)
 		{
 			DWebBrowserEvents2_BeforeNavigate2Event e = new DWebBrowserEvents2_BeforeNavigate2Event(pDisp, URL, Flags, TargetFrameName, PostData, Headers, Cancel);
@@ -143,17 +96,9 @@ namespace AxSHDocVw
 			Cancel = e.cancel;
 		}
 
-		private void Browser_NavigateComplete2(object pDisp, ref object URL)
-		{
-			if (NavigateComplete2 != null)
-				NavigateComplete2(this, new DWebBrowserEvents2_NavigateComplete2Event(pDisp, URL));
-		}
-
 		private void Browser_DocumentComplete(object pDisp, ref object URL)
 		{
 			m_txtPage.Text = TextOf(m_Browser.Document as mshtml.IHTMLDocument2).Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
-			if (DocumentComplete != null)
-				DocumentComplete(this, new DWebBrowserEvents2_DocumentCompleteEvent(pDisp, URL));
 		}
 
 		/// <summary>The text of a page and of the pages in its frames.</summary>
@@ -180,12 +125,6 @@ namespace AxSHDocVw
 		{
 			if (DownloadBegin != null)
 				DownloadBegin(this, EventArgs.Empty);
-		}
-
-		private void Browser_DownloadComplete()
-		{
-			if (DownloadComplete != null)
-				DownloadComplete(this, EventArgs.Empty);
 		}
 	}
 }

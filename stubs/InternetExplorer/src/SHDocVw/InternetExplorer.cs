@@ -48,29 +48,17 @@ namespace SHDocVw
 	public interface IWebBrowser2
 	{
 		void Navigate(string URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers);
-		void Navigate2(ref object URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers);
 		void GoBack();
 		void GoForward();
-		void Refresh();
-		void Stop();
 		void Quit();
 		object Document { get; }
 		string LocationURL { get; }
-		string LocationName { get; }
 		bool Busy { get; }
 		tagREADYSTATE ReadyState { get; }
 		int HWND { get; }
 		bool Visible { get; set; }
-		int Left { get; set; }
-		int Top { get; set; }
 		int Width { get; set; }
 		int Height { get; set; }
-		bool StatusBar { get; set; }
-		int ToolBar { get; set; }
-		bool MenuBar { get; set; }
-		bool AddressBar { get; set; }
-		bool Resizable { get; set; }
-		bool Silent { get; set; }
 	}
 
 	public class InternetExplorer : IWebBrowser2, DWebBrowserEvents2_Event
@@ -109,16 +97,8 @@ namespace SHDocVw
 		public int HWND { get { return 0; } }
 
 		public bool Visible { get; set; }
-		public int Left { get; set; }
-		public int Top { get; set; }
 		public int Width { get; set; }
 		public int Height { get; set; }
-		public bool StatusBar { get; set; }
-		public int ToolBar { get; set; }
-		public bool MenuBar { get; set; }
-		public bool AddressBar { get; set; }
-		public bool Resizable { get; set; }
-		public bool Silent { get; set; }
 		#endregion
 
 		#region navigation
@@ -130,11 +110,6 @@ namespace SHDocVw
 		public void Navigate(string URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers)
 		{
 			NavigateFrom(null, URL, PostData as byte[], TargetFrameName as string);
-		}
-
-		public void Navigate2(ref object URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers)
-		{
-			NavigateFrom(null, Convert.ToString(URL), PostData as byte[], TargetFrameName as string);
 		}
 
 		public void GoBack()
@@ -151,17 +126,6 @@ namespace SHDocVw
 				throw new COMException("Unspecified error", unchecked((int)0x80004005));
 			if (Go(m_History[m_nHistoryIndex + 1].Key, m_History[m_nHistoryIndex + 1].Value, null, false))
 				m_nHistoryIndex++;
-		}
-
-		public void Refresh()
-		{
-			if (m_nHistoryIndex >= 0)
-				Go(m_History[m_nHistoryIndex].Key, m_History[m_nHistoryIndex].Value, null, false);
-		}
-
-		public void Stop()
-		{
-			m_bBusy = false;
 		}
 
 		public void Quit()

@@ -37,7 +37,7 @@ namespace mshtml
 			m_Doc = new HtmlDocument();
 			m_Doc.LoadHtml(FirstHtml);
 			EnsureStructure();
-			m_Window = new HTMLWindow2Class(ownerFrame == null ? "" : ownerFrame.name, this, ownerFrame == null ? null : ownerFrame.OwnerDocument.m_Window);
+			m_Window = new HTMLWindow2Class(ownerFrame == null ? "" : ownerFrame.name, this);
 		}
 
 		static HTMLDocumentClass()
@@ -146,12 +146,7 @@ namespace mshtml
 			return new __ComObject(nodes.Select(n => WrapElement(n)).ToList());
 		}
 
-		internal void SetActive(IHTMLElement elm)
-		{
-			m_Active = elm;
-		}
-
-		#region IHTMLDocument2 / IHTMLDocument3 / IHTMLDocument4
+		#region IHTMLDocument2 / IHTMLDocument3
 		public string title
 		{
 			get
@@ -193,11 +188,6 @@ namespace mshtml
 			return m_Url;
 		}
 
-		public string readyState
-		{
-			get { return "complete"; }
-		}
-
 		private HtmlNode documentElementNode
 		{
 			get { return m_Doc.DocumentNode.ChildNodes.FirstOrDefault(n => n.NodeType == HtmlNodeType.Element); }
@@ -227,21 +217,6 @@ namespace mshtml
 			get { return Collect(AllNodes()); }
 		}
 
-		public IHTMLElementCollection forms
-		{
-			get { return getElementsByTagName("FORM"); }
-		}
-
-		public IHTMLElementCollection images
-		{
-			get { return getElementsByTagName("IMG"); }
-		}
-
-		public IHTMLElementCollection links
-		{
-			get { return Collect(AllNodes().Where(n => (n.Name == "a" || n.Name == "area") && n.Attributes["href"] != null)); }
-		}
-
 		public FramesCollection frames
 		{
 			get { return new FramesCollectionClass(this); }
@@ -261,11 +236,6 @@ namespace mshtml
 		public IHTMLElement getElementById(string v)
 		{
 			return WrapElement(AllNodes().FirstOrDefault(n => n.GetAttributeValue("id", null) == v || n.GetAttributeValue("name", null) == v));
-		}
-
-		public IHTMLEventObj CreateEventObject(ref object pvarEventObject)
-		{
-			return new HTMLEventObjClass("", null, null);
 		}
 		#endregion
 
@@ -310,12 +280,9 @@ namespace mshtml
 			List<Delegate> calls = new List<Delegate>();
 			lock (m_Handlers)
 			{
-				foreach (string key in new string[] { strName, "v1:" + strName })
-				{
-					Delegate d;
-					if (m_Handlers.TryGetValue(key, out d) && d != null)
-						calls.AddRange(d.GetInvocationList());
-				}
+				Delegate d;
+				if (m_Handlers.TryGetValue(strName, out d) && d != null)
+					calls.AddRange(d.GetInvocationList());
 			}
 			bool bGoOn = true;
 			foreach (Delegate d in calls)
@@ -323,7 +290,7 @@ namespace mshtml
 				object result;
 				try
 				{
-					result = d.GetType().GetMethod("Invoke").GetParameters().Length == 1 ? d.DynamicInvoke(evt) : d.DynamicInvoke();
+					result = d.DynamicInvoke(evt);
 				}
 				catch (System.Reflection.TargetInvocationException e)
 				{
@@ -339,27 +306,8 @@ namespace mshtml
 		}
 
 		event HTMLDocumentEvents2_onclickEventHandler HTMLDocumentEvents2_Event.onclick { add { AddHandler("onclick", value); } remove { RemoveHandler("onclick", value); } }
-		event HTMLDocumentEvents2_ondblclickEventHandler HTMLDocumentEvents2_Event.ondblclick { add { AddHandler("ondblclick", value); } remove { RemoveHandler("ondblclick", value); } }
-		event HTMLDocumentEvents2_onkeypressEventHandler HTMLDocumentEvents2_Event.onkeypress { add { AddHandler("onkeypress", value); } remove { RemoveHandler("onkeypress", value); } }
-		event HTMLDocumentEvents2_onkeydownEventHandler HTMLDocumentEvents2_Event.onkeydown { add { AddHandler("onkeydown", value); } remove { RemoveHandler("onkeydown", value); } }
-		event HTMLDocumentEvents2_onkeyupEventHandler HTMLDocumentEvents2_Event.onkeyup { add { AddHandler("onkeyup", value); } remove { RemoveHandler("onkeyup", value); } }
-		event HTMLDocumentEvents2_onmousedownEventHandler HTMLDocumentEvents2_Event.onmousedown { add { AddHandler("onmousedown", value); } remove { RemoveHandler("onmousedown", value); } }
-		event HTMLDocumentEvents2_onmouseupEventHandler HTMLDocumentEvents2_Event.onmouseup { add { AddHandler("onmouseup", value); } remove { RemoveHandler("onmouseup", value); } }
 		event HTMLDocumentEvents2_onmouseoverEventHandler HTMLDocumentEvents2_Event.onmouseover { add { AddHandler("onmouseover", value); } remove { RemoveHandler("onmouseover", value); } }
-		event HTMLDocumentEvents2_onmouseoutEventHandler HTMLDocumentEvents2_Event.onmouseout { add { AddHandler("onmouseout", value); } remove { RemoveHandler("onmouseout", value); } }
-		event HTMLDocumentEvents2_onfocusinEventHandler HTMLDocumentEvents2_Event.onfocusin { add { AddHandler("onfocusin", value); } remove { RemoveHandler("onfocusin", value); } }
-		event HTMLDocumentEvents2_onfocusoutEventHandler HTMLDocumentEvents2_Event.onfocusout { add { AddHandler("onfocusout", value); } remove { RemoveHandler("onfocusout", value); } }
 		event HTMLDocumentEvents2_onchangeEventHandler HTMLDocumentEvents2_Event.onchange { add { AddHandler("onchange", value); } remove { RemoveHandler("onchange", value); } }
-
-		event HTMLDocumentEvents_onclickEventHandler HTMLDocumentEvents_Event.onclick { add { AddHandler("v1:onclick", value); } remove { RemoveHandler("v1:onclick", value); } }
-		event HTMLDocumentEvents_ondblclickEventHandler HTMLDocumentEvents_Event.ondblclick { add { AddHandler("v1:ondblclick", value); } remove { RemoveHandler("v1:ondblclick", value); } }
-		event HTMLDocumentEvents_onkeypressEventHandler HTMLDocumentEvents_Event.onkeypress { add { AddHandler("v1:onkeypress", value); } remove { RemoveHandler("v1:onkeypress", value); } }
-		event HTMLDocumentEvents_onkeydownEventHandler HTMLDocumentEvents_Event.onkeydown { add { AddHandler("v1:onkeydown", value); } remove { RemoveHandler("v1:onkeydown", value); } }
-		event HTMLDocumentEvents_onkeyupEventHandler HTMLDocumentEvents_Event.onkeyup { add { AddHandler("v1:onkeyup", value); } remove { RemoveHandler("v1:onkeyup", value); } }
-		event HTMLDocumentEvents_onmousedownEventHandler HTMLDocumentEvents_Event.onmousedown { add { AddHandler("v1:onmousedown", value); } remove { RemoveHandler("v1:onmousedown", value); } }
-		event HTMLDocumentEvents_onmouseupEventHandler HTMLDocumentEvents_Event.onmouseup { add { AddHandler("v1:onmouseup", value); } remove { RemoveHandler("v1:onmouseup", value); } }
-		event HTMLDocumentEvents_onmouseoverEventHandler HTMLDocumentEvents_Event.onmouseover { add { AddHandler("v1:onmouseover", value); } remove { RemoveHandler("v1:onmouseover", value); } }
-		event HTMLDocumentEvents_onmouseoutEventHandler HTMLDocumentEvents_Event.onmouseout { add { AddHandler("v1:onmouseout", value); } remove { RemoveHandler("v1:onmouseout", value); } }
 		#endregion
 	}
 
@@ -368,20 +316,16 @@ namespace mshtml
 	{
 		private string m_Name;
 		private HTMLDocumentClass m_Doc;
-		private HTMLWindow2Class m_Parent;
 
-		public HTMLWindow2Class(string strName, HTMLDocumentClass doc, HTMLWindow2Class parent)
+		public HTMLWindow2Class(string strName, HTMLDocumentClass doc)
 		{
 			m_Name = strName ?? "";
 			m_Doc = doc;
-			m_Parent = parent;
 		}
 
 		public string name { get { return m_Name; } set { m_Name = value; } }
 		public IHTMLDocument2 document { get { return m_Doc; } }
 		public FramesCollection frames { get { return m_Doc.frames; } }
-		public IHTMLWindow2 parent { get { return m_Parent ?? this; } }
-		public IHTMLWindow2 top { get { return m_Parent == null ? this : m_Parent.top; } }
 		public int length { get { return m_Doc.frames.length; } }
 		public object item(ref object pvarIndex) { return m_Doc.frames.item(ref pvarIndex); }
 	}
@@ -432,19 +376,8 @@ namespace mshtml
 
 		public string type { get { return m_Type; } }
 		public IHTMLElement srcElement { get { return m_Src; } }
-		public IHTMLElement fromElement { get { return null; } }
 		public IHTMLElement toElement { get { return m_To; } }
 		public object returnValue { get; set; }
-		public bool cancelBubble { get; set; }
-		public int keyCode { get; set; }
-		public int button { get { return m_Type.StartsWith("mouse") || m_Type == "click" ? 1 : 0; } }
-		public bool altKey { get { return false; } }
-		public bool ctrlKey { get { return false; } }
-		public bool shiftKey { get { return false; } }
-		public int clientX { get { return 0; } }
-		public int clientY { get { return 0; } }
-		public int x { get { return 0; } }
-		public int y { get { return 0; } }
 	}
 }
 
@@ -498,12 +431,6 @@ namespace System
 			if (matches.Count == 1)
 				return matches[0];
 			return new __ComObject(matches);
-		}
-
-		public object tags(object tagName)
-		{
-			string strTag = Convert.ToString(tagName).ToUpperInvariant();
-			return new __ComObject(m_Items.Where(e => e.tagName == strTag).ToList());
 		}
 
 		public IEnumerator GetEnumerator()

@@ -25,7 +25,6 @@ namespace mshtml
 			Node = node;
 		}
 
-		public int nodeType { get { return Node.NodeType == HtmlNodeType.Element ? 1 : Node.NodeType == HtmlNodeType.Comment ? 8 : 3; } }
 
 		public virtual string nodeName { get { return Node.NodeType == HtmlNodeType.Comment ? "#comment" : "#text"; } }
 
@@ -39,13 +38,8 @@ namespace mshtml
 			}
 		}
 
-		public IHTMLDOMNode parentNode { get { return Doc.Wrap(Node.ParentNode); } }
 		public IHTMLDOMNode firstChild { get { return Doc.Wrap(Node.FirstChild); } }
-		public IHTMLDOMNode lastChild { get { return Doc.Wrap(Node.LastChild); } }
-		public IHTMLDOMNode previousSibling { get { return Doc.Wrap(Node.PreviousSibling); } }
 		public IHTMLDOMNode nextSibling { get { return Doc.Wrap(Node.NextSibling); } }
-		public object childNodes { get { return Node.ChildNodes.Select(n => Doc.Wrap(n)).ToList(); } }
-		public bool hasChildNodes() { return Node.HasChildNodes; }
 	}
 
 	/// <summary>The style of an element, kept in its style attribute.</summary>
@@ -87,7 +81,6 @@ namespace mshtml
 		public string borderStyle { get { return Get("border-style"); } set { Set("border-style", value); } }
 		public string borderColor { get { return Get("border-color"); } set { Set("border-color", value); } }
 		public string borderWidth { get { return Get("border-width"); } set { Set("border-width", value); } }
-		public string color { get { return Get("color"); } set { Set("color", value); } }
 
 		public string cssText
 		{
@@ -130,8 +123,6 @@ namespace mshtml
 				default: return new HTMLGenericElementClass(doc, node);
 			}
 		}
-
-		internal HTMLDocumentClass OwnerDocument { get { return Doc; } }
 
 		internal HtmlNode HtmlNode { get { return Node; } }
 
@@ -239,8 +230,6 @@ namespace mshtml
 		#region IHTMLElement
 		public string tagName { get { return Node.Name.ToUpperInvariant(); } }
 		public string id { get { return Attr("id"); } set { SetAttr("id", value); } }
-		public string className { get { return Attr("class"); } set { SetAttr("class", value); } }
-		public string title { get { return Attr("title"); } set { SetAttr("title", value); } }
 		public IHTMLStyle style { get { return new HTMLStyleClass(Node); } }
 		public int sourceIndex { get { return Doc.AllNodes().IndexOf(Node); } }
 		public object document { get { return Doc; } }
@@ -298,16 +287,6 @@ namespace mshtml
 		public int offsetHeight { get { return IntAttr("height"); } }
 		public IHTMLElement offsetParent { get { return parentElement; } }
 
-		public object all
-		{
-			get { return Doc.Collect(Node.Descendants().Where(n => n.NodeType == HtmlNodeType.Element)); }
-		}
-
-		public object children
-		{
-			get { return Doc.Collect(Node.ChildNodes.Where(n => n.NodeType == HtmlNodeType.Element)); }
-		}
-
 		/// <summary>Raises the document's onclick handlers; unless one cancels, does the element's default action.</summary>
 		public void click()
 		{
@@ -336,57 +315,16 @@ namespace mshtml
 		{
 		}
 
-		public void setAttribute(string strAttributeName, object AttributeValue, int lFlags = 1)
-		{
-			SetAttr(strAttributeName.ToLowerInvariant(), Convert.ToString(AttributeValue));
-		}
-
 		public object getAttribute(string strAttributeName, int lFlags = 0)
 		{
 			string strName = strAttributeName.ToLowerInvariant();
 			return HasAttr(strName) ? Attr(strName) : null;
-		}
-
-		public bool removeAttribute(string strAttributeName, int lFlags = 1)
-		{
-			bool bHad = HasAttr(strAttributeName.ToLowerInvariant());
-			Node.Attributes.Remove(strAttributeName.ToLowerInvariant());
-			return bHad;
-		}
-
-		public bool contains(IHTMLElement pChild)
-		{
-			HTMLGenericElementClass child = pChild as HTMLGenericElementClass;
-			for (HtmlNode n = child == null ? null : child.Node; n != null; n = n.ParentNode)
-				if (n == Node)
-					return true;
-			return false;
 		}
 		#endregion
 
 		#region IHTMLElement2
 		public int scrollLeft { get; set; }
 		public int scrollTop { get; set; }
-		public int scrollWidth { get { return offsetWidth; } }
-		public int scrollHeight { get { return offsetHeight; } }
-		public int clientWidth { get { return offsetWidth; } }
-		public int clientHeight { get { return offsetHeight; } }
-
-		public IHTMLElementCollection getElementsByTagName(string v)
-		{
-			string strTag = (v ?? "").ToLowerInvariant();
-			return Doc.Collect(Node.Descendants().Where(n => n.NodeType == HtmlNodeType.Element && (strTag == "*" || n.Name == strTag)));
-		}
-
-		public void focus()
-		{
-			Doc.FireDocumentEvent("onfocusin", this);
-		}
-
-		public void blur()
-		{
-			Doc.FireDocumentEvent("onfocusout", this);
-		}
 		#endregion
 
 		#region IHTMLElement3
@@ -415,13 +353,8 @@ namespace mshtml
 		}
 
 		public string name { get { return Attr("name"); } set { SetAttr("name", value); } }
-		public string defaultValue { get { return Attr("value"); } set { SetAttr("value", value); } }
 		public string alt { get { return Attr("alt"); } set { SetAttr("alt", value); } }
 		public string src { get { return HasAttr("src") ? Doc.Resolve(Attr("src")) : ""; } set { SetAttr("src", value); } }
-		public bool disabled { get { return HasAttr("disabled"); } set { SetFlag("disabled", value); } }
-		public bool readOnly { get { return HasAttr("readonly"); } set { SetFlag("readonly", value); } }
-		public int maxLength { get { return HasAttr("maxlength") ? IntAttr("maxlength") : int.MaxValue; } set { SetAttr("maxlength", value.ToString()); } }
-		public bool defaultChecked { get { return HasAttr("checked"); } set { SetFlag("checked", value); } }
 		public IHTMLFormElement form { get { return FindForm(); } }
 
 		/// <summary>Checking a radio button unchecks the others of its group.</summary>
@@ -475,10 +408,6 @@ namespace mshtml
 			}
 		}
 
-		public void select()
-		{
-		}
-
 		protected override void DefaultAction()
 		{
 			switch (type)
@@ -509,8 +438,6 @@ namespace mshtml
 		}
 
 		public string name { get { return Attr("name"); } set { SetAttr("name", value); } }
-		public bool disabled { get { return HasAttr("disabled"); } set { SetFlag("disabled", value); } }
-		public bool readOnly { get { return HasAttr("readonly"); } set { SetFlag("readonly", value); } }
 		public IHTMLFormElement form { get { return FindForm(); } }
 	}
 
@@ -527,7 +454,6 @@ namespace mshtml
 		public string type { get { return multiple ? "select-multiple" : "select-one"; } }
 		public string name { get { return Attr("name"); } set { SetAttr("name", value); } }
 		public bool multiple { get { return HasAttr("multiple"); } set { SetFlag("multiple", value); } }
-		public bool disabled { get { return HasAttr("disabled"); } set { SetFlag("disabled", value); } }
 		public IHTMLFormElement form { get { return FindForm(); } }
 		public object options { get { return this; } }
 
@@ -601,17 +527,9 @@ namespace mshtml
 		}
 	}
 
-	public class HTMLOptionElementClass : HTMLGenericElementClass, IHTMLOptionElement
+	public class HTMLOptionElementClass : HTMLGenericElementClass
 	{
 		public HTMLOptionElementClass(HTMLDocumentClass doc, HtmlNode node) : base(doc, node) { }
-
-		private HTMLSelectElementClass Select()
-		{
-			HtmlNode n = Node.ParentNode;
-			while (n != null && n.Name != "select")
-				n = n.ParentNode;
-			return n == null ? null : (HTMLSelectElementClass)Doc.WrapElement(n);
-		}
 
 		public string text
 		{
@@ -620,21 +538,6 @@ namespace mshtml
 		}
 
 		public string value { get { return HasAttr("value") ? Attr("value") : text; } set { SetAttr("value", value); } }
-		public bool defaultSelected { get { return HasAttr("selected"); } set { SetFlag("selected", value); } }
-		public int index { get { return Select() == null ? 0 : Select().Options().IndexOf(Node); } }
-		public IHTMLFormElement form { get { return FindForm(); } }
-
-		public bool selected
-		{
-			get { return Select() != null ? Select().selectedIndex == index || HasAttr("selected") : HasAttr("selected"); }
-			set
-			{
-				if (value && Select() != null && !Select().multiple)
-					Select().selectedIndex = index;
-				else
-					SetFlag("selected", value);
-			}
-		}
 	}
 
 	public class HTMLButtonElementClass : HTMLGenericElementClass, IHTMLButtonElement
@@ -644,7 +547,6 @@ namespace mshtml
 		public string type { get { string t = Attr("type").ToLowerInvariant(); return t == "" ? "submit" : t; } }
 		public string value { get { return Attr("value"); } set { SetAttr("value", value); } }
 		public string name { get { return Attr("name"); } set { SetAttr("name", value); } }
-		public bool disabled { get { return HasAttr("disabled"); } set { SetFlag("disabled", value); } }
 		public IHTMLFormElement form { get { return FindForm(); } }
 
 		protected override void DefaultAction()
@@ -673,10 +575,6 @@ namespace mshtml
 		}
 
 		public string hash { get { return Parsed() == null ? "" : Parsed().Fragment; } set { } }
-		public string host { get { return Parsed() == null ? "" : Parsed().Authority; } set { } }
-		public string pathname { get { return Parsed() == null ? "" : Parsed().AbsolutePath; } set { } }
-		public string protocol { get { return Parsed() == null ? "" : Parsed().Scheme + ":"; } set { } }
-		public string search { get { return Parsed() == null ? "" : Parsed().Query; } set { } }
 
 		protected override void DefaultAction()
 		{
@@ -701,7 +599,6 @@ namespace mshtml
 
 		public string alt { get { return Attr("alt"); } set { SetAttr("alt", value); } }
 		public string coords { get { return Attr("coords"); } set { SetAttr("coords", value); } }
-		public string shape { get { return Attr("shape"); } set { SetAttr("shape", value); } }
 	}
 
 	public class HTMLImgClass : HTMLGenericElementClass, IHTMLImgElement
@@ -712,10 +609,6 @@ namespace mshtml
 		public string src { get { return HasAttr("src") ? Doc.Resolve(Attr("src")) : ""; } set { SetAttr("src", value); } }
 		public string href { get { return src; } }
 		public string name { get { return Attr("name"); } set { SetAttr("name", value); } }
-		public int width { get { return IntAttr("width"); } set { SetAttr("width", value.ToString()); } }
-		public int height { get { return IntAttr("height"); } set { SetAttr("height", value.ToString()); } }
-		public string useMap { get { return Attr("usemap"); } set { SetAttr("usemap", value); } }
-		public bool isMap { get { return HasAttr("ismap"); } set { SetFlag("ismap", value); } }
 
 		/// <summary>The size in bytes of the picture at src, or -1 when it cannot be had.</summary>
 		public string fileSize
@@ -742,7 +635,6 @@ namespace mshtml
 		public string action { get { return Attr("action"); } set { SetAttr("action", value); } }
 		public string method { get { string m = Attr("method").ToLowerInvariant(); return m == "" ? "get" : m; } set { SetAttr("method", value); } }
 		public string target { get { return Attr("target"); } set { SetAttr("target", value); } }
-		public string encoding { get { return HasAttr("enctype") ? Attr("enctype") : "application/x-www-form-urlencoded"; } set { SetAttr("enctype", value); } }
 		public int length { get { return Fields().Count; } set { } }
 		public object elements { get { return Doc.Collect(Fields()); } }
 

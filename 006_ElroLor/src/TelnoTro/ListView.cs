@@ -44,8 +44,6 @@ namespace ElroLor.TelnoTro
 		public event BeforeItemPreSelect_EventHandler BeforeItemPreSelect;
 		public event ComboBoxValueChanged_EventHandler ComboBoxValueChanged_Event;
 		public event RowDragDrop_EventHandler RowDragDrop_Event;
-		public event BeforeItemSelect_EventHandler BeforeItemSelect;
-		public event AfterItemSelect_EventHandler AfterItemSelect;
 		public new event Click_EventHandler Click;
 		public new event DoubleClick_EventHandler DoubleClick;
 		public new event MouseDown_EventHandler MouseDown;
@@ -749,14 +747,9 @@ namespace ElroLor.TelnoTro
 		/// A click on a row: with MultiSelect, Ctrl adds or removes the row and Shift selects the
 		/// rows from the last clicked one; otherwise the row alone is selected.
 		/// </summary>
-		private void SelectFromClick(object sender, ListViewItem item, OTTEventArgs ottEventArgs)
+		private void SelectFromClick(ListViewItem item)
 		{
-			bool bCancel = false;
 			if (item == null || !m_bSelectable || !item.Enabled)
-				return;
-			if (BeforeItemSelect != null)
-				BeforeItemSelect(sender, ottEventArgs, ref bCancel);
-			if (bCancel)
 				return;
 			Keys modifiers = Control.ModifierKeys;
 			if (m_bMultiSelect && (modifiers & Keys.Control) == Keys.Control)
@@ -805,8 +798,6 @@ namespace ElroLor.TelnoTro
 				m_AnchorItem = item;
 			if (m_PreSelectedItem == item)
 				m_PreSelectedItem = null;
-			if (AfterItemSelect != null)
-				AfterItemSelect(sender, ottEventArgs);
 		}
 		private ListViewItem FirstSelected()
 		{
@@ -1161,7 +1152,7 @@ namespace ElroLor.TelnoTro
 			m_MouseDownItem = ottEventArgs.listViewItem;
 			if (!(sender is ComboBox))
 				this.Focus();
-			SelectFromClick(sender, ottEventArgs.listViewItem, ottEventArgs);
+			SelectFromClick(ottEventArgs.listViewItem);
 			if (MouseDown != null)
 				MouseDown(sender, ToClient(sender, e), ottEventArgs);
 		}

@@ -138,11 +138,6 @@ namespace WebAutomationReferences
 				RemoveAt(0);
 		}
 
-		public bool Contains(ValueStruct value)
-		{
-			return(List.Contains(value));
-		}
-
 		#region CollectionBase Overrides
 		/// <summary>
 		/// These overrides restrict the inherited untyped IList to ValueStruct.

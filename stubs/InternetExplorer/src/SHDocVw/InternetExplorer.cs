@@ -32,19 +32,6 @@ namespace SHDocVw
 	public delegate void DWebBrowserEvents2_NewWindow3EventHandler(ref object ppDisp, ref bool Cancel, uint dwFlags, string bstrUrlContext, string bstrUrl);
 	public delegate void DWebBrowserEvents2_OnQuitEventHandler();
 
-	public interface DWebBrowserEvents2_Event
-	{
-		event DWebBrowserEvents2_BeforeNavigate2EventHandler BeforeNavigate2;
-		event DWebBrowserEvents2_NavigateComplete2EventHandler NavigateComplete2;
-		event DWebBrowserEvents2_DocumentCompleteEventHandler DocumentComplete;
-		event DWebBrowserEvents2_DownloadBeginEventHandler DownloadBegin;
-		event DWebBrowserEvents2_DownloadCompleteEventHandler DownloadComplete;
-		event DWebBrowserEvents2_TitleChangeEventHandler TitleChange;
-		event DWebBrowserEvents2_NewWindow2EventHandler NewWindow2;
-		event DWebBrowserEvents2_NewWindow3EventHandler NewWindow3;
-		event DWebBrowserEvents2_OnQuitEventHandler OnQuit;
-	}
-
 	public interface IWebBrowser2
 	{
 		void Navigate(string URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers);
@@ -61,7 +48,7 @@ namespace SHDocVw
 		int Height { get; set; }
 	}
 
-	public class InternetExplorer : IWebBrowser2, DWebBrowserEvents2_Event
+	public class InternetExplorer : IWebBrowser2
 	{
 		public event DWebBrowserEvents2_BeforeNavigate2EventHandler BeforeNavigate2;
 		public event DWebBrowserEvents2_NavigateComplete2EventHandler NavigateComplete2;
@@ -321,10 +308,6 @@ namespace SHDocVw
 			return new HTMLDocumentClass(strFinal, strHtml, browser, frame);
 		}
 		#endregion
-	}
-
-	public class InternetExplorerClass : InternetExplorer
-	{
 	}
 
 	public class WebBrowserClass : InternetExplorer

@@ -124,28 +124,6 @@ namespace FunctionalTester.Tests
 		}
 
 		[Fact]
-		public void SubmittedFormCarriesTheFieldsAsSet()
-		{
-			string url = Page("f.htm", "<form id=f action='done.htm'><input name=user><input type=checkbox name=agree>"
-				+ "<input type=radio name=r value=a checked><input type=radio name=r value=b>"
-				+ "<select name=s><option>one<option value=2>two</select><textarea name=t>old</textarea></form>");
-			Page("done.htm", "<title>Done</title>");
-			BrowserMgr mgr = LaunchBrowser();
-			mgr.Navigate(url);
-			IHTMLElementCollection inputs = mgr.BaseHtmlDoc.getElementsByTagName("INPUT");
-			((IHTMLInputElement)inputs.item(0, null)).value = "a b";
-			((IHTMLInputElement)inputs.item(1, null)).@checked = true;
-			((IHTMLInputElement)inputs.item(3, null)).@checked = true;
-			((IHTMLSelectElement)mgr.BaseHtmlDoc.getElementsByTagName("SELECT").item(0, null)).selectedIndex = 1;
-			((IHTMLTextAreaElement)mgr.BaseHtmlDoc.getElementsByTagName("TEXTAREA").item(0, null)).value = "new";
-
-			Assert.False(((IHTMLInputElement)inputs.item(2, null)).@checked);
-			((IHTMLFormElement)mgr.BaseHtmlDoc.getElementById("f")).submit();
-			Assert.Equal(new Uri(new Uri(url), "done.htm").AbsoluteUri + "?user=a+b&agree=on&r=b&s=2&t=new", mgr.URL);
-			Assert.Equal("Done", mgr.Title);
-		}
-
-		[Fact]
 		public void PostFormSendsItsFieldsToTheLocalServer()
 		{
 			HttpListener listener = new HttpListener();

@@ -56,7 +56,7 @@ namespace FunctionalTester.Tests
                 Assert.Contains("/tmp/scripts/LoginTest.nscr", page);
                 Assert.Contains("Error", page);
                 Assert.DoesNotContain("<!--", page);
-                Assert.Contains("/tmp/scripts/LoginTest.nscr", Field<AxSHDocVw.AxWebBrowser>(viewer, "webMain").PageText);
+                Assert.Contains("/tmp/scripts/LoginTest.nscr", Field<AxSHDocVw.AxWebBrowser>(viewer, "webMain").Controls[0].Text);
             }
             finally { viewer.Close(); }
         }
@@ -77,7 +77,7 @@ namespace FunctionalTester.Tests
                 Assert.Equal(2, Field<ElroLor.TelnoTro.ListView>(viewer, "lvwFunctions").Items.Count);
                 string page = File.ReadAllText(Field<string>(viewer, "PATH_TempPath") + failed.TreeIndex + ".htm");
                 Assert.Contains("<h1>Click Log In</h1>", page);
-                Assert.Contains("The page after this action.", Field<AxSHDocVw.AxWebBrowser>(viewer, "webMain").PageText);
+                Assert.Contains("The page after this action.", Field<AxSHDocVw.AxWebBrowser>(viewer, "webMain").Controls[0].Text);
 
                 select.Invoke(viewer, new object[] { null, Node(viewer, "Verify title contains Welcome") });
                 Assert.Equal(Color.Yellow, Field<Panel>(viewer, "pnlDecriptiveTop").BackColor);

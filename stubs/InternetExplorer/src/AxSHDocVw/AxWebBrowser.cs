@@ -71,9 +71,6 @@ namespace AxSHDocVw
 
 		public AxHost.State OcxState { get; set; }
 
-		/// <summary>The text the control shows: the text of the loaded page.</summary>
-		public string PageText { get { return m_txtPage.Text; } }
-
 		public void BeginInit()
 		{
 		}

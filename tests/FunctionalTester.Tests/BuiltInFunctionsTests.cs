@@ -157,6 +157,7 @@ namespace FunctionalTester.Tests
 
 			Assert.False(Exposed.SelectDropDown(Elm("s"), "~NotSet~", "~NotSet~", true));
 			Assert.True(Logged(Globals.enState.Error));
+			Assert.False(Exposed.SelectDropDown(Elm("s"), "Four", "~NotSet~", false));
 		}
 
 		[Fact]

@@ -458,19 +458,24 @@ namespace mshtml
 		public object options { get { return this; } }
 
 		/// <summary>The first selected option; a single drop-down with none marked shows its first.</summary>
+		// Set by selectedIndex = -1 (or an index past the options): nothing is selected until an
+		// option is chosen again, where a page as loaded shows its first option.
+		private bool m_bNoneSelected;
+
 		public int selectedIndex
 		{
 			get
 			{
 				List<HtmlNode> opts = Options();
 				int n = opts.FindIndex(o => o.Attributes["selected"] != null);
-				if (n < 0 && !multiple && opts.Count > 0)
+				if (n < 0 && !multiple && opts.Count > 0 && !m_bNoneSelected)
 					n = 0;
 				return n;
 			}
 			set
 			{
 				List<HtmlNode> opts = Options();
+				m_bNoneSelected = value < 0 || value >= opts.Count;
 				for (int i = 0; i < opts.Count; i++)
 				{
 					if (i == value)

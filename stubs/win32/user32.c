@@ -1,15 +1,48 @@
 /* Stand-in for the Windows API library user32.dll, for running under Mono on Linux.
  * Only the entry points that the programs' jobs reach and that Mono does not answer itself
  * (Mono answers SetWindowPos and SendMessage). There are no Windows windows here:
- * window queries answer "no such window" (0), key and mouse state answer "not down",
- * window commands answer success. Built into libuser32.so by win32.csproj. */
+ * GetForegroundWindow answers the form that has the keyboard, read from the X display;
+ * the other window queries answer "no such window" (0), key and mouse state answer "not down",
+ * window commands answer success. Built into libuser32.so by win32.csproj (links libX11). */
 #include <stdint.h>
+#include <X11/Xlib.h>
+#include <X11/Xutil.h>
 
 /* Common.Common, ElroLor.Common and WebAutomationReferences.Globals: key and mouse state. */
 int GetAsyncKeyState(int64_t vKey) { (void)vKey; return 0; }
 
-/* ActiveWindow.ActiveWindow.FormHandle. */
-void *GetForegroundWindow(void) { return 0; }
+/* ActiveWindow.ActiveWindow.FormHandle: the form that has the keyboard. X gives the focus to a
+ * form's top-level window (the one with WM hints); the handle Mono hands out for the form is that
+ * window's only child, its client area. Without a window manager the focus follows the pointer. */
+void *GetForegroundWindow(void)
+{
+	static Display *display;
+	Window w, root, parent, *children;
+	unsigned int n, mask;
+	int revert, x, y;
+	XWMHints *hints;
+
+	if (!display && !(display = XOpenDisplay(NULL)))
+		return 0;
+	XGetInputFocus(display, &w, &revert);
+	if (w == PointerRoot)
+		XQueryPointer(display, DefaultRootWindow(display), &root, &w, &x, &y, &x, &y, &mask);
+	for (; w != None; w = parent)
+	{
+		if (!XQueryTree(display, w, &root, &parent, &children, &n))
+			return 0;
+		if ((hints = XGetWMHints(display, w)))
+		{
+			XFree(hints);
+			w = n ? children[0] : None;
+			XFree(children);
+			return (void *)w;
+		}
+		if (children)
+			XFree(children);
+	}
+	return 0;
+}
 
 /* SetFormUtil.SetToRestore (ShowWindowAsync) and SetFormUtil.SetFocus (SetForegroundWindow). */
 intptr_t ShowWindowAsync(void *hWnd, int nCmdShow) { (void)hWnd; (void)nCmdShow; return 1; }

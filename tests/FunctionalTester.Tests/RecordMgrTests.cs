@@ -64,7 +64,8 @@ namespace FunctionalTester.Tests
 			Assert.StartsWith("  Action:WaitOnBrowser", lines[3]);
 			Assert.StartsWith("  Action:SetText", lines[4]);
 			Assert.StartsWith("  Action:Checkable", lines[5]);
-			Assert.StartsWith("  Action:SelectDropDown", lines[6]);
+			// the option chosen, not "NotSet"
+			Assert.Equal("  Action:SelectDropDownsSELECTTwo", lines[6]);
 			Assert.StartsWith("  Action:SubmitForm", lines[7]);
 			Assert.StartsWith("  Action:WaitOnBrowser", lines[8]);
 			Assert.Equal("Successful Successful Successful Successful Successful Successful Successful Done ?t=me&c=on&s=2", lines[9]);

@@ -359,9 +359,8 @@ namespace FunctionalTester
 		{
 			TreeNode newTreeNode = this.InsertConditional(WebAutomationReferences.Globals.BuiltInFunctions.ForEach);
 			TreeViewStruct newTreeViewStruct = (TreeViewStruct)newTreeNode.Tag;
-			// The first variable of the new conditional's first function is set to true, so the
-			// title and XML start with a defined condition. The ELSE handler skips this step.
-			newTreeViewStruct.actionC.Functions[0].Variables[0].obj = true;
+			// The first variable of a Foreach is the list it walks; it stays unset until its form
+			// names one.
 			newTreeViewStruct.actionC.UpdateGenericTitle();
 			newTreeViewStruct.actionC.RefreshXmlValues();
 			newTreeNode.Text = newTreeViewStruct.actionC.Title;

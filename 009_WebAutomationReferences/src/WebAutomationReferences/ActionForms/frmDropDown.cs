@@ -434,6 +434,8 @@ namespace WebAutomationReferences.ActionForms
 				string sVariableName = "NotSet";
 				if (baseFunc.Variables[1].VariableName.Length > 0)
 					sVariableName = baseFunc.Variables[1].VariableName;
+				else if (baseFunc.Variables[1].obj is HtmlElementStruct.SELECT)
+					sVariableName = XmlHelper.XmlSafeStr(CommonOTTView.DisplayString(((HtmlElementStruct.SELECT)baseFunc.Variables[1].obj).SelectedOption));
 				sSelect = "<Font Style=\"Variable\">" + sVariableName + "</Font>";
 			}
 			else

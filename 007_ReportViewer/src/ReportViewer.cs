@@ -1029,6 +1029,7 @@ namespace ReportViewer
 			if(DialogResult.OK == OpenReportDialog.ShowDialog(this))
 			{
 				System.IO.Directory.Delete(PATH_TempPath, true);
+				Common.Common.CreateDirectory(PATH_TempPath);
 				LoadReport(OpenReportDialog.FileName);
 			}
 		}

@@ -96,6 +96,9 @@ namespace FunctionalTester.Tests
 
         public override object InitializeLifetimeService() { return null; }
 
+        /// <summary>Set in the program's domain: the answer given to its dialogs instead of closing them.</summary>
+        public static DialogResult DialogAnswer = DialogResult.None;
+
         private void CloseDialogs()
         {
             List<Form> forms = new List<Form>();
@@ -112,7 +115,8 @@ namespace FunctionalTester.Tests
                 if (f.Modal && f.IsHandleCreated)
                 {
                     lock (m_Dialogs) m_Dialogs.Add(f.Text);
-                    f.BeginInvoke(new MethodInvoker(f.Close));
+                    Form dialog = f;
+                    f.BeginInvoke(new MethodInvoker(() => { if (DialogAnswer == DialogResult.None) dialog.Close(); else dialog.DialogResult = DialogAnswer; }));
                 }
         }
 
@@ -467,6 +471,63 @@ namespace FunctionalTester.Tests
             });
 
             Assert.Equal("True Always 40 40", strResult);
+        }
+
+        [Fact]
+        public void ForeachComesInAroundTheSelectedActionAndItsFormOpens()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                RunningTester.NewScript(form);
+                ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+                RunningTester.Menu(form, tree.Nodes[0].FirstNode, "menuValidatedTitle_Click");
+                RunningTester.Menu(form, tree.SelectedNode, "menuForEach_Click");
+                RunningTester.Call(form, "LoadActionForm", tree.Nodes[0].FirstNode.FirstNode, false);
+                Form foreachForm = WAGlobals.g_MemberArray.Find(WAGlobals.BuiltInFunctions.ForEach).ActionForm;
+                bool bShown = foreachForm.Visible;
+                foreachForm.Close();
+                return RunningTester.Outline(form) + bShown;
+            });
+
+            Assert.Equal("ScriptTitle:Script Title\n Section:New Section\n  Action:ForEachNotSet\n   Section:New Section\n    Action:TitleVerification NotSetContains\nTrue", strResult);
+        }
+
+        [Fact]
+        public void CapturePageForBugLeavesTheScriptOnItsOwnFile()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-bug.nscr");
+                RunningTester.NewScript(form);
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
+                RunningTester.DialogAnswer = DialogResult.OK;
+                try { RunningTester.Call(form, "GeneratePage"); }
+                finally { RunningTester.DialogAnswer = DialogResult.None; }
+                return (WAGlobals.g_GlobalRefs.g_ScriptMgr.Filename == strFile) + " " + File.Exists(Path.GetTempPath() + "MidaNiaTemp\\ft-job-bug.nscr");
+            });
+
+            Assert.Equal("True True", strResult);
+        }
+
+        [Fact]
+        public void ScriptFileDroppedFromAFileManagerIsOpened()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-drop.nscr");
+                RunningTester.NewScript(form);
+                RunningTester.Menu(form, RunningTester.Tree(form).Nodes[0].FirstNode, "menuValidatedTitle_Click");
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
+                RunningTester.NewScript(form);
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.NeedToSave = false;
+
+                // a desktop file manager offers the file only as a FileDrop list
+                DataObject data = new DataObject(DataFormats.FileDrop, new[] { strFile });
+                RunningTester.Call(form, "FunctionalTester_DragDrop", form, new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.Link));
+                return (WAGlobals.g_GlobalRefs.g_ScriptMgr.Filename == strFile) + "\n" + RunningTester.Outline(form);
+            });
+
+            Assert.Equal("True\nScriptTitle:Script Title\n Section:New Section\n  Action:TitleVerification NotSetContains\n", strResult);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -86,6 +87,44 @@ namespace FunctionalTester.Tests
                 Assert.Equal("Didn't run", Field<Label>(viewer, "lblTotalTime").Text);
             }
             finally { viewer.Close(); }
+        }
+
+        [Fact]
+        public void OpenAfterAFileThatIsNoReportLoadsTheReport()
+        {
+            string notReport = Path.Combine(Path.GetTempPath(), "ft-no-report.nrpt");
+            File.WriteAllText(notReport, "no report");
+            var viewer = Open();
+            // the file dialog is given a file name and Open; the error box is closed
+            string strFile = null;
+            var answer = new Timer { Interval = 300 };
+            answer.Tick += (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                {
+                    var name = dialog.Controls.OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).OrderBy(c => c.Top).FirstOrDefault();
+                    if (name == null)
+                        dialog.Close();
+                    else
+                    {
+                        name.Text = strFile;
+                        dialog.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                    }
+                }
+            };
+            answer.Start();
+            try
+            {
+                MethodInfo open = viewer.GetType().GetMethod("menuOpen_Click", BindingFlags.NonPublic | BindingFlags.Instance);
+                strFile = notReport;
+                open.Invoke(viewer, new object[] { null, EventArgs.Empty });
+                Assert.Empty(Field<ElroLor.CalriRen.TreeView>(viewer, "ReporterTreeView").AllNodes);
+                strFile = ReportFile;
+                open.Invoke(viewer, new object[] { null, EventArgs.Empty });
+                Assert.Equal(7, Field<ElroLor.CalriRen.TreeView>(viewer, "ReporterTreeView").AllNodes.Length);
+                Assert.True(File.Exists(Field<string>(viewer, "PATH_TempPath") + "OverAllResults.htm"));
+            }
+            finally { answer.Stop(); viewer.Close(); }
         }
     }
 }

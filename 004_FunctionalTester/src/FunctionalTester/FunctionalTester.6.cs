@@ -941,13 +941,14 @@ namespace FunctionalTester
         private bool ValidDragFileName(System.Windows.Forms.DragEventArgs e, ref string strFileName)
         {
 
-            // Only the "FileName" format is accepted. The first file is used, and its name must
-            // end in "nscr", case-insensitive.
-            if (e.Data.GetDataPresent("FileName", true))
+            // The "FileName" format is read, else the FileDrop list. The first file is used, and
+            // its name must end in "nscr", case-insensitive.
+            string strFormat = e.Data.GetDataPresent("FileName", true) ? "FileName" : System.Windows.Forms.DataFormats.FileDrop;
+            if (e.Data.GetDataPresent(strFormat, true))
             {
                 try
                 {
-                    Array myFileNames = (Array)e.Data.GetData("FileName");
+                    Array myFileNames = (Array)e.Data.GetData(strFormat);
                     if (myFileNames.Length > 0)
                     {
 

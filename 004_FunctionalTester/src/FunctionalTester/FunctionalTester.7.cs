@@ -688,12 +688,13 @@ namespace FunctionalTester
 					Directory.Delete(strTempDir,true);
 				Common.Common.CreateDirectory(strTempDir);
 				string strFilename = CurrentScriptMgr.ScriptName;
+				string strScriptFile = CurrentScriptMgr.Filename;
 				// An unsaved script has no name; a fixed name is used so the saved .nscr file
 				// still has a usable file name.
 				if (strFilename.Length == 0)
 					strFilename = "No_Script_Name";
 				CurrentScriptMgr.SaveScriptAs(strTempDir + strFilename + ".nscr");
-				CurrentScriptMgr.Filename = strFilename;
+				CurrentScriptMgr.Filename = strScriptFile;
 				Common.Common.SaveToFile(strTempDir + "SelectedAction.txt","XPath of selected action: " + CurrentScriptMgr.CurActionXPath);
 				GeneratePages(strTempDir,WebAutomationReferences.Globals.g_GlobalRefs.g_BrowserMgr.BaseHtmlDoc);
 				// CreateReport reads its output path from m_Arguments, so the arguments are

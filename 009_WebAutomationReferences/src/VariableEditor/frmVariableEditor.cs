@@ -86,8 +86,8 @@ public class frmVariableEditor : System.Windows.Forms.Form
      }
 
      /// <summary>
-     /// Callers read the outcome here rather than from Form.DialogResult, because the Closing
-     /// handler cancels every close and only hides the form.
+     /// Callers read the outcome here rather than from Form.DialogResult, which the Close of the
+     /// OK and Cancel buttons sets to Cancel.
      /// </summary>
      public DialogResult Return
      {
@@ -956,11 +956,14 @@ public class frmVariableEditor : System.Windows.Forms.Form
      }
 
      /// <summary>
-     /// Cancelling the close keeps the form and its loaded type controls alive for the next
-     /// LoadView. Nothing here disposes them.
+     /// A modal close ends the dialog and only hides the form, as ShowDialog does; any other
+     /// close is cancelled and hides it. Either way the form and its loaded type controls stay
+     /// alive for the next LoadView.
      /// </summary>
      private void frmVariableEditor_Closing(object sender, System.ComponentModel.CancelEventArgs e)
      {
+          if( this.Modal )
+               return;
           this.Hide();
           e.Cancel = true;
      }

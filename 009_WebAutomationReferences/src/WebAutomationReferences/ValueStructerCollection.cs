@@ -14,6 +14,9 @@ namespace WebAutomationReferences
 		public event OnValueUpdated_EventHandler OnParameterUpdate_Event;
 		public event OnValueRemoved_EventHandler OnParameterRemoved_Event;
 
+		// The name each value was stored under, so a value renamed before UpdateValue is found by it.
+		private Hashtable m_StoredNames = new Hashtable();
+
 		public ValueStructerCollection()
 		{
 		}
@@ -55,7 +58,9 @@ namespace WebAutomationReferences
 		}
 
 		/// <summary>
-		/// A variable is known by its Name; one without a Name is known by its VariableName.
+		/// A variable is known by its Name; one without a Name is known by its VariableName. It is
+		/// also known by the name it was stored under (Add, Insert, UpdateValue), as a caller that
+		/// renamed it looks it up by its old name.
 		/// </summary>
 		public ValueStruct FindByVarName(string strVarName)
 		{
@@ -93,12 +98,15 @@ namespace WebAutomationReferences
 
 			for (int i = 0; i < List.Count; i++)
 			{
-				ValueStruct myValueStruct = (ValueStruct) List[i];
-				string strName = (myValueStruct.Name.Length > 0) ? myValueStruct.Name : myValueStruct.VariableName;
-				if (strName == strVarName)
+				if (NameOf((ValueStruct) List[i]) == strVarName || (string) m_StoredNames[List[i]] == strVarName)
 					return i;
 			}
 			return -1;
+		}
+
+		private static string NameOf(ValueStruct myValueStruct)
+		{
+			return (myValueStruct.Name.Length > 0) ? myValueStruct.Name : myValueStruct.VariableName;
 		}
 
 		public int IndexOf(ValueStruct value)
@@ -158,6 +166,22 @@ namespace WebAutomationReferences
 		{
 			if(! (newValue is ValueStruct))
 				throw new ArgumentException("newValue must be of type ValueStruct.", "newValue");
+		}
+
+		protected override void OnInsertComplete(int index, Object value)
+		{
+			m_StoredNames[value] = NameOf((ValueStruct) value);
+		}
+
+		protected override void OnSetComplete(int index, Object oldValue, Object newValue)
+		{
+			m_StoredNames.Remove(oldValue);
+			m_StoredNames[newValue] = NameOf((ValueStruct) newValue);
+		}
+
+		protected override void OnRemoveComplete(int index, Object value)
+		{
+			m_StoredNames.Remove(value);
 		}
 
 		protected override void OnValidate(Object value)

@@ -661,8 +661,8 @@ namespace FunctionalTester
 			objStruct = (ValueStruct)lstvwScriptVariable.Items[nIndex].Tag;
 
 			lstvwScriptVariable.Items[nIndex].SubItems[0].Text = "<Font Style=\"Variable\">" + Common.XmlHelper.XmlSafeStr(objStruct.Name) + "</Font>";
-			// Alt is escaped, but Text is inserted as it is, inside the Font markup.
-			lstvwScriptVariable.Items[nIndex].SubItems[1].Text = "<Font Style=\"Comment\" Alt=\"" + Common.XmlHelper.XmlSafeStr(objStruct.Alt) + "\">"  + objStruct.Text + "</Font>";
+			// Alt and Text are both escaped, as the list reads the Font markup as XML.
+			lstvwScriptVariable.Items[nIndex].SubItems[1].Text = "<Font Style=\"Comment\" Alt=\"" + Common.XmlHelper.XmlSafeStr(objStruct.Alt) + "\">"  + Common.XmlHelper.XmlSafeStr(objStruct.Text) + "</Font>";
 			lstvwScriptVariable.Items[nIndex].SubItems[2].Text = "<Font Style=\"VariableType\">" + Common.XmlHelper.XmlSafeStr(objStruct.objTypeStruct.TypeDescription) + "</Font>";
 		}
 

@@ -213,16 +213,16 @@ namespace FunctionalTester
 				ValueStruct val = (ValueStruct)DragItem.Tag;
 				// A variable may appear only once in the parameter list. Duplicates are refused
 				// with a warning.
-				if(this.CurrentScriptMgr.Parameters.FindByVarName(val.VariableName) != null) 
+				if(this.CurrentScriptMgr.Parameters.FindByVarName(val.Name) != null) 
 				{
-					MessageBox.Show("Variable '" + val.VariableName + "' is already a parameter.  \r\n\r\nYou can not add a variable more then once.", "Duplicate paramater found",  MessageBoxButtons.OK, MessageBoxIcon.Warning);
+					MessageBox.Show("Variable '" + val.Name + "' is already a parameter.  \r\n\r\nYou can not add a variable more then once.", "Duplicate paramater found",  MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
 				else 
 				{
 					// The parameter is a new ValueStruct with the same type and name and a null
 					// value. The variable's value is not carried over.
 					ValueStruct VarStruct = new ValueStruct(val.type, null);
-					VarStruct.VariableName = val.VariableName;
+					VarStruct.VariableName = val.Name;
 					CurrentScriptMgr.Parameters.Add(VarStruct);
 					CheckForScriptletTitleUpdate();
 				}

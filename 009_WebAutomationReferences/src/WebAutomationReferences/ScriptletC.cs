@@ -197,8 +197,9 @@ namespace WebAutomationReferences
 			// now load in the parameters
 			for (int x=0 ; x<m_ScriptMgr.Parameters.Count ; x++)
 			{
-				// XmlMgr counts positions from 0, so parameter x is read from Parm[x].
-				ValueStruct myValueStruct = new ValueStruct (m_RefScriptMgr, xmlNode, "Parameters/Parm[" + x + "]");
+				// XmlMgr counts positions from 0, so parameter x is read from Parm[x]. A scriptlet
+				// being inserted has no node yet and takes the scriptlet's own parameter.
+				ValueStruct myValueStruct = (xmlNode == null) ? m_ScriptMgr.Parameters[x].Clone() : new ValueStruct (m_RefScriptMgr, xmlNode, "Parameters/Parm[" + x + "]");
 				// Add returns the new item's index, which ParameterAdd uses to link it to the
 				// parent XML.
 				ParameterAdd(Parameters.Add(myValueStruct));
@@ -246,8 +247,11 @@ namespace WebAutomationReferences
 			// An out-of-range index returns null instead of throwing.
 			if( nIndex < 0 || nIndex >= Parameters.Count) return null;
 
-			// A clone is returned so callers can't change the stored parameter directly.
-			return Parameters[nIndex].Clone();
+			// A clone is returned so callers can't change the stored parameter directly. It keeps
+			// the parameter's script manager, which the variable editor needs.
+			ValueStruct myValueStruct = Parameters[nIndex].Clone();
+			myValueStruct.scriptMgr = Parameters[nIndex].scriptMgr;
+			return myValueStruct;
 
 		}
 

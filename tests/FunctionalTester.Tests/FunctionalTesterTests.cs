@@ -166,6 +166,20 @@ namespace FunctionalTester.Tests
             Call(form, strHandler, null, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// Once the variable editor is shown (modally, by the handler called next), edit changes it
+        /// and the editor's own OK handler runs.
+        /// </summary>
+        public static void OnVariableEditor(FunctionalTester form, Action<VariableEditor.frmVariableEditor> edit)
+        {
+            VariableEditor.frmVariableEditor editor = WAGlobals.g_myfrmVariableEditor;
+            form.BeginInvoke(new MethodInvoker(() =>
+            {
+                edit(editor);
+                typeof(VariableEditor.frmVariableEditor).GetMethod("btnOK_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { null, EventArgs.Empty });
+            }));
+        }
+
         /// <summary>Calls one of the window's own methods.</summary>
         public static object Call(FunctionalTester form, string strMethod, params object[] args)
         {
@@ -467,6 +481,149 @@ namespace FunctionalTester.Tests
             });
 
             Assert.Equal("True Always 40 40", strResult);
+        }
+
+        [Fact]
+        public void VariableEditorShownModallyAndClosedLeavesTheWindowEnabled()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                RunningTester.NewScript(form);
+                // Create Variable shows the editor with ShowDialog; the dialog closer closes it
+                RunningTester.Call(form, "menuCreateVariable_Click", null, EventArgs.Empty);
+                VariableEditor.frmVariableEditor editor = WAGlobals.g_myfrmVariableEditor;
+                return form.Enabled + " " + editor.Visible + " " + editor.IsDisposed;
+            });
+
+            Assert.Equal("True False False", strResult);
+            Assert.Contains(" Variable Editor", m_Tester.Dialogs);
+        }
+
+        /// <summary>A new script with script variables, each holding strValue, as Create Variable makes them.</summary>
+        private static WebAutomationReferences.ScriptMgr ScriptWithVariables(FunctionalTester form, string strValue, params string[] names)
+        {
+            RunningTester.NewScript(form);
+            foreach (string strName in names)
+            {
+                WebAutomationReferences.ValueStruct variable = new WebAutomationReferences.ValueStruct("System.String", strValue);
+                variable.Name = strName;
+                variable.Store = true;
+                variable.ArrayLocation = WebAutomationReferences.ValueStruct.enArrayLocation.Script;
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.ScriptVarArray.Add(variable);
+            }
+            return WAGlobals.g_GlobalRefs.g_ScriptMgr;
+        }
+
+        private static ElroLor.TelnoTro.ListView List(FunctionalTester form, string strName)
+        {
+            return (ElroLor.TelnoTro.ListView)typeof(FunctionalTester).GetField(strName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+        }
+
+        /// <summary>The text a list's cell shows in its labels (a label doubles an ampersand).</summary>
+        private static string Shown(ElroLor.TelnoTro.ListViewSubItem cell)
+        {
+            string strShown = "";
+            foreach (ElroLor.TelnoTro.ListViewSubItemControl control in cell.SubItemControls)
+                strShown += control.Control.Text.Replace("&&", "&");
+            return strShown;
+        }
+
+        [Fact]
+        public void ScriptVariableRenamedIsSavedOnceUnderItsNewName()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-rename.nscr");
+                WebAutomationReferences.ScriptMgr scriptMgr = ScriptWithVariables(form, "http://127.0.0.1/a", "site");
+
+                // Edit Variable: the editor takes the new name and value and its OK
+                List(form, "lstvwScriptVariable").Items[0].Selected = true;
+                RunningTester.OnVariableEditor(form, editor =>
+                {
+                    ((TextBox)typeof(VariableEditor.frmVariableEditor).GetField("txtName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor)).Text = "site2";
+                    editor.Value.obj = "http://127.0.0.1/b";
+                });
+                RunningTester.Call(form, "menuEditVariable_Click", null, EventArgs.Empty);
+                string strEdited = scriptMgr.ScriptVarArray.Count + " " + List(form, "lstvwScriptVariable").Items.Count;
+
+                scriptMgr.SaveScriptAs(strFile);
+                RunningTester.Call(form, "LoadScript", strFile);
+                return strEdited + " " + scriptMgr.ScriptVarArray.Count + " " + scriptMgr.ScriptVarArray[0].Name + "=" + scriptMgr.ScriptVarArray[0].obj;
+            });
+
+            Assert.Equal("1 1 1 site2=http://127.0.0.1/b", strResult);
+        }
+
+        [Fact]
+        public void ScriptVariableValueWithAmpersandShowsAndIsSaved()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-ampersand.nscr");
+                WebAutomationReferences.ScriptMgr scriptMgr = ScriptWithVariables(form, "http://127.0.0.1/a?x=1&y=2", "site");
+                string strShown = Shown(List(form, "lstvwScriptVariable").Items[0].SubItems[1]);
+
+                scriptMgr.SaveScriptAs(strFile);
+                RunningTester.Call(form, "LoadScript", strFile);
+                form.RefreshScriptVar();
+                return strShown + " " + Shown(List(form, "lstvwScriptVariable").Items[0].SubItems[1]) + " " + scriptMgr.ScriptVarArray[0].obj;
+            });
+
+            Assert.Equal("\"http://127.0.0.1/a?x=1&y=2\" \"http://127.0.0.1/a?x=1&y=2\" http://127.0.0.1/a?x=1&y=2", strResult);
+        }
+
+        [Fact]
+        public void ScriptVariablesDroppedOnTheParametersAreSavedAsNamedParameters()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-parameters.nscr");
+                WebAutomationReferences.ScriptMgr scriptMgr = ScriptWithVariables(form, "5", "site", "count");
+                ElroLor.TelnoTro.ListView parms = List(form, "lstvwParms");
+                foreach (ElroLor.TelnoTro.ListViewItem item in List(form, "lstvwScriptVariable").Items)
+                    RunningTester.Call(form, "lstvwParms_DragDrop", parms, null, item, default(ElroLor.TelnoTro.OTTEventArgs), false);
+                string strShown = Shown(parms.Items[0].SubItems[0]) + Shown(parms.Items[0].SubItems[1]);
+
+                scriptMgr.SaveScriptAs(strFile);
+                RunningTester.Call(form, "LoadScript", strFile);
+                return strShown + " " + scriptMgr.Parameters.Count + " " + scriptMgr.Parameters[0].VariableName + " " + scriptMgr.Parameters[1].VariableName;
+            });
+
+            Assert.Equal("site, count 2 site count", strResult);
+        }
+
+        [Fact]
+        public void ScriptletWithTwoParametersIsInsertedItsParameterEditedSavedAndOpenedAgain()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strScriptlet = Path.Combine(Path.GetTempPath(), "ft-job-scriptlet.nscr");
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-scriptlet-caller.nscr");
+                RunningTester.NewScript(form);
+                foreach (string strName in new[] { "site", "count" })
+                    WAGlobals.g_GlobalRefs.g_ScriptMgr.Parameters.Add(new WebAutomationReferences.ValueStruct("System.String", null) { VariableName = strName });
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strScriptlet);
+
+                // Insert Scriptlet after the section's start, then a double click on its second parameter
+                RunningTester.NewScript(form);
+                ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+                RunningTester.Call(form, "InsertScriptlet", tree.Nodes[0].FirstNode, strScriptlet, true);
+                Func<ElroLor.CalriRen.TreeNode> scriptlet = () => Array.Find(tree.AllNodes, node => ((WebAutomationReferences.TreeViewStruct)node.Tag).nodeType == WAGlobals.NodeType.Scriptlet);
+                ElroLor.TelnoTro.OTTEventArgs args = new ElroLor.TelnoTro.OTTEventArgs();
+                foreach (ElroLor.TelnoTro.ListViewSubItem cell in scriptlet().listViewItem.SubItems)
+                    foreach (ElroLor.TelnoTro.ListViewSubItemControl control in cell.SubItemControls)
+                        if (control.id == "1")
+                            args.listViewSubItemControl = control;
+                RunningTester.OnVariableEditor(form, editor => editor.Value.obj = "http://127.0.0.1/c");
+                RunningTester.Call(form, "DoubleClickOnTreeNode", scriptlet(), args);
+
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
+                RunningTester.Call(form, "LoadScript", strFile);
+                WebAutomationReferences.ScriptletC opened = (WebAutomationReferences.ScriptletC)((WebAutomationReferences.TreeViewStruct)scriptlet().Tag).Tag;
+                return opened.ParmCount + " " + opened.GetParameter(0).VariableName + " " + opened.GetParameter(1).obj;
+            });
+
+            Assert.Equal("2 site http://127.0.0.1/c", strResult);
         }
     }
 }

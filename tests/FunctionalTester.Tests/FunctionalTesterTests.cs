@@ -643,7 +643,8 @@ namespace FunctionalTester.Tests
                 ElroLor.TelnoTro.ListView parms = List(form, "lstvwParms");
                 foreach (ElroLor.TelnoTro.ListViewItem item in List(form, "lstvwScriptVariable").Items)
                     RunningTester.Call(form, "lstvwParms_DragDrop", parms, null, item, default(ElroLor.TelnoTro.OTTEventArgs), false);
-                string strShown = Shown(parms.Items[0].SubItems[0]) + Shown(parms.Items[0].SubItems[1]);
+                // the list, one row high and without columns, shows that row
+                string strShown = Shown(parms.Items[0].SubItems[0]) + Shown(parms.Items[0].SubItems[1]) + (parms.ViewableArea.Height >= parms.Items[0].Height ? "" : " hidden");
 
                 scriptMgr.SaveScriptAs(strFile);
                 RunningTester.Call(form, "LoadScript", strFile);

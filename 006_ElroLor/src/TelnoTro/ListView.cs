@@ -101,7 +101,7 @@ namespace ElroLor.TelnoTro
 		private bool m_bMultiSelect = false;
 		private bool m_bSelectable = true;
 		private bool m_bShowAsInvalidDropZone = false;
-		private bool m_bShowColumnHeader = true;
+		private bool m_bShowColumnHeader = false;
 		private bool m_bShowMarkersColumn = false;
 		private bool m_bShowDragBar = true;
 		private bool m_bShowDropMarker = true;

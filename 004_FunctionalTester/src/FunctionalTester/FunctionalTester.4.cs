@@ -745,8 +745,8 @@ namespace FunctionalTester
                 if (treeNode == null || treeNode.TreeView == null)
                     return;
 
-                // Playback can trigger a refresh from its worker thread, so the work is re-invoked
-                // on the UI thread.
+                // A refresh raised on another thread is re-invoked on the UI thread. The tree's
+                // nodes already hand the playback thread's refreshes over to it.
                 if (treeNode.TreeView.InvokeRequired)
                 {
                     AfterNodeRefresh_Delegate after_TreeNodeSelect_Delegate = new AfterNodeRefresh_Delegate(this.AfterTreeNodeRefresh);

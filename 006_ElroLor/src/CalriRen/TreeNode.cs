@@ -261,6 +261,13 @@ namespace ElroLor.CalriRen
             get { return m_bSelected; }
             set
             {
+                // Set from another thread (playback), the selection is made on the tree's thread
+                // without waiting for it.
+                if (m_TreeView != null && m_TreeView.InvokeRequired)
+                {
+                    m_TreeView.BeginInvoke(new System.Windows.Forms.MethodInvoker(() => Selected = value));
+                    return;
+                }
                 // Only a real change triggers the tree update and refresh, which also stops Text's
                 // off-and-on toggle from looping.
                 if (m_bSelected != value)
@@ -461,6 +468,13 @@ namespace ElroLor.CalriRen
         public void Refresh()
         {
             Color TempColor = System.Drawing.Color.White;
+            // Called from another thread (playback), the row is redrawn on the tree's thread
+            // without waiting for it, as that thread may itself be waiting on the caller.
+            if (m_TreeView != null && m_TreeView.InvokeRequired)
+            {
+                m_TreeView.BeginInvoke(new System.Windows.Forms.MethodInvoker(Refresh));
+                return;
+            }
             // The list item redraws first; the marker cell colour is reapplied afterwards.
             telnoTroItem.Refresh();
             if (m_TreeView != null) TempColor = m_TreeView.BackColor;
@@ -479,6 +493,13 @@ namespace ElroLor.CalriRen
             Rectangle ItemBounds;
             bool MustScroll = false;
 
+            // Called from another thread (playback), the tree scrolls on its own thread, as
+            // Refresh does.
+            if (m_TreeView != null && m_TreeView.InvokeRequired)
+            {
+                m_TreeView.BeginInvoke(new System.Windows.Forms.MethodInvoker(EnsureVisible));
+                return;
+            }
             // Ancestors are expanded first so the node has a row position before its bounds are
             // measured.
             for (Parent = this.Parent; Parent != null; Parent = Parent.Parent)

@@ -363,6 +363,20 @@ namespace ElroLor.CalriRen
 			for (int nI = 0; nI < m_Nodes.Count; nI++)
 				m_Nodes[nI].ExpandAll();
 		}
+
+		/// <summary>
+		/// Called from another thread (playback), the tree is redrawn on its own thread without
+		/// waiting for it.
+		/// </summary>
+		public override void Refresh()
+		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new MethodInvoker(Refresh));
+				return;
+			}
+			base.Refresh();
+		}
 		#endregion
 
 		#region Selection

@@ -81,7 +81,6 @@ namespace FunctionalTester
                     if ( this.State == Globals.enCurrentState.ShuttingDown )
                         return;
                     Thread.Sleep(100);
-                    Application.DoEvents();
                 }
                 
                 try

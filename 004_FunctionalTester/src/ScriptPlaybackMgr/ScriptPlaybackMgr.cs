@@ -74,8 +74,8 @@ namespace ScriptPlaybackMgr
 				//if the state is set to stop, break
 				while(RunCurrentNode())
 				{
-					// State can change through DoEvents or a function, so it is checked after each
-					// node.
+					// State can change on the window's thread or through a function, so it is
+					// checked after each node.
 					if (TesterGlobals.g_WebAutomation.State != Globals.enCurrentState.Playing && TesterGlobals.g_WebAutomation.State != Globals.enCurrentState.PlayOne)
 						break;
 					// A breakpoint stops before the node it sits on is run.
@@ -86,7 +86,6 @@ namespace ScriptPlaybackMgr
 					}
 					if (TesterGlobals.g_WebAutomation.menuSlowPlay.Checked)
 						System.Threading.Thread.Sleep(500);	
-					Application.DoEvents();
 					// One-step mode runs a single node and then pauses.
 					if (TesterGlobals.g_WebAutomation.State == Globals.enCurrentState.PlayOne)
 					{

@@ -701,6 +701,13 @@ namespace TreeViewMgr
 
 		public void RefreshScriptVar()
 		{
+			// A function's return can add a global on the playback thread. The variable list is
+			// then rebuilt on the window's thread, without waiting for it.
+			if (m_myTreeView.InvokeRequired)
+			{
+				m_myTreeView.BeginInvoke(new MethodInvoker(this.RefreshScriptVar));
+				return;
+			}
 			FunctionalTester.Globals.g_WebAutomation.RefreshScriptVar();
 		}	
 		/// <summary>

@@ -468,5 +468,46 @@ namespace FunctionalTester.Tests
 
             Assert.Equal("True Always 40 40", strResult);
         }
+
+        [Fact]
+        public void LongRecordingPlaysToItsEndOnThePlaybackThreadScrollingTheTree()
+        {
+            m_Tester.Run(form =>
+            {
+                string strDir = Path.Combine(Path.GetTempPath(), "ft-job-long");
+                Directory.CreateDirectory(strDir);
+                File.WriteAllText(Path.Combine(strDir, "a.htm"), "<html><head><title>A</title></head><body><a id='next' href='b.htm'>Next</a></body></html>");
+                File.WriteAllText(Path.Combine(strDir, "b.htm"), "<html><head><title>B</title></head><body><a id='next' href='a.htm'>Next</a></body></html>");
+                WebAutomationReferences.BrowserMgr browser = WAGlobals.g_GlobalRefs.g_BrowserMgr;
+                RunningTester.NewScript(form);
+
+                // 40 actions: the page opened, then its link clicked 19 times, each with its wait
+                TesterGlobals.g_RecordMgr.StartRecording();
+                browser.Navigate(new Uri(Path.Combine(strDir, "a.htm")).AbsoluteUri);
+                for (int n = 0; n < 19; n++)
+                    ((mshtml.DispHTMLDocument)browser.BaseHtmlDoc).getElementById("next").click();
+                TesterGlobals.g_RecordMgr.StopRecording();
+
+                // what Play does behind the licence check; the program's playback thread runs it
+                TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
+                form.SetState(WAGlobals.enCurrentState.Playing);
+                return true;
+            });
+            DateTime end = DateTime.Now.AddMinutes(2);
+            while (m_Tester.Run(form => form.State) == WAGlobals.enCurrentState.Playing && DateTime.Now < end)
+                Thread.Sleep(500);
+
+            string strResult = m_Tester.Run(form =>
+            {
+                ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+                string strStates = "";
+                foreach (ElroLor.CalriRen.TreeNode node in tree.AllNodes)
+                    if (((WebAutomationReferences.TreeViewStruct)node.Tag).nodeType == WAGlobals.NodeType.Action)
+                        strStates += ((WebAutomationReferences.TreeViewStruct)node.Tag).LastReturnStruct.ReturnState + " ";
+                return form.State + " " + (tree.Tree.ViewablePoint.Y > 0) + " " + strStates;
+            });
+
+            Assert.Equal("Successful True" + string.Concat(System.Linq.Enumerable.Repeat(" Successful", 40)) + " ", strResult);
+        }
     }
 }

@@ -625,8 +625,9 @@ namespace FunctionalTester.Tests
                 string strShown = Shown(List(form, "lstvwScriptVariable").Items[0].SubItems[1]);
 
                 scriptMgr.SaveScriptAs(strFile);
+                // opening the script fills the list again
+                List(form, "lstvwScriptVariable").RemoveAll();
                 RunningTester.Call(form, "LoadScript", strFile);
-                form.RefreshScriptVar();
                 return strShown + " " + Shown(List(form, "lstvwScriptVariable").Items[0].SubItems[1]) + " " + scriptMgr.ScriptVarArray[0].obj;
             });
 

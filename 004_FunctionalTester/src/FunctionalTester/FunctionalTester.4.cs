@@ -677,11 +677,12 @@ namespace FunctionalTester
         #region UpdateDisplayView
         private void UpdateDisplayView(TreeViewStruct treeViewStruct)
         {
-            // Nothing is rebuilt when the node belongs to the script manager already shown.
-            if (treeViewStruct == null || this.CurrentScriptMgr == treeViewStruct.scriptMgr)
+            // Nothing is rebuilt when the node belongs to the script manager already shown. No
+            // node (a script just opened) shows the top-level script.
+            if (treeViewStruct != null && this.CurrentScriptMgr == treeViewStruct.scriptMgr)
                 return;
 
-            this.m_CurrentScriptMgr = treeViewStruct.scriptMgr;
+            this.m_CurrentScriptMgr = (treeViewStruct == null) ? null : treeViewStruct.scriptMgr;
             this.ScriptletTreeViewStruct = null;
 
             if (this.CurrentScriptMgr.Scriptlet)

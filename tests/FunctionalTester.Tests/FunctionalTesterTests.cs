@@ -628,10 +628,13 @@ namespace FunctionalTester.Tests
                 // opening the script fills the list again
                 List(form, "lstvwScriptVariable").RemoveAll();
                 RunningTester.Call(form, "LoadScript", strFile);
-                return strShown + " " + Shown(List(form, "lstvwScriptVariable").Items[0].SubItems[1]) + " " + scriptMgr.ScriptVarArray[0].obj;
+                string strOpened = Shown(List(form, "lstvwScriptVariable").Items[0].SubItems[1]) + " " + scriptMgr.ScriptVarArray[0].obj;
+                // File > New empties it
+                RunningTester.NewScript(form);
+                return strShown + " " + strOpened + " " + List(form, "lstvwScriptVariable").Items.Count;
             });
 
-            Assert.Equal("\"http://127.0.0.1/a?x=1&y=2\" \"http://127.0.0.1/a?x=1&y=2\" http://127.0.0.1/a?x=1&y=2", strResult);
+            Assert.Equal("\"http://127.0.0.1/a?x=1&y=2\" \"http://127.0.0.1/a?x=1&y=2\" http://127.0.0.1/a?x=1&y=2 0", strResult);
         }
 
         [Fact]

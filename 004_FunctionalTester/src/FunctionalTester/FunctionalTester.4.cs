@@ -408,6 +408,7 @@ namespace FunctionalTester
             CloseOpenForm(null);
 
             Globals.g_RecordMgr.LoadDefaultScript();
+            UpdateDisplayView(null);
             
             // Setup the NeedToSaveChangedEventHandler
             Globals.g_GlobalRefs.g_ScriptMgr.xmlMgr.NeedToSaveChanged_Event -=

@@ -95,8 +95,10 @@ namespace FunctionalTester.Tests
             string notReport = Path.Combine(Path.GetTempPath(), "ft-no-report.nrpt");
             File.WriteAllText(notReport, "no report");
             var viewer = Open();
-            // the file dialog is given a file name and Open; the error box is closed
+            // the file dialog is given a file name and Open, outside the timer's tick, so that a
+            // message box the click opens is closed by the next tick; the error box is closed
             string strFile = null;
+            bool bClicking = false;
             var answer = new Timer { Interval = 300 };
             answer.Tick += (s, e) =>
             {
@@ -105,14 +107,21 @@ namespace FunctionalTester.Tests
                     var name = dialog.Controls.OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).OrderBy(c => c.Top).FirstOrDefault();
                     if (name == null)
                         dialog.Close();
-                    else
+                    else if (!bClicking)
                     {
-                        name.Text = strFile;
-                        dialog.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                        bClicking = true;
+                        dialog.BeginInvoke(new MethodInvoker(() =>
+                        {
+                            name.Text = strFile;
+                            dialog.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                            bClicking = false;
+                        }));
                     }
                 }
             };
             answer.Start();
+            // the dialog opens in a folder that exists, whatever folder it was last left in
+            Field<OpenFileDialog>(viewer, "OpenReportDialog").InitialDirectory = Path.GetTempPath();
             try
             {
                 MethodInfo open = viewer.GetType().GetMethod("menuOpen_Click", BindingFlags.NonPublic | BindingFlags.Instance);

@@ -112,11 +112,18 @@ namespace FunctionalTester.Tests
                 return;
             }
             foreach (Form f in forms)
-                if (f.Modal && f.IsHandleCreated)
+                try
                 {
-                    lock (m_Dialogs) m_Dialogs.Add(f.Text);
-                    Form dialog = f;
-                    f.BeginInvoke(new MethodInvoker(() => { if (DialogAnswer == DialogResult.None) dialog.Close(); else dialog.DialogResult = DialogAnswer; }));
+                    if (f.Modal && f.IsHandleCreated)
+                    {
+                        lock (m_Dialogs) m_Dialogs.Add(f.Text);
+                        Form dialog = f;
+                        f.BeginInvoke(new MethodInvoker(() => { if (DialogAnswer == DialogResult.None) dialog.Close(); else dialog.DialogResult = DialogAnswer; }));
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                    // the dialog closed meanwhile; an exception on this thread would end the test run
                 }
         }
 

@@ -160,6 +160,16 @@ namespace FunctionalTester.Tests
             return strOutline;
         }
 
+        /// <summary>The last result of each action in the tree, in order, each followed by a space.</summary>
+        public static string States(FunctionalTester form)
+        {
+            string strStates = "";
+            foreach (ElroLor.CalriRen.TreeNode node in Tree(form).AllNodes)
+                if (((WebAutomationReferences.TreeViewStruct)node.Tag).nodeType == WAGlobals.NodeType.Action)
+                    strStates += ((WebAutomationReferences.TreeViewStruct)node.Tag).LastReturnStruct.ReturnState + " ";
+            return strStates;
+        }
+
         /// <summary>File > New, the last test's script left unchanged so that no save prompt comes.</summary>
         public static void NewScript(FunctionalTester form)
         {
@@ -305,10 +315,7 @@ namespace FunctionalTester.Tests
                 for (int n = 0; n < 50 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
                     TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
 
-                string strChecks = "";
-                foreach (ElroLor.CalriRen.TreeNode node in tree.AllNodes)
-                    if (((WebAutomationReferences.TreeViewStruct)node.Tag).nodeType == WAGlobals.NodeType.Action)
-                        strChecks += ((WebAutomationReferences.TreeViewStruct)node.Tag).LastReturnStruct.ReturnState + " ";
+                string strChecks = RunningTester.States(form);
 
                 // Tools > Generate Report
                 string[] before = Directory.Exists(Product.ProductInformation.PATH_ReportPath) ? Directory.GetFiles(Product.ProductInformation.PATH_ReportPath, "*.nrpt") : new string[0];
@@ -730,11 +737,7 @@ namespace FunctionalTester.Tests
             string strResult = m_Tester.Run(form =>
             {
                 ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
-                string strStates = "";
-                foreach (ElroLor.CalriRen.TreeNode node in tree.AllNodes)
-                    if (((WebAutomationReferences.TreeViewStruct)node.Tag).nodeType == WAGlobals.NodeType.Action)
-                        strStates += ((WebAutomationReferences.TreeViewStruct)node.Tag).LastReturnStruct.ReturnState + " ";
-                return form.State + " " + (tree.Tree.ViewablePoint.Y > 0) + " " + strStates;
+                return form.State + " " + (tree.Tree.ViewablePoint.Y > 0) + " " + RunningTester.States(form);
             });
 
             Assert.Equal("Successful True" + string.Concat(System.Linq.Enumerable.Repeat(" Successful", 40)) + " ", strResult);

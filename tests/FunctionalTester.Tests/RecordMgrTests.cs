@@ -52,11 +52,7 @@ namespace FunctionalTester.Tests
 				for (int n = 0; n < 50 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
 					TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
 
-				string strStates = "";
-				foreach (ElroLor.CalriRen.TreeNode node in RunningTester.Tree(form).AllNodes)
-					if (((WebAutomationReferences.TreeViewStruct)node.Tag).nodeType == WAGlobals.NodeType.Action)
-						strStates += ((WebAutomationReferences.TreeViewStruct)node.Tag).LastReturnStruct.ReturnState + " ";
-				return strRecorded + strStates + browser.Title + " " + browser.URL.Substring(browser.URL.IndexOf('?'));
+				return strRecorded + RunningTester.States(form) + browser.Title + " " + browser.URL.Substring(browser.URL.IndexOf('?'));
 			});
 
 			string[] lines = strResult.Split('\n');

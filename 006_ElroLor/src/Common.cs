@@ -303,12 +303,12 @@ namespace ElroLor {
 											BindingFlags.Public;
 		/// <summary>
 		/// Calls a public instance or static method by name, marshalling to the control's UI thread
-		/// when called from another thread.
+		/// when called from another thread and the control has a window.
 		/// </summary>
 		public static object InvokeMethod(Control control,string methodName,params object[] parms)
 		{
 			Debug.Assert(!(control == null),"Control cannot be null");
-			if(control.InvokeRequired)
+			if(control.InvokeRequired && control.IsHandleCreated)
 				return control.Invoke(new InvokeMethodHandler(InvokeMethod),new object[]{control,methodName,parms});
 			Type MyPropertyInfo = control.GetType();
 			// Returns null if no method matches, and with overloads by the same name GetMethod

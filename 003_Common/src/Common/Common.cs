@@ -372,7 +372,7 @@ namespace Common
 		//Usage: Common.InvokeMethod(this, "Show");
 		public static object InvokeMethod(Control control, string methodName, params object[] parms)
 		{
-			if (control.InvokeRequired) //not created by this thread
+			if (control.InvokeRequired && control.IsHandleCreated) //not created by this thread
 			{
 				return control.Invoke(
 					new InvokeMethodHandler(InvokeMethod), 

@@ -261,11 +261,11 @@ namespace ElroLor.CalriRen
             get { return m_bSelected; }
             set
             {
-                // Set from another thread (playback), the selection is made on the tree's thread
-                // without waiting for it.
+                // Set from another thread (playback), the selection is made on the tree's thread,
+                // which the caller waits for.
                 if (m_TreeView != null && m_TreeView.InvokeRequired)
                 {
-                    m_TreeView.BeginInvoke(new System.Windows.Forms.MethodInvoker(() => Selected = value));
+                    m_TreeView.Invoke(new System.Windows.Forms.MethodInvoker(() => Selected = value));
                     return;
                 }
                 // Only a real change triggers the tree update and refresh, which also stops Text's
@@ -468,11 +468,11 @@ namespace ElroLor.CalriRen
         public void Refresh()
         {
             Color TempColor = System.Drawing.Color.White;
-            // Called from another thread (playback), the row is redrawn on the tree's thread
-            // without waiting for it, as that thread may itself be waiting on the caller.
+            // Called from another thread (playback), the row is redrawn on the tree's thread,
+            // which the caller waits for.
             if (m_TreeView != null && m_TreeView.InvokeRequired)
             {
-                m_TreeView.BeginInvoke(new System.Windows.Forms.MethodInvoker(Refresh));
+                m_TreeView.Invoke(new System.Windows.Forms.MethodInvoker(Refresh));
                 return;
             }
             // The list item redraws first; the marker cell colour is reapplied afterwards.
@@ -493,8 +493,8 @@ namespace ElroLor.CalriRen
             Rectangle ItemBounds;
             bool MustScroll = false;
 
-            // Called from another thread (playback), the tree scrolls on its own thread, as
-            // Refresh does.
+            // Called from another thread (playback), the tree scrolls on its own thread; the
+            // caller goes on without waiting for it.
             if (m_TreeView != null && m_TreeView.InvokeRequired)
             {
                 m_TreeView.BeginInvoke(new System.Windows.Forms.MethodInvoker(EnsureVisible));

@@ -278,6 +278,11 @@ namespace FunctionalTester
         private void Apps_KeyUp(int wParm, ref bool Cancel)
         {
             IntPtr ptr;
+            // Under Mono the message filter also sees the keys of other threads' dialogs (the
+            // expiry notice of the user-input thread); the windows' handles are read on the
+            // window's own thread only, else a window not yet shown is created on the other one.
+            if (InvokeRequired)
+                return;
             try
             {
                 ptr = ActiveWindow.ActiveWindow.FormHandle;
@@ -306,6 +311,9 @@ namespace FunctionalTester
         private void Apps_KeyDown(int wParm, ref bool Cancel)
         {
             IntPtr ptr;
+            // As in Apps_KeyUp.
+            if (InvokeRequired)
+                return;
             try
             {
                 ptr = ActiveWindow.ActiveWindow.FormHandle;
@@ -386,10 +394,14 @@ namespace FunctionalTester
             FunctionC TmpFunctionC = null;
             TreeViewStruct myTreeViewStruct = null;
 
-            // Owner is reset to null before being set to this. This re-parents the shared detailed
-            // view even if it already had an owner.
-            Globals.g_myDetailedView.Owner = null;
-            Globals.g_myDetailedView.Owner = this;
+            // Owner is reset to null before being set to this, which re-parents the shared detailed
+            // view when it has another owner. Left alone when it is already this window: under
+            // Mono a hidden form given its owner again this way is not mapped by its next Show.
+            if (Globals.g_myDetailedView.Owner != this)
+            {
+                Globals.g_myDetailedView.Owner = null;
+                Globals.g_myDetailedView.Owner = this;
+            }
             // The node is recorded before the null checks.
             // g_myDetailedView_SetFunctionAsActive_Event relies on it even when loading fails.
             m_LastLoadedTreeNode = treeNode;
@@ -427,8 +439,11 @@ namespace FunctionalTester
                     else
                         throw new Exception("All actions forms have to have a LoadAction method");
 
-                    TmpMemberStruct.ActionForm.Owner = null;
-                    TmpMemberStruct.ActionForm.Owner = this;
+                    if (TmpMemberStruct.ActionForm.Owner != this)
+                    {
+                        TmpMemberStruct.ActionForm.Owner = null;
+                        TmpMemberStruct.ActionForm.Owner = this;
+                    }
                     TmpMemberStruct.ActionForm.Show();
                     SetViewLocation(TmpMemberStruct.ActionForm, treeNode);
 

@@ -201,6 +201,15 @@ namespace FunctionalTester.Tests
             }));
         }
 
+        /// <summary>Runs xdotool on the test run's display and returns what it writes.</summary>
+        public static string XDoTool(string strArguments)
+        {
+            System.Diagnostics.Process process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdotool", strArguments) { UseShellExecute = false, RedirectStandardOutput = true });
+            string strOutput = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return strOutput;
+        }
+
         /// <summary>Calls one of the window's own methods.</summary>
         public static object Call(FunctionalTester form, string strMethod, params object[] args)
         {
@@ -707,6 +716,54 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void ScriptMadeWithTheVariableEditorPlaysInTheSameSession()
+        {
+            m_Tester.Run(form =>
+            {
+                string strPage = Path.Combine(Path.GetTempPath(), "ft-job-editor.htm");
+                File.WriteAllText(strPage, "<html><head><title>Editor page</title></head><body></body></html>");
+                RunningTester.NewScript(form);
+
+                // Create Variable: the editor names the variable and gives its value
+                RunningTester.OnVariableEditor(form, editor =>
+                {
+                    ElroLor.TelnoTro.ListView types = (ElroLor.TelnoTro.ListView)typeof(VariableEditor.frmVariableEditor).GetField("lstbTypes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+                    for (int n = 0; n < types.Items.Count; n++)
+                        if (types.Items[n].Tag is nsTypesCollection.TypeStruct && ((nsTypesCollection.TypeStruct)types.Items[n].Tag).type == "System.String")
+                            types.Items[n].Selected = true;
+                    ((TextBox)typeof(VariableEditor.frmVariableEditor).GetField("txtName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor)).Text = "title";
+                    editor.Value.obj = "Editor";
+                });
+                RunningTester.Call(form, "menuCreateVariable_Click", null, EventArgs.Empty);
+
+                // the page opened, then a title check reading the variable, with a literal conditional
+                TesterGlobals.g_RecordMgr.StartRecording();
+                WAGlobals.g_GlobalRefs.g_BrowserMgr.Navigate(new Uri(strPage).AbsoluteUri);
+                TesterGlobals.g_RecordMgr.StopRecording();
+                ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+                RunningTester.Menu(form, tree.Nodes[0].LastNode.LastNode, "menuValidatedTitle_Click");
+                WebAutomationReferences.TreeViewStruct check = (WebAutomationReferences.TreeViewStruct)tree.Nodes[0].LastNode.LastNode.Tag;
+                WebAutomationReferences.ActionC action = new WebAutomationReferences.ActionC(check.scriptMgr, check.xmlNode);
+                action.BaseFunction.Variables[0].ArrayLocation = WebAutomationReferences.ValueStruct.enArrayLocation.Script;
+                action.BaseFunction.Variables[0].VariableName = "title";
+                action.BaseFunction.Variables[0].Extract = true;
+                action.BaseFunction.Variables[1].obj = "Contains";
+                action.RefreshXmlValues();
+
+                TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
+                form.SetState(WAGlobals.enCurrentState.Playing);
+                return true;
+            });
+            DateTime end = DateTime.Now.AddMinutes(1);
+            while (m_Tester.Run(form => form.State) == WAGlobals.enCurrentState.Playing && DateTime.Now < end)
+                Thread.Sleep(500);
+
+            string strResult = m_Tester.Run(form => form.State + " " + RunningTester.States(form));
+
+            Assert.Equal("Successful Successful Successful Successful ", strResult);
+        }
+
+        [Fact]
         public void LongRecordingPlaysToItsEndOnThePlaybackThreadScrollingTheTree()
         {
             m_Tester.Run(form =>
@@ -725,6 +782,11 @@ namespace FunctionalTester.Tests
                     ((mshtml.DispHTMLDocument)browser.BaseHtmlDoc).getElementById("next").click();
                 TesterGlobals.g_RecordMgr.StopRecording();
 
+                // opened again from its file, its actions are built anew as they play
+                string strFile = Path.Combine(strDir, "long.nscr");
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
+                RunningTester.Call(form, "LoadScript", strFile);
+
                 // what Play does behind the licence check; the program's playback thread runs it
                 TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
                 form.SetState(WAGlobals.enCurrentState.Playing);
@@ -741,6 +803,60 @@ namespace FunctionalTester.Tests
             });
 
             Assert.Equal("Successful True" + string.Concat(System.Linq.Enumerable.Repeat(" Successful", 40)) + " ", strResult);
+        }
+
+        [Fact]
+        public void ActionFormOpenedCancelledAndOpenedAgainIsOnTheScreen()
+        {
+            Func<string> open = () => m_Tester.Run(form =>
+            {
+                ElroLor.CalriRen.TreeNode node = RunningTester.Tree(form).Nodes[0].FirstNode.FirstNode;
+                RunningTester.Tree(form).SelectedNode = node;
+                RunningTester.Call(form, "RecorderTreeView_DoubleClick", null, EventArgs.Empty, new ElroLor.TelnoTro.OTTEventArgs(), false);
+                Form actionForm = WAGlobals.g_MemberArray.Find(((WebAutomationReferences.TreeViewStruct)node.Tag).actionC.BaseFunction).ActionForm;
+                actionForm.Text = "ft-job-action-form";
+                return actionForm.Visible + " ";
+            });
+            m_Tester.Run(form =>
+            {
+                RunningTester.NewScript(form);
+                RunningTester.Menu(form, RunningTester.Tree(form).Nodes[0].FirstNode, "menuValidatedTitle_Click");
+                return true;
+            });
+
+            string strResult = open();
+            Thread.Sleep(1000);
+            strResult += RunningTester.XDoTool("search --onlyvisible --name ^ft-job-action-form$").Trim().Length > 0;
+            // Cancel, then a double click on the same action again
+            m_Tester.Run(form => { WAGlobals.g_MemberArray.Find(((WebAutomationReferences.TreeViewStruct)RunningTester.Tree(form).SelectedNode.Tag).actionC.BaseFunction).ActionForm.Close(); return true; });
+            strResult += " " + open();
+            Thread.Sleep(1000);
+            strResult += RunningTester.XDoTool("search --onlyvisible --name ^ft-job-action-form$").Trim().Length > 0;
+
+            Assert.Equal("True True True True", strResult);
+        }
+
+        [Fact]
+        public void CtrlSOnTheWindowSavesTheChangedScript()
+        {
+            string strHandle = m_Tester.Run(form =>
+            {
+                RunningTester.NewScript(form);
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(Path.Combine(Path.GetTempPath(), "ft-job-ctrl-s.nscr"));
+                RunningTester.Menu(form, RunningTester.Tree(form).Nodes[0].FirstNode, "menuValidatedTitle_Click");
+                return form.Handle.ToString();
+            });
+
+            // S pressed on the main window with Ctrl held
+            RunningTester.XDoTool("windowfocus --sync " + strHandle);
+            RunningTester.XDoTool("keydown ctrl");
+            RunningTester.XDoTool("key s");
+            Thread.Sleep(1500);
+            RunningTester.XDoTool("keyup ctrl");
+            string strResult = m_Tester.Run(form => WAGlobals.g_GlobalRefs.g_ScriptMgr.NeedToSave + " "
+                + File.ReadAllText(Path.Combine(Path.GetTempPath(), "ft-job-ctrl-s.nscr")).Contains("TitleVerification"));
+
+            Assert.Equal("False True", strResult);
         }
     }
 }

@@ -715,6 +715,14 @@ namespace FunctionalTester.Tests
             Assert.Equal("2 site http://127.0.0.1/c", strResult);
         }
 
+        /// <summary>Waits, for nMinutes at most, while the program's playback thread plays.</summary>
+        private void WaitWhilePlaying(int nMinutes)
+        {
+            DateTime end = DateTime.Now.AddMinutes(nMinutes);
+            while (m_Tester.Run(form => form.State) == WAGlobals.enCurrentState.Playing && DateTime.Now < end)
+                Thread.Sleep(500);
+        }
+
         [Fact]
         public void ScriptMadeWithTheVariableEditorPlaysInTheSameSession()
         {
@@ -754,9 +762,7 @@ namespace FunctionalTester.Tests
                 form.SetState(WAGlobals.enCurrentState.Playing);
                 return true;
             });
-            DateTime end = DateTime.Now.AddMinutes(1);
-            while (m_Tester.Run(form => form.State) == WAGlobals.enCurrentState.Playing && DateTime.Now < end)
-                Thread.Sleep(500);
+            WaitWhilePlaying(1);
 
             string strResult = m_Tester.Run(form => form.State + " " + RunningTester.States(form));
 
@@ -792,9 +798,7 @@ namespace FunctionalTester.Tests
                 form.SetState(WAGlobals.enCurrentState.Playing);
                 return true;
             });
-            DateTime end = DateTime.Now.AddMinutes(2);
-            while (m_Tester.Run(form => form.State) == WAGlobals.enCurrentState.Playing && DateTime.Now < end)
-                Thread.Sleep(500);
+            WaitWhilePlaying(2);
 
             string strResult = m_Tester.Run(form =>
             {

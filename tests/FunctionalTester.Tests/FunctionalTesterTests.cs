@@ -812,15 +812,21 @@ namespace FunctionalTester.Tests
         [Fact]
         public void ActionFormOpenedCancelledAndOpenedAgainIsOnTheScreen()
         {
-            Func<string> open = () => m_Tester.Run(form =>
+            // a double click on the action: its form visible, and viewable on the display
+            Func<string> open = () =>
             {
-                ElroLor.CalriRen.TreeNode node = RunningTester.Tree(form).Nodes[0].FirstNode.FirstNode;
-                RunningTester.Tree(form).SelectedNode = node;
-                RunningTester.Call(form, "RecorderTreeView_DoubleClick", null, EventArgs.Empty, new ElroLor.TelnoTro.OTTEventArgs(), false);
-                Form actionForm = WAGlobals.g_MemberArray.Find(((WebAutomationReferences.TreeViewStruct)node.Tag).actionC.BaseFunction).ActionForm;
-                actionForm.Text = "ft-job-action-form";
-                return actionForm.Visible + " ";
-            });
+                bool bVisible = m_Tester.Run(form =>
+                {
+                    ElroLor.CalriRen.TreeNode node = RunningTester.Tree(form).Nodes[0].FirstNode.FirstNode;
+                    RunningTester.Tree(form).SelectedNode = node;
+                    RunningTester.Call(form, "RecorderTreeView_DoubleClick", null, EventArgs.Empty, new ElroLor.TelnoTro.OTTEventArgs(), false);
+                    Form actionForm = WAGlobals.g_MemberArray.Find(((WebAutomationReferences.TreeViewStruct)node.Tag).actionC.BaseFunction).ActionForm;
+                    actionForm.Text = "ft-job-action-form";
+                    return actionForm.Visible;
+                });
+                Thread.Sleep(1000);
+                return bVisible + " " + (RunningTester.XDoTool("search --onlyvisible --name ^ft-job-action-form$").Trim().Length > 0);
+            };
             m_Tester.Run(form =>
             {
                 RunningTester.NewScript(form);
@@ -829,13 +835,9 @@ namespace FunctionalTester.Tests
             });
 
             string strResult = open();
-            Thread.Sleep(1000);
-            strResult += RunningTester.XDoTool("search --onlyvisible --name ^ft-job-action-form$").Trim().Length > 0;
             // Cancel, then a double click on the same action again
             m_Tester.Run(form => { WAGlobals.g_MemberArray.Find(((WebAutomationReferences.TreeViewStruct)RunningTester.Tree(form).SelectedNode.Tag).actionC.BaseFunction).ActionForm.Close(); return true; });
             strResult += " " + open();
-            Thread.Sleep(1000);
-            strResult += RunningTester.XDoTool("search --onlyvisible --name ^ft-job-action-form$").Trim().Length > 0;
 
             Assert.Equal("True True True True", strResult);
         }

@@ -324,6 +324,7 @@ namespace DownloadUpdates
 				closeAppWindow.ShowDialog(this);
 				m_bCancel = closeAppWindow.Cancel;
 			}
+			closeAppWindow.Dispose();
 
 			return true;
 		}
@@ -856,6 +857,7 @@ namespace DownloadUpdates
         {
             Aboutfrm dlgAbout = new Aboutfrm();
             dlgAbout.ShowDialog();
+            dlgAbout.Dispose();
         }
 
 	}

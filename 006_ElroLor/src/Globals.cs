@@ -30,6 +30,7 @@ namespace ElroLor
 				g_nShowLimit--;
 				ReportError aError = new ReportError("",myCompanyName,myProduct,myProductVersion,"http://www.vendor.example/",exc,strFunction);
 				aError.ShowDialog();
+				aError.Dispose();
 			}
 			catch{}
 		}

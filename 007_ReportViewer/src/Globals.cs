@@ -30,6 +30,7 @@ namespace ReportViewer
 
                 ErrorReporting.ReportError frmError = new ErrorReporting.ReportError("", myCompanyName, myProduct, myProductVersion, "http://www.IxmerioTech.com/", exc,strFunction);
                 frmError.ShowDialog();
+                frmError.Dispose();
             }
             catch
             {

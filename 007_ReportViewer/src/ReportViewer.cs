@@ -1154,6 +1154,7 @@ namespace ReportViewer
         {
             Aboutfrm frm = new Aboutfrm();
             frm.ShowDialog();
+            frm.Dispose();
 
         }
 

@@ -843,6 +843,37 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void VariablesDialogOfAnActionFormIsReleasedOnceClosedAndACollectionLeavesTheProgramRunning()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strPage = Path.Combine(Path.GetTempPath(), "ft-job-dialog.htm");
+                File.WriteAllText(strPage, "<html><head><title>Dialog</title></head><body><input id=t name=t value=''></body></html>");
+                RunningTester.NewScript(form);
+                // a text change recorded, then its form opened
+                TesterGlobals.g_RecordMgr.StartRecording();
+                WAGlobals.g_GlobalRefs.g_BrowserMgr.Navigate(new Uri(strPage).AbsoluteUri);
+                mshtml.DispHTMLDocument doc = (mshtml.DispHTMLDocument)WAGlobals.g_GlobalRefs.g_BrowserMgr.BaseHtmlDoc;
+                object o = null;
+                ((mshtml.IHTMLInputElement)doc.getElementById("t")).value = "me";
+                ((mshtml.IHTMLElement3)doc.getElementById("t")).FireEvent("onchange", ref o);
+                TesterGlobals.g_RecordMgr.StopRecording();
+                RunningTester.Call(form, "LoadActionForm", RunningTester.Tree(form).Nodes[0].LastNode.LastNode, false);
+
+                // the value's variable link: the Variables dialog, closed after a moment
+                Form actionForm = WAGlobals.g_MemberArray.Find(WAGlobals.BuiltInFunctions.SetText).ActionForm;
+                actionForm.GetType().GetMethod("lnkVariable_LinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(actionForm, new object[] { null, null });
+                actionForm.Close();
+                return actionForm.OwnedForms.Length.ToString();
+            });
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            strResult += " " + m_Tester.Run(form => form.Visible);
+
+            Assert.Equal("0 True", strResult);
+        }
+
+        [Fact]
         public void CtrlSOnTheWindowSavesTheChangedScript()
         {
             string strHandle = m_Tester.Run(form =>

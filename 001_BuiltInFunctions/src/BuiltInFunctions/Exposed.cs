@@ -1071,6 +1071,7 @@ namespace BuiltInFunctions
             UserActionRequired ActionsRequiredGUI = new UserActionRequired();
             ActionsRequiredGUI.ActionDescription = ActionDescription;
             ActionsRequiredGUI.ShowDialog();
+            ActionsRequiredGUI.Dispose();
             return ActionsRequiredGUI.ActionsReturnState;
         }
 

@@ -541,6 +541,7 @@ namespace FunctionalTester
 			else 
 				menuDelete_Click(null, null);
 			
+			m_FormActions.Dispose();
 		}
 
 		private void menuInsertScriptlet_Click(object sender, System.EventArgs e)

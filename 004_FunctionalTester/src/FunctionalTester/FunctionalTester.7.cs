@@ -224,6 +224,7 @@ namespace FunctionalTester
 				// On cancel, only the placeholder is removed, so the tree is left as it was.
 				menuDelete_Click(null,null);
 			}
+			newActions.Dispose();
 		}
 
 		/// <summary>
@@ -420,6 +421,7 @@ namespace FunctionalTester
 		{
 			SendUserInfoForm m_SendUserInfoForm = new SendUserInfoForm();
 			m_SendUserInfoForm.ShowDialog();
+			m_SendUserInfoForm.Dispose();
 			if (Globals.RegisterValues.bSentRegistryData)
 			{
 				m_MyXmlINIFile.SetValue(INIValues.SentRegistration,true);				
@@ -466,6 +468,7 @@ namespace FunctionalTester
 		{
 			Common.Aboutfrm m_AboutForm = new Common.Aboutfrm();
 			m_AboutForm.ShowDialog();
+			m_AboutForm.Dispose();
 		}
 
 		private void menuReportBug_Click(object sender, System.EventArgs e)
@@ -547,6 +550,7 @@ namespace FunctionalTester
 			variableList.SetLoadLocation(m_SelectedScripletVariableLocation.X,m_SelectedScripletVariableLocation.Y);
 			variableList.ShowDialog();
 			dr = variableList.Return;
+			variableList.Dispose();
 			if (dr == DialogResult.OK)
 			{
 				m_SelectedScriptletC.SetParameter(m_SelectedScriptletVariable,variableList.Value);

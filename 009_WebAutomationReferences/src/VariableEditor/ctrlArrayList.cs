@@ -518,6 +518,7 @@ namespace VariableEditor
 
 				ThingsHaveChanged=true;
 			}
+			m.Dispose();
 		}
 
 		private void menuRemove_Click(object sender, System.EventArgs e)

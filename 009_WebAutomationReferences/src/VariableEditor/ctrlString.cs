@@ -803,6 +803,7 @@ namespace VariableEditor
 				this.Value.Format = strFormatSelection + ";" + m_strTypeFormat;
 				ThingsHaveChanged = true;
 			}
+			tempDialog.Dispose();
 		}
 
 		/// <summary>

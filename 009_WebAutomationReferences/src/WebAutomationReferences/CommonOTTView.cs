@@ -351,6 +351,7 @@ namespace WebAutomationReferences
          frmVariableList.ShowDialog();
 			
 			frmResult = frmVariableList.Return;
+			frmVariableList.Dispose();
 			
       
 			if (frmResult != DialogResult.OK)
@@ -891,6 +892,7 @@ namespace WebAutomationReferences
     	   }
     	   else
 			   bResult = false;
+         frmVariableList.Dispose();
 
          return bResult;
       }

@@ -155,6 +155,7 @@ namespace WebAutomationReferences
                 ErrorReporting.ReportError rpeErrorReport = new ErrorReporting.ReportError(Product.ProductInformation.strGuid, "Ixmerio Technologies", "FunctionalTester", 2.27, Product.ProductInformation.IxmerioDomain, exc, strFunction);
                 // ShowDialog blocks the caller until the user closes the report.
                 rpeErrorReport.ShowDialog();
+                rpeErrorReport.Dispose();
             }
             catch
             {

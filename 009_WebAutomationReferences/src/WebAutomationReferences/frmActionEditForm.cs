@@ -808,6 +808,7 @@ namespace WebAutomationReferences
                 UpdateReturnLabel();
                 ThingsHaveChanged = true;
             }
+            variableList.Dispose();
         }
         private void UpdateReturnLabel()
         {

@@ -927,6 +927,7 @@ namespace WebAutomationReferences
 				myActionXmlVariables.Variables[m_nSelectedVariable] = variableList.Value;
 				ThingsHaveChanged = true;
 			}
+			variableList.Dispose();
 		}
 
 		private void btnDetailView_Click(object sender, System.EventArgs e)
@@ -980,6 +981,7 @@ namespace WebAutomationReferences
 				SetClickVariable();
 				ThingsHaveChanged = true;
 			}
+			VarListForm.Dispose();
 		}
 
 		/// <summary>

@@ -535,6 +535,7 @@ namespace WebAutomationReferences
 				ThingsHaveChanged = true;
 
 			}
+			dVariableList.Dispose();
 		}
 
 		private void lnkArrayList_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
@@ -553,6 +554,7 @@ namespace WebAutomationReferences
 				ThingsHaveChanged = true;
 
 			}
+			dVariableList.Dispose();
 			return;
 		}
 		#endregion

@@ -520,6 +520,7 @@ namespace WebAutomationReferences
 				SetVariable(myVariableList.Value);
 				ThingsHaveChanged = true;
 			}
+			myVariableList.Dispose();
 		}
 
 		private void SetVariable(ValueStruct value)

@@ -850,6 +850,7 @@ namespace WebAutomationReferences
 				RefreshVariableDisplay();
 				ThingsHaveChanged = true;
 			}
+			frmVariableList.Dispose();
 		}
 
 		private void RefreshVariableDisplay()

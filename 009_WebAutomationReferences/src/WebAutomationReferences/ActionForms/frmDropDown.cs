@@ -674,6 +674,7 @@ namespace WebAutomationReferences.ActionForms
 				else
 					rdbVariable.Checked = true;
 			}
+			variableList.Dispose();
 		}
 
 		private void menuShowElement_Click(object sender, System.EventArgs e)

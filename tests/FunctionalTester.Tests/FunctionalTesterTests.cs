@@ -715,6 +715,136 @@ namespace FunctionalTester.Tests
             Assert.Equal("2 site http://127.0.0.1/c", strResult);
         }
 
+        [Fact]
+        public void SaveAllWithAScriptletNodeSelectedWritesBothScriptsAndTheirInsertedChecksPass()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strScriptlet = Path.Combine(Path.GetTempPath(), "ft-job-saveall-scriptlet.nscr");
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-saveall.nscr");
+                string strPage = Path.Combine(Path.GetTempPath(), "ft-job-saveall.htm");
+                File.WriteAllText(strPage, "<html><head><title>Save All page</title></head><body>Save All</body></html>");
+                RunningTester.NewScript(form);
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strScriptlet);
+                RunningTester.NewScript(form);
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
+                ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+                RunningTester.Call(form, "InsertScriptlet", tree.Nodes[0].FirstNode, strScriptlet, true);
+
+                // Insert Verification > Title Contains in the caller, > Text in the scriptlet, each
+                // text then set as the tree's value link sets it; the scriptlet's node is selected
+                // as a click does
+                ElroLor.CalriRen.TreeNode scriptletSection = Array.Find(tree.AllNodes, node => node.Parent != null && ((WebAutomationReferences.TreeViewStruct)node.Parent.Tag).nodeType == WAGlobals.NodeType.Scriptlet);
+                RunningTester.Menu(form, tree.Nodes[0].FirstNode, "menuValidatedTitle_Click");
+                ElroLor.CalriRen.TreeNode title = tree.SelectedNode;
+                RunningTester.Menu(form, scriptletSection, "menuValidatedText_Click");
+                foreach (ElroLor.CalriRen.TreeNode check in new[] { title, tree.SelectedNode })
+                {
+                    WebAutomationReferences.ValueStruct text = ((WebAutomationReferences.TreeViewStruct)check.Tag).actionC.Functions[0].Variables[0];
+                    text.obj = "Save All";
+                    text.RefreshXmlValues();
+                }
+                RunningTester.Call(form, "RecorderTreeView_AfterTreeNodeSelect", null, tree.SelectedNode);
+                RunningTester.Call(form, "menuSaveAll_Click", null, EventArgs.Empty);
+                string strSaved = WAGlobals.g_GlobalRefs.g_ScriptMgr.NeedToSave + " ";
+
+                // opened again and played on the page
+                RunningTester.Call(form, "LoadScript", strFile);
+                WAGlobals.g_GlobalRefs.g_BrowserMgr.Navigate(new Uri(strPage).AbsoluteUri);
+                TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
+                TesterGlobals.g_TreeViewMgr.SetActiveNode();
+                for (int n = 0; n < 20 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
+                    TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
+                return strSaved + RunningTester.States(form);
+            });
+
+            Assert.Equal("False Successful Successful ", strResult);
+        }
+
+        [Fact]
+        public void DropDownOptionTypedAndOkIsSavedAndPlayed()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strPage = Path.Combine(Path.GetTempPath(), "ft-job-dropdown.htm");
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-dropdown.nscr");
+                File.WriteAllText(strPage, "<html><head><title>Drop</title></head><body><select id=s name=s><option>One</option><option>Two</option><option>Three</option></select></body></html>");
+                WebAutomationReferences.BrowserMgr browser = WAGlobals.g_GlobalRefs.g_BrowserMgr;
+                RunningTester.NewScript(form);
+                TesterGlobals.g_RecordMgr.StartRecording();
+                browser.Navigate(new Uri(strPage).AbsoluteUri);
+                object o = null;
+                ((mshtml.IHTMLSelectElement)((mshtml.DispHTMLDocument)browser.BaseHtmlDoc).getElementById("s")).selectedIndex = 1;
+                ((mshtml.IHTMLElement3)((mshtml.DispHTMLDocument)browser.BaseHtmlDoc).getElementById("s")).FireEvent("onchange", ref o);
+                TesterGlobals.g_RecordMgr.StopRecording();
+
+                // in its form: select by text, the option's text typed, then OK with the focus still in the box
+                RunningTester.Call(form, "LoadActionForm", RunningTester.Tree(form).Nodes[0].LastNode.LastNode, false);
+                Form dropDown = WAGlobals.g_MemberArray.Find(WAGlobals.BuiltInFunctions.SelectDropDown).ActionForm;
+                ((RadioButton)dropDown.GetType().GetField("rdbText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dropDown)).Checked = true;
+                ((TextBox)dropDown.GetType().GetField("txtOption", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dropDown)).Text = "Three";
+                dropDown.GetType().GetMethod("btnOK_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dropDown, new object[] { null, EventArgs.Empty });
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
+
+                RunningTester.Call(form, "LoadScript", strFile);
+                TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
+                TesterGlobals.g_TreeViewMgr.SetActiveNode();
+                for (int n = 0; n < 20 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
+                    TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
+                return RunningTester.States(form) + ((mshtml.IHTMLSelectElement)((mshtml.DispHTMLDocument)browser.BaseHtmlDoc).getElementById("s")).selectedIndex;
+            });
+
+            Assert.Equal("Successful Successful Successful 2", strResult);
+        }
+
+        [Fact]
+        public void ConditionAddedToAnIfFromTheActionPickerIsSavedAndPlayed()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strPage = Path.Combine(Path.GetTempPath(), "ft-job-if.htm");
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-if.nscr");
+                File.WriteAllText(strPage, "<html><head><title>If page</title></head><body></body></html>");
+                RunningTester.NewScript(form);
+                ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+                RunningTester.Menu(form, tree.Nodes[0].FirstNode, "menuValidatedTitle_Click");
+                RunningTester.Menu(form, tree.SelectedNode, "menuIF_Click");
+
+                // Add Action in the If's form: the picker lists the conditions, the title check is chosen
+                Form ifForm = WAGlobals.g_MemberArray.Find(WAGlobals.BuiltInFunctions.IF).ActionForm;
+                RunningTester.Call(form, "LoadActionForm", tree.SelectedNode, false);
+                int nListed = 0;
+                form.BeginInvoke(new MethodInvoker(() =>
+                {
+                    Form picker = (Form)ifForm.GetType().GetField("m_frmAction", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ifForm);
+                    ElroLor.TelnoTro.ListView list = (ElroLor.TelnoTro.ListView)picker.GetType().GetField("lstvActions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(picker);
+                    nListed = list.Items.Count;
+                    for (int n = 0; n < list.Items.Count; n++)
+                        if (((WebAutomationReferences.MemberStruct)list.Items[n].Tag).Function.FunctionName == WAGlobals.BuiltInFunctions.TitleContains.FunctionName)
+                            list.Items[n].Selected = true;
+                    picker.GetType().GetMethod("btnOK_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(picker, new object[] { null, EventArgs.Empty });
+                }));
+                ifForm.GetType().GetMethod("btnAddCriteria_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ifForm, new object[] { null, EventArgs.Empty });
+                WebAutomationReferences.TreeViewStruct ifNode = (WebAutomationReferences.TreeViewStruct)tree.SelectedNode.Tag;
+                foreach (WebAutomationReferences.ValueStruct text in new[] { ifNode.actionC.Functions[0].Variables[0], ((WebAutomationReferences.TreeViewStruct)tree.SelectedNode.FirstNode.FirstNode.Tag).actionC.Functions[0].Variables[0] })
+                    text.obj = "If page";
+                ifForm.GetType().GetMethod("btnOk_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ifForm, new object[] { null, EventArgs.Empty });
+                ((WebAutomationReferences.TreeViewStruct)tree.SelectedNode.FirstNode.FirstNode.Tag).actionC.RefreshXmlValues();
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
+
+                RunningTester.Call(form, "LoadScript", strFile);
+                WAGlobals.g_GlobalRefs.g_BrowserMgr.Navigate(new Uri(strPage).AbsoluteUri);
+                TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
+                TesterGlobals.g_TreeViewMgr.SetActiveNode();
+                for (int n = 0; n < 20 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
+                    TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
+                WebAutomationReferences.TreeViewStruct opened = (WebAutomationReferences.TreeViewStruct)tree.Nodes[0].FirstNode.FirstNode.Tag;
+                return (nListed > 0) + " " + opened.actionC.Functions[0].FunctionName + " " + RunningTester.States(form);
+            });
+
+            Assert.Equal("True Title Successful Successful ", strResult);
+        }
+
         /// <summary>Waits, for nMinutes at most, while the program's playback thread plays.</summary>
         private void WaitWhilePlaying(int nMinutes)
         {

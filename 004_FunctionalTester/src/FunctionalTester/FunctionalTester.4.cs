@@ -429,7 +429,7 @@ namespace FunctionalTester
         {
             if (Globals.g_GlobalRefs.g_ScriptMgr.NeedToSave)
             {
-                if (!this.Save())
+                if (!this.Save(Globals.g_GlobalRefs.g_ScriptMgr))
                     return;
             }
 

@@ -136,13 +136,15 @@ namespace FunctionalTester
 		private void menuValidatedTitle_Click(object sender, System.EventArgs e)
 		{
 			// The title check is set up as "Contains" with True as the expected result. The title
-			// is then regenerated so the node text matches the new parameters.
+			// is then regenerated so the node text matches the new parameters, and the values are
+			// written to the action's XML.
 			ElroLor.CalriRen.TreeNode treeNode = AddBaseAction(WebAutomationReferences.Globals.BuiltInFunctions.TitleContains);
 			TreeViewStruct ts = (TreeViewStruct)treeNode.Tag;
 			ts.actionC.Functions[0].Variables[0].obj = null;
 			ts.actionC.Functions[0].Variables[1].obj = "Contains";
 			ts.actionC.Functions[0].Variables[2].obj = "True";
 			ts.actionC.UpdateGenericTitle();
+			ts.actionC.RefreshXmlValues();
 			treeNode.Text = ts.actionC.Title;
 		}
 

@@ -561,6 +561,7 @@ namespace WebAutomationReferences.ActionForms
 		}
 		private void btnOK_Click(object sender, System.EventArgs e)
 		{
+			UpdateAction();
 			ThingsHaveChanged = false;
 			ReturnDialogResult = DialogResult.OK;
 			Close();

@@ -845,6 +845,66 @@ namespace FunctionalTester.Tests
             Assert.Equal("True Title Successful Successful ", strResult);
         }
 
+        [Fact]
+        public void ScriptletPlayedFromItsCallerGetsALiteralAndAVariableOfAnotherName()
+        {
+            string strTitle = m_Tester.Run(form =>
+            {
+                string strPage = Path.Combine(Path.GetTempPath(), "ft-job-scriptlet-play.htm");
+                string strScriptlet = Path.Combine(Path.GetTempPath(), "ft-job-scriptlet-play.nscr");
+                File.WriteAllText(strPage, "<html><head><title>Played page</title></head><body></body></html>");
+                // the scriptlet opens its site and checks its title holds its word, both its parameters
+                WebAutomationReferences.ScriptMgr scriptlet = ScriptWithVariables(form, "about:blank", "site", "word");
+                foreach (string strName in new[] { "site", "word" })
+                    scriptlet.Parameters.Add(new WebAutomationReferences.ValueStruct("System.String", null) { VariableName = strName });
+                TesterGlobals.g_RecordMgr.StartRecording();
+                WAGlobals.g_GlobalRefs.g_BrowserMgr.Navigate(new Uri(strPage).AbsoluteUri);
+                TesterGlobals.g_RecordMgr.StopRecording();
+                ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+                RunningTester.Menu(form, tree.Nodes[0].LastNode.LastNode, "menuValidatedTitle_Click");
+                ElroLor.CalriRen.TreeNode section = tree.Nodes[0].LastNode;
+                foreach (ElroLor.CalriRen.TreeNode node in new[] { section.FirstNode, section.LastNode })
+                {
+                    WebAutomationReferences.TreeViewStruct action = (WebAutomationReferences.TreeViewStruct)node.Tag;
+                    WebAutomationReferences.ActionC actionC = new WebAutomationReferences.ActionC(action.scriptMgr, action.xmlNode);
+                    actionC.BaseFunction.Variables[0].ArrayLocation = WebAutomationReferences.ValueStruct.enArrayLocation.Script;
+                    actionC.BaseFunction.Variables[0].VariableName = node == section.FirstNode ? "site" : "word";
+                    actionC.BaseFunction.Variables[0].Extract = true;
+                    if (node == section.LastNode)
+                        actionC.BaseFunction.Variables[1].obj = "Contains";
+                    actionC.RefreshXmlValues();
+                }
+                scriptlet.SaveScriptAs(strScriptlet);
+
+                // the caller: Edit Parameter gives site the page, word is bound to the caller's w
+                ScriptWithVariables(form, "Played", "w");
+                RunningTester.Call(form, "InsertScriptlet", tree.Nodes[0].FirstNode, strScriptlet, true);
+                ElroLor.CalriRen.TreeNode inserted = Array.Find(tree.AllNodes, n => ((WebAutomationReferences.TreeViewStruct)n.Tag).nodeType == WAGlobals.NodeType.Scriptlet);
+                ElroLor.TelnoTro.OTTEventArgs args = new ElroLor.TelnoTro.OTTEventArgs();
+                foreach (ElroLor.TelnoTro.ListViewSubItem cell in inserted.listViewItem.SubItems)
+                    foreach (ElroLor.TelnoTro.ListViewSubItemControl control in cell.SubItemControls)
+                        if (control.id == "0")
+                            args.listViewSubItemControl = control;
+                RunningTester.OnVariableEditor(form, editor => editor.Value.obj = new Uri(Path.Combine(Path.GetTempPath(), "ft-job-scriptlet-play.htm")).AbsoluteUri);
+                RunningTester.Call(form, "DoubleClickOnTreeNode", inserted, args);
+                ((WebAutomationReferences.ScriptletC)((WebAutomationReferences.TreeViewStruct)inserted.Tag).Tag).SetParameter(1, new WebAutomationReferences.ValueStruct("System.String", null)
+                    { VariableName = "w", Extract = true, ArrayLocation = WebAutomationReferences.ValueStruct.enArrayLocation.Script });
+
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-scriptlet-play-caller.nscr");
+                WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
+                RunningTester.Call(form, "LoadScript", strFile);
+                TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
+                form.SetState(WAGlobals.enCurrentState.Playing);
+                return RunningTester.Outline(form);
+            });
+            WaitWhilePlaying(1);
+
+            string strResult = m_Tester.Run(form => form.State + " " + RunningTester.States(form));
+
+            Assert.Matches("Scriptlet:.*\\(site=\"file.*\", word=w\\)", strTitle);
+            Assert.Equal("Successful Successful Successful Successful ", strResult);
+        }
+
         /// <summary>Waits, for nMinutes at most, while the program's playback thread plays.</summary>
         private void WaitWhilePlaying(int nMinutes)
         {

@@ -157,8 +157,8 @@ namespace ScriptPlaybackMgr
 					EndActionReport(myActionTreeNode,true);
 					return true;
 				}
-				// Each caller parameter is copied into the scriptlet's global of the same name,
-				// either from a global variable when extracted or as a literal.
+				// Each caller parameter is copied into the scriptlet's global named by the scriptlet's
+				// own parameter, either from a global variable when extracted or as a literal.
 				for (int i = 0; i < myscriptletC.ParmCount; i ++)
 				{
 					//I need to get the current value of my Parm
@@ -182,7 +182,7 @@ namespace ScriptPlaybackMgr
 					}
 					
 					//vsArgumentInScriptlet should already be set up
-					vsParameterInScriplet = myScriptletTreeViewStruct.scriptMgr.ScriptVarArray.FindByVarName(vsParameterInCaller.VariableName);
+					vsParameterInScriplet = myScriptletTreeViewStruct.scriptMgr.ScriptVarArray.FindByVarName(myscriptletC.scriptMgr.Parameters[i].VariableName);
 					if (vsParameterInScriplet == null)
 					{
 						MessageBox.Show("Scriptlet parameter value must have a value associated with parameter " + i.ToString(),"Ixmerio Functional Tester",MessageBoxButtons.OK,MessageBoxIcon.Error);

@@ -302,8 +302,8 @@ namespace WebAutomationReferences
 			{
 				// Each parameter adds three Font elements that share the index as id, e.g. a
 				// parameter named x at index 0 gives name, "=" and value spans all with id="0".
-				// VariableName fills both the name and the value span.
-				strTemp = "" + strTemp + "<Font id=\"" + i +"\">" + Parameters[i].VariableName + "</Font><Font id=\"" + i +"\">=</Font><Font Style=\"Variable\" id=\"" + i +"\">" + Parameters[i].VariableName + "</Font>";
+				// The name is the scriptlet's own, the value the bound variable or the literal.
+				strTemp = "" + strTemp + "<Font id=\"" + i +"\">" + m_ScriptMgr.Parameters[i].VariableName + "</Font><Font id=\"" + i +"\">=</Font><Font Style=\"Variable\" id=\"" + i +"\">" + XmlHelper.XmlSafeStr(CommonOTTView.DisplayString(Parameters[i].Text)) + "</Font>";
 				if (i < Parameters.Count-1) strTemp += ", ";
 			}
 			if (Parameters.Count > 0) strTemp += ")";

@@ -393,11 +393,11 @@ namespace WebAutomationReferences
 			lnkArrayList.Text = "";
 
 			if(m_ForEachVar != null && m_ForEachVar.VariableName.Length >0)
-				lnkVariable.Text = m_ForEachVar.Name ; 
+				lnkVariable.Text = m_ForEachVar.VariableName ; 
 				
 			if(m_ArrayList != null)
 			{
-				lnkArrayList.Text = m_ArrayList.Name ;
+				lnkArrayList.Text = m_ArrayList.VariableName ;
 
 				lstvArrayList.Items.Clear();
 				ArrayList tempList = (ArrayList)m_ArrayList.obj;

@@ -145,5 +145,60 @@ namespace FunctionalTester.Tests
 			Assert.Contains("link", lines[3]);
 			Assert.Equal("", lines[4]);
 		}
+
+		[Fact]
+		public void ChangeAndClickInAFrameAndTheAddressTypedAfterANewWindowLinkAreRecordedAndPlayBack()
+		{
+			string strResult = m_Tester.Run(form =>
+			{
+				string strDir = Path.Combine(Path.GetTempPath(), "ft-record-frame");
+				Directory.CreateDirectory(strDir);
+				File.WriteAllText(Path.Combine(strDir, "a.htm"), "<html><head><title>A</title></head><body><a id=pop href=a.htm target=_blank>pop</a></body></html>");
+				File.WriteAllText(Path.Combine(strDir, "top.htm"), "<html><head><title>Top</title></head><body><iframe name=f src=in.htm></iframe></body></html>");
+				File.WriteAllText(Path.Combine(strDir, "in.htm"), "<html><head><title>In</title></head><body><input id=t value=''><a id=go href=next.htm>go</a></body></html>");
+				File.WriteAllText(Path.Combine(strDir, "next.htm"), "<html><head><title>Next</title></head><body>next</body></html>");
+				WebAutomationReferences.BrowserMgr browser = WAGlobals.g_GlobalRefs.g_BrowserMgr;
+				RunningTester.NewScript(form);
+
+				TesterGlobals.g_RecordMgr.StartRecording();
+				browser.Navigate(new Uri(Path.Combine(strDir, "a.htm")).AbsoluteUri);
+				((mshtml.DispHTMLDocument)browser.BaseHtmlDoc).getElementById("pop").click();
+				browser.Navigate(new Uri(Path.Combine(strDir, "top.htm")).AbsoluteUri);
+				// the frame loading its page, as a frameset loads its frames, is not the user's navigation
+				object o = null, oFrame = "f";
+				browser.IExplorer.Navigate(new Uri(Path.Combine(strDir, "in.htm")).AbsoluteUri, ref o, ref oFrame, ref o, ref o);
+				mshtml.DispHTMLDocument frame = (mshtml.DispHTMLDocument)BrowserUtils.BrowserUtil.ExtractDoc(browser.BaseHtmlDoc, 0);
+				((mshtml.IHTMLInputElement)frame.getElementById("t")).value = "me";
+				((mshtml.IHTMLElement3)frame.getElementById("t")).FireEvent("onchange", ref o);
+				frame.getElementById("go").click();
+				TesterGlobals.g_RecordMgr.StopRecording();
+				string strScript = Path.Combine(strDir, "frame.nscr");
+				WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strScript);
+
+				// played back after loading: inside the frame, the top page staying
+				RunningTester.Call(form, "LoadScript", strScript);
+				browser.Navigate("about:blank");
+				TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
+				TesterGlobals.g_TreeViewMgr.SetActiveNode();
+				for (int n = 0; n < 50 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
+					TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
+
+				return RunningTester.Outline(form) + RunningTester.States(form) + browser.Title + " "
+					+ (BrowserUtils.BrowserUtil.ExtractDoc(browser.BaseHtmlDoc, 0) as mshtml.DispHTMLDocument)?.title;
+			});
+
+			string[] lines = strResult.Split('\n');
+			Assert.StartsWith("  Action:NavigateTo", lines[2]);
+			Assert.StartsWith("  Action:WaitOnBrowser", lines[3]);
+			Assert.StartsWith("  Action:Click", lines[4]);
+			// the address typed after the new window's link
+			Assert.StartsWith("  Action:NavigateTo", lines[5]);
+			Assert.StartsWith("  Action:WaitOnBrowser", lines[6]);
+			Assert.StartsWith("  Action:WaitOnBrowser", lines[7]);
+			Assert.StartsWith("  Action:SetText", lines[8]);
+			Assert.StartsWith("  Action:Click", lines[9]);
+			Assert.StartsWith("  Action:WaitOnBrowser", lines[10]);
+			Assert.Equal("Successful Successful Successful Successful Successful Successful Successful Successful Successful Top Next", lines[11]);
+		}
 	}
 }

@@ -30,7 +30,7 @@ namespace RecordMgr
 		private bool m_bWaitPending = false;
 		private bool m_bSmartRecording = true;
 		private bool m_bRecordAll = true;
-		private HTMLDocumentEvents2_Event m_HookedDoc = null;
+		private System.Collections.ArrayList m_HookedDocs = new System.Collections.ArrayList();
 
 		public RecordMgr() {}
 
@@ -54,6 +54,7 @@ namespace RecordMgr
 
 			Globals.g_GlobalRefs.g_BrowserMgr.BeforeNavigateCompleteEvent += new BeforeNavigateCompleteEventHandler(BrowserMgr_BeforeNavigate);
 			Globals.g_GlobalRefs.g_BrowserMgr.DocumentCompleteEvent += new DocumentCompleteEventHandler(BrowserMgr_DocumentComplete);
+			Globals.g_GlobalRefs.g_BrowserMgr.NewWindow2 += new NewWindow2_EventHandler(BrowserMgr_NewWindow2);
 			HookDocument(Globals.g_GlobalRefs.g_BrowserMgr.BaseHtmlDoc);
 		}
 
@@ -65,30 +66,42 @@ namespace RecordMgr
 			m_bRecording = false;
 			Globals.g_GlobalRefs.g_BrowserMgr.BeforeNavigateCompleteEvent -= new BeforeNavigateCompleteEventHandler(BrowserMgr_BeforeNavigate);
 			Globals.g_GlobalRefs.g_BrowserMgr.DocumentCompleteEvent -= new DocumentCompleteEventHandler(BrowserMgr_DocumentComplete);
+			Globals.g_GlobalRefs.g_BrowserMgr.NewWindow2 -= new NewWindow2_EventHandler(BrowserMgr_NewWindow2);
 			HookDocument(null);
 		}
 
 		private void HookDocument(HTMLDocument doc)
 		{
-			if (m_HookedDoc != null)
+			foreach (HTMLDocumentEvents2_Event hookedDoc in m_HookedDocs)
 			{
-				m_HookedDoc.onclick -= new HTMLDocumentEvents2_onclickEventHandler(Document_onclick);
-				m_HookedDoc.onchange -= new HTMLDocumentEvents2_onchangeEventHandler(Document_onchange);
+				hookedDoc.onclick -= new HTMLDocumentEvents2_onclickEventHandler(Document_onclick);
+				hookedDoc.onchange -= new HTMLDocumentEvents2_onchangeEventHandler(Document_onchange);
 			}
+			m_HookedDocs.Clear();
+			HookFrames(doc);
+		}
 
-			m_HookedDoc = (HTMLDocumentEvents2_Event)doc;
+		/// <summary>
+		/// Hooks the document and, one frame at a time, the documents of its frames, so that what
+		/// is done inside a frame is recorded with its frame.
+		/// </summary>
+		private void HookFrames(HTMLDocument doc)
+		{
+			if (doc == null)
+				return;
 
-			if (m_HookedDoc != null)
-			{
-				m_HookedDoc.onclick += new HTMLDocumentEvents2_onclickEventHandler(Document_onclick);
-				m_HookedDoc.onchange += new HTMLDocumentEvents2_onchangeEventHandler(Document_onchange);
-			}
+			((HTMLDocumentEvents2_Event)doc).onclick += new HTMLDocumentEvents2_onclickEventHandler(Document_onclick);
+			((HTMLDocumentEvents2_Event)doc).onchange += new HTMLDocumentEvents2_onchangeEventHandler(Document_onchange);
+			m_HookedDocs.Add(doc);
+
+			for (int i = 0; i < ((IHTMLFramesCollection2)((DispHTMLDocument)doc).frames).length; i++)
+				HookFrames(BrowserUtils.BrowserUtil.ExtractDoc(doc, i));
 		}
 
 		/// <summary>
 		/// A navigation the user started (address typed, bookmark) becomes a NavigateTo action.
 		/// Navigations caused by a recorded click or submit, or by the tester's own toolbar, are
-		/// not recorded.
+		/// not recorded, nor are those of a frame (pDisp is then the frame, not the browser).
 		/// </summary>
 		private void BrowserMgr_BeforeNavigate(object pDisp, ref object URL, ref object objMissing, ref object objMissing2, ref object objMissing3, ref object objMissing4, ref bool Cancel)
 		{
@@ -96,10 +109,19 @@ namespace RecordMgr
 				m_bToolbarActive = false;
 			else if (m_bExpectNavigation)
 				m_bExpectNavigation = false;
-			else
+			else if (pDisp == Globals.g_GlobalRefs.g_BrowserMgr.IExplorer)
 				AddRecordedAction("Navigate to " + (string)URL, Globals.BuiltInFunctions.NavigateTo, new ValueStruct("System.String", (string)URL));
 
 			m_bWaitPending = true;
+		}
+
+		/// <summary>
+		/// A click that opens a new window (target=_blank) does not navigate this browser; the
+		/// next navigation here is the user's own.
+		/// </summary>
+		private void BrowserMgr_NewWindow2(ref object ppDisp, ref bool Cancel)
+		{
+			m_bExpectNavigation = false;
 		}
 
 		/// <summary>

@@ -200,5 +200,38 @@ namespace FunctionalTester.Tests
 			Assert.StartsWith("  Action:WaitOnBrowser", lines[10]);
 			Assert.Equal("Successful Successful Successful Successful Successful Successful Successful Successful Successful Top Next", lines[11]);
 		}
+
+		[Fact]
+		public void InsertedWaitsOpenTheirFormAndSaveTheValueSet()
+		{
+			string strOutline = m_Tester.Run(form =>
+			{
+				RunningTester.NewScript(form);
+				ElroLor.CalriRen.TreeNode section = RunningTester.Tree(form).Nodes[0].FirstNode;
+				string strResult = SetInsertedWait(form, section, WAGlobals.BuiltInFunctions.WaitOnBrowserMinTime, "txtMinWaitTime")
+					+ SetInsertedWait(form, section, WAGlobals.BuiltInFunctions.WaitOnBrowserUntil, "txtMaxWaitTime");
+				string strScript = Path.Combine(Path.GetTempPath(), "ft-record-waits.nscr");
+				WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strScript);
+				RunningTester.Call(form, "LoadScript", strScript);
+				return strResult + RunningTester.Outline(form);
+			});
+
+			Assert.Equal("True True ScriptTitle:Script Title\n Section:New Section\n  Action:WaitOnBrowserWait min time 500ms\n  Action:WaitOnBrowserWait time 500ms\n", strOutline);
+		}
+
+		/// <summary>Inserts the wait, opens its form by a double click, enters 500 and presses OK.</summary>
+		private static string SetInsertedWait(FunctionalTester form, ElroLor.CalriRen.TreeNode section, WAGlobals.FunctionStruct Function, string strField)
+		{
+			ElroLor.CalriRen.TreeNode node = TesterGlobals.g_RecordMgr.InsertBlankBaseAction(section, true, Function);
+			RunningTester.Tree(form).SelectedNode = node;
+			RunningTester.Call(form, "RecorderTreeView_DoubleClick", null, EventArgs.Empty, new ElroLor.TelnoTro.OTTEventArgs(), false);
+			System.Windows.Forms.Form actionForm = WAGlobals.g_MemberArray.Find(Function).ActionForm;
+			if (!actionForm.Visible)
+				return "False ";
+			System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+			((System.Windows.Forms.TextBox)actionForm.GetType().GetField(strField, flags).GetValue(actionForm)).Text = "500";
+			actionForm.GetType().GetMethod("btnOK_Click", flags).Invoke(actionForm, new object[] { null, EventArgs.Empty });
+			return "True ";
+		}
 	}
 }

@@ -201,6 +201,15 @@ namespace FunctionalTester.Tests
             }));
         }
 
+        /// <summary>Plays the tree from its first action through the playback manager, node by node, on the window's thread.</summary>
+        public static void PlayNodeByNode(FunctionalTester form)
+        {
+            TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
+            TesterGlobals.g_TreeViewMgr.SetActiveNode();
+            for (int n = 0; n < 50 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
+                TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
+        }
+
         /// <summary>Runs xdotool on the test run's display and returns what it writes.</summary>
         public static string XDoTool(string strArguments)
         {
@@ -319,10 +328,7 @@ namespace FunctionalTester.Tests
                 string strRecorded = RunningTester.Outline(form);
 
                 // playback through the playback manager, node by node
-                TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
-                TesterGlobals.g_TreeViewMgr.SetActiveNode();
-                for (int n = 0; n < 50 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
-                    TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
+                RunningTester.PlayNodeByNode(form);
 
                 string strChecks = RunningTester.States(form);
 
@@ -751,10 +757,7 @@ namespace FunctionalTester.Tests
                 // opened again and played on the page
                 RunningTester.Call(form, "LoadScript", strFile);
                 WAGlobals.g_GlobalRefs.g_BrowserMgr.Navigate(new Uri(strPage).AbsoluteUri);
-                TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
-                TesterGlobals.g_TreeViewMgr.SetActiveNode();
-                for (int n = 0; n < 20 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
-                    TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
+                RunningTester.PlayNodeByNode(form);
                 return strSaved + RunningTester.States(form);
             });
 
@@ -787,10 +790,7 @@ namespace FunctionalTester.Tests
                 WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
 
                 RunningTester.Call(form, "LoadScript", strFile);
-                TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
-                TesterGlobals.g_TreeViewMgr.SetActiveNode();
-                for (int n = 0; n < 20 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
-                    TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
+                RunningTester.PlayNodeByNode(form);
                 return RunningTester.States(form) + ((mshtml.IHTMLSelectElement)((mshtml.DispHTMLDocument)browser.BaseHtmlDoc).getElementById("s")).selectedIndex;
             });
 
@@ -834,10 +834,7 @@ namespace FunctionalTester.Tests
 
                 RunningTester.Call(form, "LoadScript", strFile);
                 WAGlobals.g_GlobalRefs.g_BrowserMgr.Navigate(new Uri(strPage).AbsoluteUri);
-                TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
-                TesterGlobals.g_TreeViewMgr.SetActiveNode();
-                for (int n = 0; n < 20 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
-                    TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
+                RunningTester.PlayNodeByNode(form);
                 WebAutomationReferences.TreeViewStruct opened = (WebAutomationReferences.TreeViewStruct)tree.Nodes[0].FirstNode.FirstNode.Tag;
                 return (nListed > 0) + " " + opened.actionC.Functions[0].FunctionName + " " + RunningTester.States(form);
             });

@@ -47,10 +47,7 @@ namespace FunctionalTester.Tests
 
 				// played back from a fresh page: the fields are filled again and the form is sent
 				browser.Navigate("about:blank");
-				TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
-				TesterGlobals.g_TreeViewMgr.SetActiveNode();
-				for (int n = 0; n < 50 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
-					TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
+				RunningTester.PlayNodeByNode(form);
 
 				return strRecorded + RunningTester.States(form) + browser.Title + " " + browser.URL.Substring(browser.URL.IndexOf('?'));
 			});
@@ -178,10 +175,7 @@ namespace FunctionalTester.Tests
 				// played back after loading: inside the frame, the top page staying
 				RunningTester.Call(form, "LoadScript", strScript);
 				browser.Navigate("about:blank");
-				TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
-				TesterGlobals.g_TreeViewMgr.SetActiveNode();
-				for (int n = 0; n < 50 && TesterGlobals.g_TreeViewMgr.ActiveTreeNode != null; n++)
-					TesterGlobals.g_ScriptPlaybackMgr.RunCurrentNode();
+				RunningTester.PlayNodeByNode(form);
 
 				return RunningTester.Outline(form) + RunningTester.States(form) + browser.Title + " "
 					+ (BrowserUtils.BrowserUtil.ExtractDoc(browser.BaseHtmlDoc, 0) as mshtml.DispHTMLDocument)?.title;

@@ -1071,8 +1071,9 @@ namespace BuiltInFunctions
             UserActionRequired ActionsRequiredGUI = new UserActionRequired();
             ActionsRequiredGUI.ActionDescription = ActionDescription;
             ActionsRequiredGUI.ShowDialog();
+            bool bActionsReturnState = ActionsRequiredGUI.ActionsReturnState;
             ActionsRequiredGUI.Dispose();
-            return ActionsRequiredGUI.ActionsReturnState;
+            return bActionsReturnState;
         }
 
         /// <summary>

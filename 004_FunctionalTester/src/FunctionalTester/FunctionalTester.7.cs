@@ -552,13 +552,13 @@ namespace FunctionalTester
 			variableList.SetLoadLocation(m_SelectedScripletVariableLocation.X,m_SelectedScripletVariableLocation.Y);
 			variableList.ShowDialog();
 			dr = variableList.Return;
-			variableList.Dispose();
 			if (dr == DialogResult.OK)
 			{
 				m_SelectedScriptletC.SetParameter(m_SelectedScriptletVariable,variableList.Value);
 				((TreeViewStruct)(m_SelectedScriptletTreeNode).Tag).Description = m_SelectedScriptletC.Title;
 				Globals.g_TreeViewMgr.RefreshTreeNode(m_SelectedScriptletTreeNode);
 			}
+			variableList.Dispose();
 		}
 
 		private void menuEditParameter_Click(object sender, System.EventArgs e)

@@ -62,7 +62,7 @@ namespace BuiltInFunctions
 			// True only means the event was accepted; a queued event may still fail later.
 			return true;
 		}
-		static Queue m_EventQueue = new Queue();
+		static Queue m_EventQueue = Queue.Synchronized(new Queue());
 		private static void FireEventThread()
 		{
 			while(true)

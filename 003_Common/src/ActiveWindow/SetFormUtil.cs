@@ -120,9 +120,23 @@ namespace ActiveWindow
 		/// </summary>
 		public static void SetVisibleNotActivate(IntPtr HWND)
 		{
-			SetToRestore(HWND);		
-			SetFormAsTOPMOST(HWND);
-			SetFormAsNotTOPMOST(HWND);
+			ShowWindow(HWND, SW.SHOWNOACTIVATE);
+			SetWindowPos(
+				HWND, 
+				(IntPtr)HWND_TOPMOST, 
+				0, 
+				0, 
+				0, 
+				0, 
+				SWP_NOMOVE|SWP_NOSIZE|SWP_SHOWWINDOW|SWP_NOACTIVATE|SWP_ASYNCWINDOWPOS);
+			SetWindowPos(
+				HWND, 
+				(IntPtr)HWND_NOTOPMOST, 
+				0, 
+				0, 
+				0, 
+				0, 
+				SWP_NOMOVE|SWP_NOSIZE|SWP_SHOWWINDOW|SWP_NOACTIVATE|SWP_ASYNCWINDOWPOS);
 		}
 
 		public static void SetFocus(IntPtr HWND)

@@ -37,9 +37,11 @@ namespace Common
 			string newUrl;
 
 			HttpWebRequest webRequest;
-			HttpWebResponse webResponse;
+			HttpWebResponse webResponse = null;
 			System.IO.Stream stream;
 			byte[] buf = new byte[BUFFER_SIZE];
+			Decoder decoder = Encoding.UTF8.GetDecoder();
+			char[] chars = new char[Encoding.UTF8.GetMaxCharCount(BUFFER_SIZE)];
 
 
 			strReturnPage = "";
@@ -50,7 +52,7 @@ namespace Common
 				stream = webResponse.GetResponseStream();
 				while((count = stream.Read(buf, 0, BUFFER_SIZE)) > 0)    
 				{            
-					strReturnPage += Encoding.ASCII.GetString(buf, 0, count);
+					strReturnPage += new string(chars, 0, decoder.GetChars(buf, 0, count, chars, 0));
 				}
 				stream.Close();
 
@@ -64,15 +66,29 @@ namespace Common
 				return SatusReturn.Exception;
 			}
 		    
+			finally
+			{
+				if (webResponse != null)
+					webResponse.Close();
+			}
+
 			//check for a Refresh meta tag
 			//<META HTTP-EQUIV="REFRESH" CONTENT="3;URL=http://www.something.htm">
 			if (strReturnPage.ToUpper().IndexOf("<META HTTP-EQUIV=\"REFRESH\"") >= 0)
 			{
 				newUrl = Parser.GetBetween(0, strReturnPage.ToUpper(), "URL=", "\"");
-				if (newUrl.Length == 0) //don't follow the URL to get the page just return it
+				int urlIndex = strReturnPage.ToUpper().IndexOf("URL=" + newUrl);
+				if (newUrl.Length == 0 || urlIndex < 0) //don't follow the URL to get the page just return it
 					return SatusReturn.Ok;
+				newUrl = strReturnPage.Substring(urlIndex + 4, newUrl.Length);
 					
-				return GetWebPage( "http://" + webRequest.Address.Authority + newUrl,  ref strReturnPage);
+				Uri newUri;
+				if (!Uri.TryCreate(webRequest.Address, newUrl, out newUri))
+					return SatusReturn.Exception;
+				if (newUri.AbsoluteUri == webRequest.Address.AbsoluteUri) //refreshes to itself, just return the page
+					return SatusReturn.Ok;
+
+				return GetWebPage(newUri.AbsoluteUri,  ref strReturnPage);
 			}
 
 			return SatusReturn.Ok;

@@ -17,7 +17,7 @@ namespace Win32Api
 		public const int WM_CLOSE = 0x10;
 		public const int WM_COPY = 0x301;
 		public const int WM_PASTE = 0x302;
-		public const int WM_COMMAND = 0x0112;
+		public const int WM_COMMAND = 0x0111;
 		public const int BM_CLICK = 0x00F5;
 		public const int GW_HWNDNEXT = 2;
 		public const int GW_CHILD = 5;
@@ -104,7 +104,7 @@ namespace Win32Api
 		[DllImport("user32.dll")]
 		public static extern System.IntPtr GetWindowLongA(
 			System.IntPtr hWnd,  // handle to window
-			long nIndex   // offset of value to retrieve
+			int nIndex   // offset of value to retrieve
 			);
 
 		[DllImport("user32.dll")]
@@ -156,6 +156,15 @@ namespace Win32Api
 			int nIconIndex,      //The index of the first icon to extract.
 			int[] lgIcon,   //Array that receives handles to large icons.
 			int[] smIcon,   //Array that receives handles to small icons.
+			int nIcons  //The number of icons to extract.
+			);
+
+		[DllImport("Shell32.dll", EntryPoint="ExtractIconEx")]
+		private static extern uint ExtractIconExPtr(
+			string FileName,     //The name of the .exe or .dll.
+			int nIconIndex,      //The index of the first icon to extract.
+			System.IntPtr[] lgIcon,   //Array that receives handles to large icons.
+			System.IntPtr[] smIcon,   //Array that receives handles to small icons.
 			int nIcons  //The number of icons to extract.
 			);
 
@@ -413,14 +422,14 @@ namespace Win32Api
 			) 
 		{
 			Icon ico=null;
-			int[] phiconLarge = new int[1];   //Array that receives the icon handle.
+			System.IntPtr[] phiconLarge = new System.IntPtr[1];   //Array that receives the icon handle.
 			
 			try
 			{
 
 				// The single handle lands in the small-icon slot because the large array is passed
 				// as null; when extraction fails the slot stays 0.
-				ExtractIconEx(
+				ExtractIconExPtr(
 					FileName,     //The name of the .exe or .dll.
 					IconIndex,      //The index of the first icon to extract.
 					null,   //Array that receives handles to large icons.
@@ -429,7 +438,7 @@ namespace Win32Api
 					);
 
 				// turn it into an icon object
-				ico = Icon.FromHandle((IntPtr)phiconLarge[0]);
+				ico = Icon.FromHandle(phiconLarge[0]);
 			}
 			catch(Exception)
 			{

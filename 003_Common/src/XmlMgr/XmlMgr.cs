@@ -52,10 +52,10 @@ namespace XmlMgr
 				// the document, such as after RemoveAll or a reload.
 				if(m_TopXmlNode==null || m_TopXmlNode.ParentNode == null) {
 					m_TopXmlNode = m_xmlDocFile.FirstChild;
-					// Skips a leading XML declaration so the first real node is returned; null
-					// when the document is empty.
+					// Skips leading nodes that are not elements, such as the XML declaration, so the
+					// root element is returned; null when the document has none.
 					while(m_TopXmlNode != null)  {
-						if(m_TopXmlNode.NodeType == XmlNodeType.XmlDeclaration)
+						if(m_TopXmlNode.NodeType != XmlNodeType.Element)
 							m_TopXmlNode = m_TopXmlNode.NextSibling;
 						else
 							break;
@@ -405,8 +405,8 @@ namespace XmlMgr
 
 			if(Value != null) {
 				// The value is written into a CDATA child, so markup characters in it need no
-				// escaping; an existing first CDATA child is reused.
-				if(!myXmlNode.HasChildNodes || !(myXmlNode.FirstChild is XmlCDataSection))
+				// escaping; an existing first CDATA or text child is reused.
+				if(!myXmlNode.HasChildNodes || !(myXmlNode.FirstChild is XmlCDataSection || myXmlNode.FirstChild is XmlText))
 					myXmlNode = AppendCData(myXmlNode);
 				else
 					myXmlNode = myXmlNode.FirstChild;
@@ -758,6 +758,7 @@ namespace XmlMgr
 		public string PrependXml(XmlNode xmlNode, string strXPath, string strXML)
 		{
 			XmlNode currentXmlNode;
+			XmlNode firstXmlNode = null;
 			XmlNode newXmlNode;
 			XmlDocument dom = null;
 
@@ -783,15 +784,15 @@ namespace XmlMgr
 				for(int i=newXmlNode.ChildNodes.Count-1;i>=0;i--) {
 					XmlNode tmpXmlNode = newXmlNode.ChildNodes[i];
 					currentXmlNode.PrependChild(tmpXmlNode);
+					firstXmlNode = tmpXmlNode;
 				}
 			}
 			catch {
 				return null;
 			}
 			NeedToSave  = true;
-			// By now newXmlNode is empty, since its children were moved, so FirstChild is null
-			// here.
-			return Common.XmlHelper.CreateXPath(newXmlNode.FirstChild, BaseName);
+			// The last node moved by the backward walk is the first node of the fragment.
+			return Common.XmlHelper.CreateXPath(firstXmlNode, BaseName);
 		}
 		public string AppendXml(string strXPath, string strXML)
 		{
@@ -998,8 +999,9 @@ namespace XmlMgr
 					for(int counter=0;counter<=Index;counter++) {
 						theRequestedNode = GetSiblingNode(xmlNode, xmlNodeNames[NodeLevel] + "[" + counter + "]");
 						if(theRequestedNode == null) 
-							xmlNode = xmlNode.AppendChild(m_xmlDocFile.CreateElement(xmlNodeNames[NodeLevel]));
+							theRequestedNode = xmlNode.AppendChild(m_xmlDocFile.CreateElement(xmlNodeNames[NodeLevel]));
 					}
+					xmlNode = theRequestedNode;
 					NeedToSave     = true;
 				} else 
 					xmlNode = theRequestedNode;

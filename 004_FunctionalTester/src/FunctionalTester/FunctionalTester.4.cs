@@ -135,7 +135,7 @@ namespace FunctionalTester
                 // With the "r" command-line argument, the form closes after each pass of the
                 // playback loop.
                 if( m_Arguments["r"] != null )
-                    Close();
+                    Invoke( new FunctionStub( this.Close ) );
             }
             
         }
@@ -973,6 +973,8 @@ namespace FunctionalTester
                 else if( !bAsChild && ToTreeNode.NextNode != null)
                 {
                     nextStruct = (TreeViewStruct)ToTreeNode.NextNode.Tag;
+                    if (nextStruct.actionC == null)
+                        nextStruct.actionC = new ActionC(nextStruct.scriptMgr, nextStruct.xmlNode);
                     nextFunc = nextStruct.actionC.BaseFunction;
 
                     if(nextFunc.FunctionName == Globals.BuiltInFunctions.ELSEIF.FunctionName 

@@ -135,8 +135,8 @@ namespace FunctionalTester
 
 		/// <summary>
 		/// Mirrors a list reorder in the XML. The item is cut and reinserted after the item that
-		/// now precedes it, or before the next one when it is first. With a single item it is only
-		/// deleted, and the method returns without reinserting it.
+		/// now precedes it, or before the next one when it is first. With a single item nothing is
+		/// changed.
 		/// </summary>
 		private void lstvwScriptVariable_AfterItemMoved(object sender, System.Windows.Forms.DragEventArgs e, ElroLor.TelnoTro.ListViewItem listViewItem)
 		{
@@ -145,6 +145,9 @@ namespace FunctionalTester
 			string strItemToMove = "";
 			ValueStruct NewVarStruct = null;
 			ValueStruct ItemToMovePath = (ValueStruct)listViewItem.Tag;
+
+			if(lstvwScriptVariable.Items.Count < 2)
+				return;
 
 			strItemToMove = ItemToMovePath.xmlNode.OuterXml;
 			// The XML is deleted before the neighbour's XPath is read. The neighbour's path must

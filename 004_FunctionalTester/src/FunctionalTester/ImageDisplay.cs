@@ -303,6 +303,7 @@ namespace FunctionalTester
 					} while(i >= j);
 
 					writer.Flush();
+					strm.Seek(0, System.IO.SeekOrigin.Begin);
 					// The Image reads from strm, so strm must stay open for as long as the Image
 					// is in use.
 					picbImageDisplay.Image = Image.FromStream(strm);

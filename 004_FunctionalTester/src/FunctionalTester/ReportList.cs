@@ -291,8 +291,8 @@ namespace FunctionalTester
 
 			// Children go first, from the last one, so removing nodes never shifts the ones still
 			// to be visited.
-			while (treeNode.Nodes.Count > 0)
-				DeleteReport(treeNode.LastNode);
+			for (int nChild = treeNode.Nodes.Count - 1; nChild >= 0; nChild--)
+				DeleteReport(treeNode.Nodes[nChild]);
 		
 			if(treeNode.Parent == null || treeNode.Tag == null)
 				return;

@@ -465,7 +465,10 @@ namespace TreeViewMgr
 					ParentTreeNode = treeNode.Parent;
 
 				NewTreeNode = this.CreateActionTreeNode(myScriptMgr, strXPath);
-				this.InsertTreeNode(treeNode, NewTreeNode, bAfter);			
+				if (treeNode == null)
+					this.AddTreeNode(ParentTreeNode, NewTreeNode);
+				else
+					this.InsertTreeNode(treeNode, NewTreeNode, bAfter);			
 			}
 			catch(Exception ex)
 			{

@@ -428,7 +428,7 @@ namespace DownloadUpdates
 								Thread.Sleep(100);
 						
 							// Sanity check before I delete it
-							if( !System.IO.File.Exists(strDestination) )
+							if( !System.IO.File.Exists(strDestination) || fileStruct.NeedToDownload )
 								continue;
 
 							// Copy and delete the file					

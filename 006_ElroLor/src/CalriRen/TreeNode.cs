@@ -75,9 +75,8 @@ namespace ElroLor.CalriRen
                 // cells take the node colour.
                 if (telnoTroItem.Panel != null && TreeView != null && TreeView.FullRowSelect)
                     telnoTroItem.Panel.BackColor = value;
-                // The marker cell always follows the tree's background. This line reads TreeView
-                // without a null check, unlike the line above it.
-                telnoTroItem.SubItems[0].BackColor = TreeView.BackColor;
+                // The marker cell follows the tree's background once the node is in a tree.
+                if (TreeView != null) telnoTroItem.SubItems[0].BackColor = TreeView.BackColor;
             }
         }
         public Image BackgroundImage
@@ -210,16 +209,16 @@ namespace ElroLor.CalriRen
                         if (Temp.IsVisable) return Temp;
                         Temp = Temp.NextNode;
                     }
-                    // The climb stops when the parent being tested has no parent, so top-level
-                    // siblings of the parent are not visited.
-                    if (Test != null && Test.Parent != null)
+                    // The climb continues up to the top level, so top-level siblings of the
+                    // parent are visited too.
+                    if (Test != null)
                     {
                         Temp = Test.NextNode;
                         Test = Test.Parent;
                     }
                     else
                         Test = null;
-                } while (Test != null);
+                } while (Temp != null || Test != null);
                 return null;
             }
         }
@@ -385,7 +384,7 @@ namespace ElroLor.CalriRen
             // Hides all descendant rows; children keep their own expanded state for the next
             // Expand.
             if (HasChildren) HideAllChildNodes(Nodes[0]);
-            m_TreeView.RefreshTreeNode(m_TreeView.Tree, this);
+            if (m_TreeView != null) m_TreeView.RefreshTreeNode(m_TreeView.Tree, this);
         }
         public void Expand()
         {
@@ -542,6 +541,7 @@ namespace ElroLor.CalriRen
                     if (ItemBounds.Left < OldX)
                         OldX = ItemBounds.Left - 13;
                 }
+                OldX += m_TreeView.Tree.ViewablePoint.X;
             }
             if (MustScroll)
                 m_TreeView.Tree.ViewablePoint = new Point(OldX, OldY);

@@ -11,7 +11,7 @@ namespace ElroLor {
 	{
 		#region User32.dll functions
 		[DllImport("User32",CharSet = CharSet.Auto)]
-		private static extern int GetAsyncKeyState(long vkey);
+		private static extern short GetAsyncKeyState(int vkey);
 		#endregion
 
 		#region Properties
@@ -23,22 +23,22 @@ namespace ElroLor {
 			get {
 				// The first call discards the result so the second reading reflects the key's
 				// current state rather than a press recorded since the previous query.
-				GetAsyncKeyState((long)Keys.ControlKey);
-				return GetAsyncKeyState((long)Keys.ControlKey)!=0;
+				GetAsyncKeyState((int)Keys.ControlKey);
+				return GetAsyncKeyState((int)Keys.ControlKey)!=0;
 			}
 		}
 
 		public static bool IsEscKeyDown {
 			get {
-				GetAsyncKeyState((long)Keys.Escape);
-				return GetAsyncKeyState((long)Keys.Escape)!=0;
+				GetAsyncKeyState((int)Keys.Escape);
+				return GetAsyncKeyState((int)Keys.Escape)!=0;
 			}
 		}
 
 		public static bool IsShiftKeyDown {
 			get {
-				GetAsyncKeyState((long)Keys.ShiftKey);
-				return GetAsyncKeyState((long)Keys.ShiftKey)!=0;
+				GetAsyncKeyState((int)Keys.ShiftKey);
+				return GetAsyncKeyState((int)Keys.ShiftKey)!=0;
 			}
 		}
 
@@ -48,13 +48,13 @@ namespace ElroLor {
 		/// </summary>
 		public static bool IsLeftMouseButtonDown {
 			get {
-				return GetAsyncKeyState((long)Keys.LButton) != 0;
+				return GetAsyncKeyState((int)Keys.LButton) != 0;
 			}
 		}
 
 		public static bool IsRightMouseButtonDown {
 			get {
-				return GetAsyncKeyState((long)Keys.RButton) != 0;
+				return GetAsyncKeyState((int)Keys.RButton) != 0;
 			}
 		}
 		#endregion

@@ -55,7 +55,11 @@ namespace ElroLor.TelnoTro
 			}
 			set
 			{
+				ListViewItem oldItem = (ListViewItem)List[index];
 				List[index] = value;
+				oldItem.listView = null;
+				oldItem.AfterSubItemControlAdded_Event -= new AfterSubItemControlAdded_EventHandler (AfterSubItemControlAdded);
+				AddAfterAddInfo (value);
 			}
 		}
 

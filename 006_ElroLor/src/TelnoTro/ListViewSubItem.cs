@@ -726,7 +726,10 @@ namespace ElroLor.TelnoTro
 					m_DotDotDotLabel.Height = Panel.Height;
 					// The label is added only once; after that it is just moved and brought to the
 					// front.
-					listView.AddControl (Panel, m_DotDotDotLabel);
+					if (listView != null)
+						listView.AddControl (Panel, m_DotDotDotLabel);
+					else
+						Panel.Controls.Add (m_DotDotDotLabel);
 				}
 
 				m_DotDotDotLabel.Location = new Point (Width - m_DotDotDotLabel.Width,0);

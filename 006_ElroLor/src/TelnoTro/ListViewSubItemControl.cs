@@ -682,6 +682,9 @@ namespace ElroLor.TelnoTro
 			int	nIndex = Index;
 			int nLeft = 0;
 
+			if(Control == null)
+				return;
+
 			// Set up the default cusror
 			if(Style.Cursor != null)
 				Control.Cursor = Style.Cursor;

@@ -597,7 +597,7 @@ namespace ElroLor.TelnoTro
 		}
 		private void Columns_AfterColumnRemove()
 		{
-			// a removed column's panel is left in the header by ColumnHeader; it goes here
+			// ColumnHeader takes a removed column's panel out of the header; any panel still left goes here
 			for (int nI = pnlColumnHeader.Controls.Count - 1; nI >= 0; nI--)
 			{
 				Control control = pnlColumnHeader.Controls[nI];

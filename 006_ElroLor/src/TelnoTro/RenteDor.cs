@@ -221,11 +221,11 @@ namespace ElroLor.TelnoTro
             }
             set
             {
-                // This removes the button from the panel's parent, not the panel itself, so the
-                // panel stays attached to its old header panel.
+                // This removes the panel from its old header panel before it is attached
+                // anywhere else.
                 if (this.Panel != null)
                     if (this.Panel.Parent != null)
-                        this.Panel.Parent.Controls.Remove(this.Button);
+                        this.Panel.Parent.Controls.Remove(this.Panel);
 
                 this.m_listView = value;
                 if (this.m_listView != null)
@@ -371,7 +371,10 @@ namespace ElroLor.TelnoTro
             }
             set
             {
+                ColumnHeader old = (ColumnHeader)this.List[index];
                 this.List[index] = value;
+                old.listView = null;
+                value.listView = this.m_listView;
             }
         }
         /// <summary>

@@ -34,7 +34,7 @@ namespace ElroLor
 			int cbytes = 0;
 			string newLocation;
 			HttpWebRequest myHttpWebRequest;
-			HttpWebResponse myHttpWebResponse;
+			HttpWebResponse myHttpWebResponse = null;
 			Stream streamResponce;
 			byte[] byBuffer = new byte[BUFFER_SIZE];
 			
@@ -60,17 +60,27 @@ namespace ElroLor
 			}catch{
 				return SatusReturn.Exception;
 			}
+			finally
+			{
+				if(myHttpWebResponse != null)
+					myHttpWebResponse.Close();
+			}
 
 			// Follows a meta refresh by reading again from the same host; the loop has no depth
 			// limit.
 			if(strReturnPage.ToUpper().IndexOf("<META HTTP-EQUIV=\"REFRESH\"") >= 0)
 			{
-				// The URL is taken from the upper-cased page, so the path followed is upper-cased
-				// too.
+				// The URL is located in the upper-cased page and then read from the original page,
+				// so the path keeps its case.
 				newLocation = Parser.GetBetween(0,strReturnPage.ToUpper(),"URL=","\"");
-				if(newLocation.Length == 0)
+				int nLocation = strReturnPage.ToUpper().IndexOf("URL="+newLocation);
+				if(newLocation.Length == 0 || nLocation < 0)
 					return SatusReturn.Ok;
-				return GetWebPage("http://"+myHttpWebRequest.Address.Authority+newLocation,ref strReturnPage);
+				newLocation = strReturnPage.Substring(nLocation+4,newLocation.Length);
+				Uri newUri;
+				if(!Uri.TryCreate(myHttpWebRequest.Address,newLocation,out newUri))
+					return SatusReturn.Exception;
+				return GetWebPage(newUri.AbsoluteUri,ref strReturnPage);
 			}
 			else
 				return SatusReturn.Ok;
@@ -111,6 +121,8 @@ namespace ElroLor
 			{
 				if(fileStream != null)
 					fileStream.Close();
+				if(streamResponce != null)
+					streamResponce.Close();
 			}
 			return escReturn;
 		}

@@ -18,7 +18,7 @@ namespace Common
     public class Common
     {
         [DllImport("User32", CharSet = CharSet.Auto)]
-        private static extern int GetAsyncKeyState(long vkey);
+        private static extern short GetAsyncKeyState(int vkey);
         /// <summary>
         /// True while Ctrl (virtual key 0x11) is held down, read straight from the keyboard state
         /// rather than from a window message.

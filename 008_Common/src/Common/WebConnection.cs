@@ -38,16 +38,19 @@ namespace Common
                 request = (HttpWebRequest)WebRequest.Create(url);
 
                 // Recibimos la respuesta
-                HttpWebResponse response = (HttpWebResponse) request.GetResponse();
-
+                using (HttpWebResponse response = (HttpWebResponse) request.GetResponse())
                 // Obtenemos el stream del fichero con el que trabajaremos
-                Stream streamIn = response.GetResponseStream();
+                using (Stream streamIn = response.GetResponseStream()) {
+                    System.Text.Decoder decoder = System.Text.Encoding.UTF8.GetDecoder();
+                    char[] CharsIn = new char[System.Text.Encoding.UTF8.GetMaxCharCount(BUFFER_SIZE)];
 
-                // Leemos los bytes del stream
-                while ((bytesRead = streamIn.Read(BytesIn, 0, BUFFER_SIZE)) > 0){
-                    // Each chunk is decoded on its own as ASCII, so non-ASCII bytes are not kept
-                    // and multi-byte characters are lost.
-                    strReturnPage = strReturnPage + System.Text.Encoding.ASCII.GetString(BytesIn, 0, bytesRead);
+                    // Leemos los bytes del stream
+                    while ((bytesRead = streamIn.Read(BytesIn, 0, BUFFER_SIZE)) > 0){
+                        // Chunks are decoded as UTF-8 by one shared decoder, so multi-byte
+                        // characters split across reads are kept.
+                        int charsRead = decoder.GetChars(BytesIn, 0, bytesRead, CharsIn, 0);
+                        strReturnPage = strReturnPage + new string(CharsIn, 0, charsRead);
+                    }
                 }
             } catch (WebException) {
                 return SatusReturn.WebError;
@@ -55,17 +58,20 @@ namespace Common
                 return SatusReturn.Exception;
             }
 
-            // The match is case-insensitive, but the URL is taken from the upper-cased copy, so
-            // the redirect path is upper-cased too.
+            // The match is case-insensitive; the URL text is then taken from the original page
+            // so its case is kept.
             if (strReturnPage.ToUpper().IndexOf("<META HTTP-EQUIV=\"REFRESH\"") >= 0) {
-                // Everything after "URL=" up to the next quote is treated as a path on the same
-                // host; an empty result ends at the current page.
+                // Everything after "URL=" up to the next quote is resolved against the current
+                // address; an empty result ends at the current page.
                 string urltgo = Parser.GetBetween(0, strReturnPage.ToUpper(), "URL=", "\"");
 
-                if (urltgo.Length == 0) return SatusReturn.Ok;
-                // Always follows over plain http, and nothing limits how many refreshes are
-                // followed.
-                return GetWebPage("http://" + request.Address.Authority + urltgo, ref strReturnPage);
+                int nUrl = strReturnPage.ToUpper().IndexOf("URL=" + urltgo);
+                if (urltgo.Length == 0 || nUrl < 0) return SatusReturn.Ok;
+                urltgo = strReturnPage.Substring(nUrl + 4, urltgo.Length);
+                Uri uriToGo;
+                if (!Uri.TryCreate(request.Address, urltgo, out uriToGo)) return SatusReturn.Exception;
+                // Nothing limits how many refreshes are followed.
+                return GetWebPage(uriToGo.AbsoluteUri, ref strReturnPage);
             }
 
             return SatusReturn.Ok;
@@ -101,10 +107,11 @@ namespace Common
             } catch {
                 sReturn = SatusReturn.Exception;
             } finally {
-                // Only the output file is closed here; the response stream is not closed by this
-                // method.
+                // Both the output file and the response stream are closed here.
                 if (streamOut != null)
                     streamOut.Close();
+                if (streamIn != null)
+                    streamIn.Close();
             }
 
             return sReturn;

@@ -38,9 +38,10 @@ namespace XmlMgr
                 if (m_TopXmlNode == null || m_TopXmlNode.ParentNode == null)
                 {
                     m_TopXmlNode = m_xmlDocFile.FirstChild;
-                    // Leading comment nodes are skipped so that the first non-comment child is
-                    // treated as the root element. A document holding only comments yields null.
-                    while (m_TopXmlNode != null && m_TopXmlNode.NodeType == XmlNodeType.Comment)
+                    // Leading non-element nodes (declaration, comments and so on) are skipped so
+                    // that the first element child is treated as the root element. A document
+                    // holding only comments yields null.
+                    while (m_TopXmlNode != null && m_TopXmlNode.NodeType != XmlNodeType.Element)
                     {
                         m_TopXmlNode = m_TopXmlNode.NextSibling;
                     }
@@ -349,10 +350,10 @@ namespace XmlMgr
             }
             else
             {
-                // The value always goes into a leading CDATA section. If the first child is plain
-                // text or an element, a new CDATA section is appended after the existing children
+                // The value goes into a leading CDATA section or plain text node. If the first
+                // child is an element, a new CDATA section is appended after the existing children
                 // rather than replacing them.
-                if (!myXmlNode.HasChildNodes || !(myXmlNode.FirstChild is XmlCDataSection))
+                if (!myXmlNode.HasChildNodes || !(myXmlNode.FirstChild is XmlCDataSection || myXmlNode.FirstChild is XmlText))
                     myXmlNode = AppendCData(myXmlNode);
                 else
                     myXmlNode = myXmlNode.FirstChild;
@@ -716,7 +717,7 @@ namespace XmlMgr
 
         public String PrependXml(System.Xml.XmlNode xmlNode, System.String strXPath, string strXML)
         {
-            XmlNode node1, xNode;
+            XmlNode node1, xNode, xFirst = null;
             XmlDocument xTempDoc = null;
 
             if (!m_bFileLoaded)
@@ -743,6 +744,7 @@ namespace XmlMgr
                 // be parsed together.
                 xTempDoc.LoadXml("<TOP>" + strXML + "</TOP>");
                 node1 = m_xmlDocFile.ImportNode(xTempDoc.FirstChild, true);
+                xFirst = node1.FirstChild;
                 // Children are moved last to first, each prepended, which keeps their original
                 // order. Walking backwards also stays valid while the list shrinks as nodes move
                 // out.
@@ -761,8 +763,8 @@ namespace XmlMgr
             }
 
             NeedToSave = true;
-            // After the loop node1 is emptied, so FirstChild is null here.
-            return XmlHelper.CreateXPath(node1.FirstChild, this.BaseName);
+            // After the loop node1 is emptied, so the first inserted node was kept beforehand.
+            return XmlHelper.CreateXPath(xFirst, this.BaseName);
         }
         public String AppendXml(System.String strXPath, string strXML)
         {
@@ -1002,13 +1004,12 @@ namespace XmlMgr
 
                     for (int k = 0; k <= nFind; k++)
                     {
-                        CurrNode = GetSiblingNode(xmlNode, s[j] + "[" + k + "]");
-                        if (CurrNode == null)
+                        xmlNode = GetSiblingNode(CurrNode, s[j] + "[" + k + "]");
+                        if (xmlNode == null)
                         {
-                            // Each appended element becomes the new parent. Later probes then
-                            // search under it, so repeated names nest instead of becoming
-                            // siblings.
-                            xmlNode = xmlNode.AppendChild(m_xmlDocFile.CreateElement(s[j]));
+                            // Each missing element is appended under the same parent, so repeated
+                            // names become siblings.
+                            xmlNode = CurrNode.AppendChild(m_xmlDocFile.CreateElement(s[j]));
                         }
                     }
                     NeedToSave = true;

@@ -486,10 +486,10 @@ namespace VariableEditor
 				return;
 			}
 
-			// The selected element, if any, becomes the starting obj shown in the entry dialog.
+			// The selected element's value, if any, becomes the starting obj shown in the entry dialog.
 			// With no selection the dialog starts empty.
 			if (this.lstvArrayList.SelectedItem!=null)
-				myValueStruct.obj = arList[this.lstvArrayList.SelectedItem.Index];
+				myValueStruct.obj = ((ValueStruct) arList[this.lstvArrayList.SelectedItem.Index]).obj;
 			else
 				myValueStruct.obj = null;
 

@@ -769,7 +769,7 @@ namespace VariableEditor
 					// unpadded numbers, e.g. 4 for April.
 					if(strFormat.StartsWith("day"))
 						return dateTime.Day.ToString();
-					if(strFormat.StartsWith("month"))
+					if(strFormat.StartsWith("month") || strFormat == "M")
 						return dateTime.Month.ToString();
 
 					return dateTime.ToString(strFormat);
@@ -825,7 +825,7 @@ namespace VariableEditor
 				// Shortcuts
 				else if(((string)m_arDateFormat[i]).StartsWith("day"))				
 					lstDateView.Items.Add(dttemp.Day.ToString());
-				else if(((string)m_arDateFormat[i]).StartsWith("month"))
+				else if(((string)m_arDateFormat[i]).StartsWith("month") || (string)m_arDateFormat[i] == "M")
 					lstDateView.Items.Add((dttemp.Month).ToString());
 				// Date Formats
 				else

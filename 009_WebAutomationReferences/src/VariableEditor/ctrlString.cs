@@ -593,6 +593,7 @@ namespace VariableEditor
 			string strType = "";
 			txtString.Text = "";
 			txtNewValue.Text = "";
+			m_strTypeFormat = "";
 
 			SetDefualts();
 			lstvValues.Items.Clear();
@@ -658,7 +659,7 @@ namespace VariableEditor
 			rdbString.Enabled = rdbRandomly.Checked;
 			rdbDate.Enabled = rdbRandomly.Checked;
 			rdbNumber.Enabled = rdbRandomly.Checked;
-			lnkSetFormat.Enabled = rdbRandomly.Checked;
+			lnkSetFormat.Enabled = rdbRandomly.Checked && !rdbString.Checked;
 			txtNewValue.Enabled = rdbRandomly.Checked;
 			btnAdd.Enabled = rdbRandomly.Checked;
 
@@ -696,6 +697,8 @@ namespace VariableEditor
 				lnkSetFormat.Enabled = false;
 			if (m_bLoading)
 				return;
+			if (rdbString.Checked)
+				m_strTypeFormat = "";
 
 			ThingsHaveChanged = true;
 			
@@ -707,6 +710,8 @@ namespace VariableEditor
 				lnkSetFormat.Enabled = true;
 			if (m_bLoading)
 				return;
+			if (rdbDate.Checked)
+				m_strTypeFormat = "";
 
 			ThingsHaveChanged = true;
 		}
@@ -717,6 +722,8 @@ namespace VariableEditor
 				lnkSetFormat.Enabled = true;
 			if (m_bLoading)
 				return;
+			if (rdbNumber.Checked)
+				m_strTypeFormat = "";
 
 			ThingsHaveChanged = true;
 		}

@@ -479,6 +479,7 @@ public class frmVariableEditor : System.Windows.Forms.Form
      public bool LoadView( ValueStruct valueStruct, bool AllowArrayLocationChange )
      {
           m_ScriptMgr = valueStruct.scriptMgr;
+          this.Return = DialogResult.None;
           if( m_ScriptMgr == null )
                throw( new System.Exception("m_ScriptMgr can not be null") );
 
@@ -542,6 +543,7 @@ public class frmVariableEditor : System.Windows.Forms.Form
      private void ResetDefaultValue()
      {
           m_ScriptMgr = null;
+          this.Return = DialogResult.None;
 
           this.SetText("");
 
@@ -571,7 +573,11 @@ public class frmVariableEditor : System.Windows.Forms.Form
           SetText("");
 
           if( m_ValueStruct == null )
+          {
+               ScriptMgr scriptMgr = m_ScriptMgr;
                ResetDefaultValue();
+               m_ScriptMgr = scriptMgr;
+          }
           else
           {
                ShowValidType();

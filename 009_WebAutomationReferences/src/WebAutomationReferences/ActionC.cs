@@ -397,7 +397,8 @@ namespace WebAutomationReferences
 					// the Group held no Function, BaseFunction may be null here.
 					ExtractFunctions(xmlNode,nNumOfStartOfGroup + 1);
 					tFunctionC = BaseFunction;
-					tFunctionC.NumOfEndOfGroup += 1;
+					if(tFunctionC != null)
+						tFunctionC.NumOfEndOfGroup += 1;
 				}
 				else if(xmlNode.Name.ToLower() == "Function".ToLower())
 				{

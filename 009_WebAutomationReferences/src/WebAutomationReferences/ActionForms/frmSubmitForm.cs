@@ -317,6 +317,7 @@ namespace WebAutomationReferences.ActionForms
             // Reset on every load so an earlier quiet close does not suppress the prompt or the
             // closed event.
             CloseQuietly = false;
+            ReturnDialogResult = DialogResult.Cancel;
 
             m_myTreeViewStruct = (TreeViewStruct) treeNode.Tag;
 

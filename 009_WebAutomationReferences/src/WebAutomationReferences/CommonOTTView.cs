@@ -296,7 +296,7 @@ namespace WebAutomationReferences
 
          // Work around to display description  
          if (functionC.memberStruct != null)
-            Globals.g_myfrmVariableEditor.Description = functionC.memberStruct.Function.Variables[nIndex].Description;
+            Globals.g_myfrmVariableEditor.Description = bResult ? functionC.memberStruct.Function.Return.Description : functionC.memberStruct.Function.Variables[nIndex].Description;
 			
          Globals.g_myfrmVariableEditor.ShowDialog();
 
@@ -722,7 +722,7 @@ namespace WebAutomationReferences
          		strDisplay +=  "</Select>";
 						}
 						else
-						  strDisplay = "<Font Type=\"Variable\" Style=\"ComboBox\" Description=\"" + descriptionElm.InnerText + "\" id=\"" + strId + "\" alt=\"" + strAlt + "\">" + descriptionElm.InnerText.ToString() + "</Font>";
+						  strDisplay = "<Font Type=\"Variable\" Style=\"ComboBox\" Description=\"" + (descriptionElm != null ? descriptionElm.InnerText : strDisplay) + "\" id=\"" + strId + "\" alt=\"" + strAlt + "\">" + (descriptionElm != null ? descriptionElm.InnerText : strDisplay) + "</Font>";
    		      // A matching declare ends the search and returns its markup; the current value text
    		      // is used only when no declare matches.
    		      return strDisplay;
@@ -858,6 +858,7 @@ namespace WebAutomationReferences
       
          VariableList frmVariableList = new VariableList();
          myVar = null;
+         bool bPrevExtract = false;
    	      
          Debug.Assert(ottEventArgs.listViewItem != null && ottEventArgs.listViewItem.Tag != null,
            "The last row needs to be set before calling this function");
@@ -872,6 +873,7 @@ namespace WebAutomationReferences
          else if (nIndex >= 0)
          {
    	         myVar = functionC.Variables[nIndex];
+   	         bPrevExtract = myVar.Extract;
    	         myVar.Extract = true;
    	     }
          else
@@ -891,7 +893,11 @@ namespace WebAutomationReferences
     		   bResult = true;
     	   }
     	   else
+    	   {
+    	      if (nIndex >= 0)
+    	         myVar.Extract = bPrevExtract;
 			   bResult = false;
+    	   }
          frmVariableList.Dispose();
 
          return bResult;
@@ -1163,6 +1169,9 @@ namespace WebAutomationReferences
 			 return false;
 			 
 		 m_bChangeHtmlElement = true;
+		 bool bEventsLoaded = false;
+		 try
+		 {
       	 Globals.g_GlobalRefs.g_BrowserMgr.EnsureBrowserIsLoaded(null);
          Cursor.Current = Cursors.NoMove2D;
 
@@ -1178,6 +1187,7 @@ namespace WebAutomationReferences
          	m_strHtmlTag = myBaseStruct.TagName;
 
 		   LoadEvents(Globals.g_GlobalRefs.g_BrowserMgr.BaseHtmlDoc);
+		   bEventsLoaded = true;
 		   
          // Modal polling loop on the UI thread: sleeps 100 ms, then pumps messages so the
          // mouseover handler can move the highlight. It ends only on Esc (cancel) or a left click
@@ -1209,6 +1219,7 @@ namespace WebAutomationReferences
 		   // snapshot, so the snapshot shows the element without the highlight and no further
 		   // mouseover replaces m_htmlElm.
 		   UnloadEvents(Globals.g_GlobalRefs.g_BrowserMgr.BaseHtmlDoc);	
+         bEventsLoaded = false;
          BrowserUtils.BrowserUtil.RemoveBorder(m_htmlElm);
          Cursor.Current = System.Windows.Forms.Cursors.Default;
 
@@ -1272,6 +1283,14 @@ namespace WebAutomationReferences
          m_bChangeHtmlElement = false;
          
          return true;
+		 }
+		 finally
+		 {
+			 if (bEventsLoaded)
+				 UnloadEvents(Globals.g_GlobalRefs.g_BrowserMgr.BaseHtmlDoc);
+			 Globals.g_GlobalRefs.g_BrowserMgr.DisallowNavigate = false;
+			 m_bChangeHtmlElement = false;
+		 }
       } // ChangeHtmlElement
       
       /// <summary>

@@ -482,7 +482,7 @@ namespace WebAutomationReferences
 			// While loading, RefreshItem skips retitling and redrawing the tree node for every
 			// row.
 			m_bLoading = true;			
-			ActiveFunctionIndex = 0;
+			m_ActiveFunctionIndex = 0;
 
 			// Get local variable defaults
 			m_myTreeViewStruct.actionC.scriptMgr.LocalVarArray.Clear();
@@ -636,7 +636,11 @@ namespace WebAutomationReferences
 				{
 					if(nY < CriteriaView.Items[nIndex].Bounds.Top || nY > CriteriaView.Items[nIndex].Bounds.Bottom)
 						continue;
+					CriteriaView.Selectable=true;
+					CriteriaView.Items[nIndex].Selected=true;
 					menuShowFuncDesc_Click(null,null);
+					CriteriaView.Items[nIndex].Selected=false;
+					CriteriaView.Selectable=false;
 					break;
 				}
 			}

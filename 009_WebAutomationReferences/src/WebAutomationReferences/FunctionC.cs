@@ -98,7 +98,7 @@ namespace WebAutomationReferences
 				if(strReturn == null || strReturn.Length == 0)
 					strReturn = EditableDescription;
 
-				if(memberStruct.ValidFilter("verify"))
+				if(memberStruct != null && memberStruct.ValidFilter("verify"))
 				{
 					strImage = "<IMG Name=\"Verify\" Alt=\"Page Verification\"/>";
 					strReturn = strImage + strReturn;
@@ -382,10 +382,10 @@ namespace WebAutomationReferences
 					if (memberStruct != null)
 						strMemberSummary = memberStruct.Summary;
 
-					// The member summary goes into the Alt attribute as it is. Each argument is
+					// The member summary goes into the Alt attribute made XML safe. Each argument is
 					// wrapped in a clickable Font element whose ID is its index, and the editor
 					// uses that ID to find the argument.
-					strReturn = "<Font Type=\"Function\" Style=\"Function\" Alt=\"" + strMemberSummary + "\">" + FunctionName + "</Font>(";
+					strReturn = "<Font Type=\"Function\" Style=\"Function\" Alt=\"" + XmlHelper.XmlSafeStr(strMemberSummary) + "\">" + FunctionName + "</Font>(";
 					for(int i = 0; i < Variables.Count; i++)
 					{
 						if(i > 0)

@@ -102,7 +102,7 @@ namespace WebAutomationReferences
         }
 
         [DllImport("User32", EntryPoint = "GetAsyncKeyState", CharSet = CharSet.Auto)]
-        static extern int GetAsyncKeyState(long vkey);
+        static extern int GetAsyncKeyState(int vkey);
 
         public static bool BaseNodeType(TreeViewStruct treeViewStruct)
         {
@@ -1313,7 +1313,22 @@ namespace WebAutomationReferences
                 // inner level build up in the same ref values. The first match at any depth ends
                 // the search with true.
                 if (DetermineFrameOffSet(NDoc, ElmDoc, ref offsetLeft, ref offsetTop, ref offsetHeight, ref offsetWidth))
+                {
+                    // Add the position of the frame element in doc that hosts NDoc.
+                    col = doc.getElementsByTagName("IFRAME");
+                    if (col.length == 0)
+                        col = doc.getElementsByTagName("FRAME");
+                    int Index = Count;
+                    foreach (IHTMLElement loopElm in col)
+                    {
+                        if (Index-- == 0)
+                        {
+                            GetCalculateOffset(loopElm, ref offsetLeft, ref offsetTop, ref offsetHeight, ref offsetWidth);
+                            break;
+                        }
+                    }
                     return true;
+                }
             }
             return false;
         }
@@ -1417,6 +1432,7 @@ namespace WebAutomationReferences
                 while (intBytes >= BUFFERSIZE);
 
                 binWriter.Flush();
+                mStr.Seek(0, SeekOrigin.Begin);
                 // mStr is left open because Image.FromStream needs the stream for as long as the
                 // image is used.
                 returnMem = System.Drawing.Image.FromStream(mStr);

@@ -1269,6 +1269,7 @@ namespace WebAutomationReferences
 			mySelectStruct = (SELECT)myBaseStruct;
 
 			// works with SELECT
+			mySelectStruct.Name = Parser.GoodString( IHtmlSelect.name );
 			mySelectStruct.SelectedIndex = IHtmlSelect.selectedIndex;
 
 			return true;

@@ -103,6 +103,7 @@ namespace WebAutomationReferences
 						if (null == member)
 						{
 							member = new MemberStruct();
+							strErrorMessage = "";
 
 							// Try to Add the member
 							if(member.LoadMember(strDllName, nodeMember.OuterXml, ref strErrorMessage))
@@ -180,7 +181,7 @@ namespace WebAutomationReferences
 			/// <summary>
 			/// Matches on DLL, namespace, class and function name, then on parameter count and each
 			/// parameter's friendly type in order. A null Variables matches only a member with no
-			/// parameters; if none matches, the next line dereferences the null.
+			/// parameters; if none matches, null is returned.
 			/// </summary>
 			public MemberStruct Find(string strDllName, string strNameSpace, string strClassName, string strFunctionName, ValueStructerCollection Variables)
 			{
@@ -198,7 +199,7 @@ namespace WebAutomationReferences
 							if(tmpMemberStruct.Function.Variables.Count == 0)
 								return (MemberStruct)List[i];
 
-						if(tmpMemberStruct.Function.Variables.Count == Variables.Count)
+						if(Variables != null && tmpMemberStruct.Function.Variables.Count == Variables.Count)
 						{
 							bFound = true;
 							for(int j=0;j<tmpMemberStruct.Function.Variables.Count;j++)

@@ -101,7 +101,8 @@ namespace WebAutomationReferences
                 // The title is rebuilt after the flag changes so the tree text shows the new
                 // optional state.
                 actionC.UpdateGenericTitle();
-                treeNode.Text = actionC.Title;
+                if (treeNode != null)
+                    treeNode.Text = actionC.Title;
             }
         }
         #endregion

@@ -463,7 +463,7 @@ namespace WebAutomationReferences {
 		#region string - Format - read/write
 
 		/// <summary>
-		/// Stored in its XML-escaped form and unescaped on read. Clone copies the escaped field
+		/// Stored in its XML-escaped form and unescaped on read. Clone copies the unescaped value
 		/// through this setter.
 		/// </summary>
 		public string Format {
@@ -751,6 +751,10 @@ namespace WebAutomationReferences {
 			if (scriptMgr == null || xmlNode == null)
 				return;
 
+			m_obj = null;
+			m_bStore = false;
+			m_bExtract = false;
+			m_ArrayLocation = enArrayLocation.None;
 			LoadStructure(scriptMgr, xmlNode);
 		}
 
@@ -789,7 +793,8 @@ namespace WebAutomationReferences {
 		/// unset. The copy has no script manager or node, so none of these setters write XML.
 		/// </summary>
 		public ValueStruct Clone() {
-			ValueStruct myVal = new ValueStruct(type, obj);
+			ValueStruct myVal = new ValueStruct(type, null);
+			myVal.objType = m_strobjType;
 
 			myVal.Store = m_bStore;
 			myVal.Extract = m_bExtract;
@@ -800,7 +805,7 @@ namespace WebAutomationReferences {
 			myVal.LastGetValueReturn = m_objLastGetValueReturn;
 			myVal.Tag = m_Tag;
 			myVal.FormatType = m_strFormatType;
-			myVal.Format = m_strFormat;
+			myVal.Format = Format;
 			myVal.ArrayLocation = m_ArrayLocation;
 			myVal.VariableName = m_strVarName;
 

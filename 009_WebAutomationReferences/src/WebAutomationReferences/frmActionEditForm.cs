@@ -516,10 +516,18 @@ namespace WebAutomationReferences
 			if(m_RtnValueStruct.Extract)
 				rdbVariable.Checked = true;
 			else if(m_RtnValueStruct.obj != null)
+			{
 				if((bool)m_RtnValueStruct.GetValue)
 					rdbTrue.Checked = true;
 				else
 					rdbFalse.Checked = true;
+			}
+			else
+			{
+				rdbTrue.Checked = false;
+				rdbFalse.Checked = false;
+				rdbVariable.Checked = false;
+			}
 			UpdateReturnLabel();
             UpdateLoadArray();
 

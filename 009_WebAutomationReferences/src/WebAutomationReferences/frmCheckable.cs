@@ -336,6 +336,7 @@ namespace WebAutomationReferences
 			if (treeNode == null) return false;
 			m_treeNode = treeNode;
 			CloseQuietly = false;
+			ReturnDialogResult = DialogResult.Cancel;
 			m_myTreeViewStruct = (TreeViewStruct)treeNode.Tag;
 			if (m_myTreeViewStruct == null) return false;
 
@@ -411,7 +412,7 @@ namespace WebAutomationReferences
 
 			// The first function of type "None" must be the find-element function, or this editor
 			// refuses the action.
-			if (func != null && func.FunctionName != Globals.BuiltInFunctions.FindHtmlElm.FunctionName) return false; // Not right type of function to handle.
+			if (func == null || func.FunctionName != Globals.BuiltInFunctions.FindHtmlElm.FunctionName) return false; // Not right type of function to handle.
 
 			// The element is read from the action only when none is held. LoadAction clears it
 			// first, while Paste and Change element set it beforehand so their element is kept.

@@ -469,6 +469,7 @@ namespace WebAutomationReferences
 
 			// Each load starts with the close prompt and close event turned on again.
 			this.CloseQuietly = false;
+			this.ReturnDialogResult = DialogResult.Cancel;
 
 			m_myTreeViewStruct  = (TreeViewStruct)treeNode.Tag;
 
@@ -646,7 +647,7 @@ namespace WebAutomationReferences
 
 			try
 			{
-				if (m_myTreeViewStruct.actionC.Functions.Count == 0)
+				if (m_myTreeViewStruct.actionC.Functions.Count < 2)
 					return false;
 
 				m_bLoading = true;
@@ -694,6 +695,7 @@ namespace WebAutomationReferences
 				cmbPosition.Enabled = true;
 				rdbtnTop.Enabled = true;
 				rdbtnBottom.Enabled = true;
+				picbImageDisplay.Enabled = true;
 
 				if (functionSelectedHtmlElm.FunctionName == Globals.BuiltInFunctions.FindHtmlElm.FunctionName)
 				{
@@ -1013,6 +1015,11 @@ namespace WebAutomationReferences
 			if (CommonOTTView.ChangeHtmlElement(this, ref m_myBaseStruct, pnlHolder, picbImageDisplay, true))
 			{
 				m_bLoading = true;
+				cmbPosition.Items.Clear();
+				for (int i = 1; i <= m_myBaseStruct.TotalIdenticalIndex; i++)
+				{
+					cmbPosition.Items.Add(SpecialViewsCommon.AddEnding(i));
+				}
 				SetIndex(m_myBaseStruct.IdenticalIndex);
 				m_bLoading = false;
 				ThingsHaveChanged = true;

@@ -361,6 +361,7 @@ namespace WebAutomationReferences
 
 			// Each load starts with the discard prompt and close notification enabled.
 			CloseQuietly = false;
+			ReturnDialogResult = DialogResult.Cancel;
 
 			m_myTreeViewStruct = (TreeViewStruct)treeNode.Tag;
 
@@ -665,7 +666,7 @@ namespace WebAutomationReferences
 			if(m_ArrayList.objType  == "WebAutomationReferences.HtmlElementStruct+BASE")
 				s = WebAutomationReferences.HtmlElementStruct.GenericDesc((WebAutomationReferences.HtmlElementStruct.BASE) obj);
 			else
-				s = (string) val;
+				s = Convert.ToString(obj);
 			return s;
 		}
 

@@ -347,6 +347,7 @@ namespace WebAutomationReferences
 			
 			m_treeNode = treeNode;
 			CloseQuietly = false;
+			m_ReturnDialogResult = System.Windows.Forms.DialogResult.Cancel;
 			m_myTreeViewStruct = (TreeViewStruct)treeNode.Tag;
 
 			if (m_myTreeViewStruct == null)

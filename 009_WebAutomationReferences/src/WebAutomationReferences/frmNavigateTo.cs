@@ -421,7 +421,7 @@ namespace WebAutomationReferences
 			SetFormToDefaults();
 
 			m_functionC = m_myTreeViewStruct.actionC.BaseFunction;
-			if (m_functionC != null && m_functionC.FunctionName != Globals.BuiltInFunctions.NavigateTo.FunctionName)
+			if (m_functionC == null || m_functionC.FunctionName != Globals.BuiltInFunctions.NavigateTo.FunctionName)
 			{
 				return false;
 			}

@@ -191,14 +191,17 @@ namespace nsTypesCollection
 			}
 			else
 			{
-				// ApplyFormat's result flag is not checked. If conversion fails, strNewVal is null
-				// and null is passed to SetValue.
+				// ApplyFormat's result flag is checked. If conversion fails, nothing is written
+				// and false is returned.
+				bool bConverted;
 				if(valueStruct.objTypeStruct.SupportedTypes("System.String"))
-					valueStruct.objTypeStruct.ApplyFormat(valueStruct.obj, valueStruct.objType, "System.String", null, out strNewVal);
+					bConverted = valueStruct.objTypeStruct.ApplyFormat(valueStruct.obj, valueStruct.objType, "System.String", null, out strNewVal);
 				else if(valueStruct.FormatTypeStruct.SupportedTypes("System.String"))
-					valueStruct.FormatTypeStruct.ApplyFormat(valueStruct.obj, valueStruct.objType, "System.String", null, out strNewVal);
+					bConverted = valueStruct.FormatTypeStruct.ApplyFormat(valueStruct.obj, valueStruct.objType, "System.String", null, out strNewVal);
 				else
 					throw new Exception("Need to implement SetXmlValue for type '" + valueStruct.objType +"'. Or you can add the support for String and this function will take care of the rest for you.");
+				if(!bConverted)
+					return false;
 				return valueStruct.xmlMgr.SetValue(valueStruct.xmlNode, "", (string)strNewVal);
 			}
 		}

@@ -66,8 +66,8 @@ namespace ElroLor
 					myHttpWebResponse.Close();
 			}
 
-			// Follows a meta refresh by reading again from the same host; the loop has no depth
-			// limit.
+			// Follows a meta refresh against the current address; a refresh to the page itself
+			// ends here, a longer loop has no depth limit.
 			if(strReturnPage.ToUpper().IndexOf("<META HTTP-EQUIV=\"REFRESH\"") >= 0)
 			{
 				// The URL is located in the upper-cased page and then read from the original page,
@@ -80,6 +80,8 @@ namespace ElroLor
 				Uri newUri;
 				if(!Uri.TryCreate(myHttpWebRequest.Address,newLocation,out newUri))
 					return SatusReturn.Exception;
+				if(newUri.AbsoluteUri == myHttpWebRequest.Address.AbsoluteUri)
+					return SatusReturn.Ok;
 				return GetWebPage(newUri.AbsoluteUri,ref strReturnPage);
 			}
 			else

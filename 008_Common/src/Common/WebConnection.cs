@@ -70,7 +70,9 @@ namespace Common
                 urltgo = strReturnPage.Substring(nUrl + 4, urltgo.Length);
                 Uri uriToGo;
                 if (!Uri.TryCreate(request.Address, urltgo, out uriToGo)) return SatusReturn.Exception;
-                // Nothing limits how many refreshes are followed.
+                // A refresh to the page itself ends here; nothing else limits how many refreshes
+                // are followed.
+                if (uriToGo.AbsoluteUri == request.Address.AbsoluteUri) return SatusReturn.Ok;
                 return GetWebPage(uriToGo.AbsoluteUri, ref strReturnPage);
             }
 

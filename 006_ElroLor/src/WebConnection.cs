@@ -26,8 +26,8 @@ namespace ElroLor
 		}
 
 		/// <summary>
-		/// Reads the body as ASCII in 1000-byte chunks, so non-ASCII bytes turn into '?' and
-		/// multibyte text is not decoded.
+		/// Reads the body as UTF-8 in 1000-byte chunks through one decoder, so a character split
+		/// between chunks is kept.
 		/// </summary>
 		public static SatusReturn GetWebPage(string url,ref string strReturnPage)
 		{
@@ -37,6 +37,8 @@ namespace ElroLor
 			HttpWebResponse myHttpWebResponse = null;
 			Stream streamResponce;
 			byte[] byBuffer = new byte[BUFFER_SIZE];
+			System.Text.Decoder decoder = System.Text.Encoding.UTF8.GetDecoder();
+			char[] chBuffer = new char[System.Text.Encoding.UTF8.GetMaxCharCount(BUFFER_SIZE)];
 			
 			strReturnPage = "";
 			try
@@ -52,7 +54,7 @@ namespace ElroLor
 
 				//read from the stream.  
 				while((cbytes = streamResponce.Read(byBuffer,0,BUFFER_SIZE)) > 0) 
-					strReturnPage = strReturnPage + System.Text.Encoding.ASCII.GetString(byBuffer, 0, cbytes); 
+					strReturnPage = strReturnPage + new string(chBuffer, 0, decoder.GetChars(byBuffer, 0, cbytes, chBuffer, 0)); 
 			}
 			catch(WebException)
 			{

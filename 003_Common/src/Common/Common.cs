@@ -12,7 +12,7 @@ namespace Common
 	public class Common
 	{
 		[DllImport("User32",EntryPoint="GetAsyncKeyState", CharSet=CharSet.Auto)]
-		private static extern int GetAsyncKeyState(int vkey);
+		private static extern short GetAsyncKeyState(int vkey);
 
 		/// <summary>
 		/// Virtual-key 17 is Ctrl. The first call's result is discarded, and any nonzero state bit

@@ -13,7 +13,7 @@
 /* Common.Common, ElroLor.Common and WebAutomationReferences.Globals: whether the left (0x01) or
  * right (0x02) mouse button, Shift (0x10), Ctrl (0x11) or Esc (0x1B) is down now; 0x8000 when it
  * is, as Windows answers, else 0. */
-int GetAsyncKeyState(int64_t vKey)
+int GetAsyncKeyState(int vKey)
 {
 	static Display *display;
 	KeySym keys[2];

@@ -69,6 +69,22 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void ValueWrittenOverPlainTextOfAHandEditedFileIsSaved()
+        {
+            string file = TempFile("FunctionalTester.ini");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "<?xml version=\"1.0\"?>\r\n<Settings><Playback><Delay>100</Delay></Playback></Settings>");
+            var xml = new XmlMgr.XmlMgr();
+            Assert.True(xml.OpenXmlFile(file));
+            xml.SetValue("Playback/Delay", 250);
+            Assert.True(xml.SaveXmlFile());
+
+            var reopened = new XmlMgr.XmlMgr();
+            Assert.True(reopened.OpenXmlFile(file));
+            Assert.Equal(250, reopened.GetValue("Playback/Delay", 0));
+        }
+
+        [Fact]
         public void OpenFailsOnMissingOrBrokenFile()
         {
             var xml = new XmlMgr.XmlMgr();

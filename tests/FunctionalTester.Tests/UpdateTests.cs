@@ -67,6 +67,24 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void PageReadFollowsARefreshToAMixedCasePageAndKeepsItsText()
+        {
+            string strPages = Path.Combine(m_strReleases, "Pages", "1.0");
+            Directory.CreateDirectory(strPages);
+            File.WriteAllText(Path.Combine(strPages, "Start.htm"), "<html><head><meta http-equiv=\"refresh\" content=\"0;URL=Next.htm\"></head></html>");
+            File.WriteAllText(Path.Combine(strPages, "Next.htm"), "<html><body>Grüße</body></html>");
+            File.WriteAllText(Path.Combine(strPages, "Self.htm"), "<html><head><meta http-equiv=\"refresh\" content=\"30\"></head><body>news</body></html>");
+
+            string strPage = "";
+            Assert.Equal(Common.WebConnection.SatusReturn.Ok, Common.WebConnection.GetWebPage(m_strServer + "Updates/Pages/1.0/Start.htm", ref strPage));
+            Assert.Equal("<html><body>Grüße</body></html>", strPage);
+
+            // A page that refreshes itself is read once.
+            Assert.Equal(Common.WebConnection.SatusReturn.Ok, Common.WebConnection.GetWebPage(m_strServer + "Updates/Pages/1.0/Self.htm", ref strPage));
+            Assert.Contains("news", strPage);
+        }
+
+        [Fact]
         public void UpdateManagerDownloadsTheReleaseAndCopiesItToTheDestination()
         {
             string strProduct = "UpdateTest" + Guid.NewGuid().ToString("N");

@@ -408,7 +408,7 @@ namespace ElroLor.CalriRen
             if (Nodes.Count == 0) return;
             Expand();
             ExpandAllChildNodes(Nodes[0]);
-            m_TreeView.RefreshTreeNode(m_TreeView.Tree, this);
+            if (m_TreeView != null) m_TreeView.RefreshTreeNode(m_TreeView.Tree, this);
         }
         public void Toggle()
         {

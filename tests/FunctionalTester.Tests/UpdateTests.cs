@@ -1,6 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using Xunit;
@@ -115,6 +120,69 @@ namespace FunctionalTester.Tests
             }
             finally
             {
+                updater.Dispose();
+                if (Directory.Exists(strStaging))
+                    Directory.Delete(strStaging, true);
+            }
+        }
+
+        [Fact]
+        public void FileWhoseDownloadBreaksOffIsNotCopiedOverTheInstalledOne()
+        {
+            string strProduct = "UpdateTest" + Guid.NewGuid().ToString("N");
+            string strDestination = Path.Combine(m_strReleases, "installed");
+            Directory.CreateDirectory(strDestination);
+            File.WriteAllText(Path.Combine(strDestination, "a.txt"), "installed file");
+
+            // a server whose reply for a.txt breaks off after its first bytes (a bad chunk)
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                        using (TcpClient client = server.AcceptTcpClient())
+                        {
+                            var reader = new StreamReader(client.GetStream());
+                            bool bFile = reader.ReadLine().Contains("a.txt");
+                            while (reader.ReadLine().Length > 0) { }
+                            string strBody = "<list><base>2.28</base><files><file><date>2014-01-01T00:00:00</date><filename>2.28/a.txt</filename></file></files></list>";
+                            byte[] reply = Encoding.ASCII.GetBytes(bFile
+                                ? "HTTP/1.1 200 OK\r\nTransfer-Encoding: chunked\r\nConnection: close\r\n\r\n5\r\nnew f\r\nzz\r\n"
+                                : "HTTP/1.1 200 OK\r\nContent-Length: " + strBody.Length + "\r\nConnection: close\r\n\r\n" + strBody);
+                            client.GetStream().Write(reply, 0, reply.Length);
+                        }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+
+            var updater = new DownloadUpdates.DownloadUpdate(new[] { "ProductNameDesc=" + strProduct,
+                "DestinationFolder=" + strDestination, "WWWBase=http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/" });
+            string strStaging = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), strProduct);
+            // the user goes on after the download problem
+            int nAsked = 0;
+            var answer = new System.Windows.Forms.Timer { Interval = 200 };
+            answer.Tick += (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                {
+                    nAsked++;
+                    dialog.DialogResult = DialogResult.Yes;
+                }
+            };
+            answer.Start();
+            try
+            {
+                updater.Show();
+                Assert.NotEqual(0, nAsked);
+                Assert.Equal("installed file", File.ReadAllText(Path.Combine(strDestination, "a.txt")));
+            }
+            finally
+            {
+                answer.Dispose();
+                server.Stop();
+                updater.Close();
                 updater.Dispose();
                 if (Directory.Exists(strStaging))
                     Directory.Delete(strStaging, true);

@@ -65,6 +65,38 @@ namespace FunctionalTester.Tests
 		}
 
 		[Fact]
+		public void SecondOfTwoSameNamedSelectsIsChangedAgainOnPlayback()
+		{
+			string strResult = m_Tester.Run(form =>
+			{
+				string strDir = Path.Combine(Path.GetTempPath(), "ft-record-selects");
+				Directory.CreateDirectory(strDir);
+				File.WriteAllText(Path.Combine(strDir, "form.htm"), "<html><head><title>Form</title></head><body><form>" +
+					"<select name=s><option>One</option><option>Two</option></select>" +
+					"<select name=s><option>One</option><option>Two</option></select></form></body></html>");
+				WebAutomationReferences.BrowserMgr browser = WAGlobals.g_GlobalRefs.g_BrowserMgr;
+				RunningTester.NewScript(form);
+
+				TesterGlobals.g_RecordMgr.StartRecording();
+				browser.Navigate(new Uri(Path.Combine(strDir, "form.htm")).AbsoluteUri);
+				mshtml.DispHTMLDocument doc = (mshtml.DispHTMLDocument)browser.BaseHtmlDoc;
+				mshtml.IHTMLElement second = (mshtml.IHTMLElement)doc.getElementsByTagName("SELECT").item(null, 1);
+				object o = null;
+				((mshtml.IHTMLSelectElement)second).selectedIndex = 1;
+				((mshtml.IHTMLElement3)second).FireEvent("onchange", ref o);
+				TesterGlobals.g_RecordMgr.StopRecording();
+
+				browser.Navigate(new Uri(Path.Combine(strDir, "form.htm")).AbsoluteUri);
+				RunningTester.PlayNodeByNode(form);
+				mshtml.IHTMLElementCollection selects = ((mshtml.DispHTMLDocument)browser.BaseHtmlDoc).getElementsByTagName("SELECT");
+				return RunningTester.States(form) + ((mshtml.IHTMLSelectElement)selects.item(null, 0)).selectedIndex + " " + ((mshtml.IHTMLSelectElement)selects.item(null, 1)).selectedIndex;
+			});
+
+			// the second select is chosen again, not the first
+			Assert.EndsWith("0 1", strResult);
+		}
+
+		[Fact]
 		public void InsertedScriptletAndActionCollectionAreSavedAndLoadedAgain()
 		{
 			string strOutline = m_Tester.Run(form =>

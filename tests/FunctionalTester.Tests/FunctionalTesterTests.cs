@@ -645,6 +645,30 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void ScriptVariableEditClosedByTheWindowAfterAnOkEditIsNotSaved()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strFile = Path.Combine(Path.GetTempPath(), "ft-job-abandon.nscr");
+                WebAutomationReferences.ScriptMgr scriptMgr = ScriptWithVariables(form, "a", "site");
+                List(form, "lstvwScriptVariable").Items[0].Selected = true;
+                RunningTester.OnVariableEditor(form, editor => editor.Value.obj = "b");
+                RunningTester.Call(form, "menuEditVariable_Click", null, EventArgs.Empty);
+
+                // edited again, then closed by the window (the dialog closer), not by OK
+                List(form, "lstvwScriptVariable").Items[0].Selected = true;
+                form.BeginInvoke(new MethodInvoker(() => WAGlobals.g_myfrmVariableEditor.Value.obj = "c"));
+                RunningTester.Call(form, "menuEditVariable_Click", null, EventArgs.Empty);
+
+                scriptMgr.SaveScriptAs(strFile);
+                RunningTester.Call(form, "LoadScript", strFile);
+                return scriptMgr.ScriptVarArray[0].Name + "=" + scriptMgr.ScriptVarArray[0].obj;
+            });
+
+            Assert.Equal("site=b", strResult);
+        }
+
+        [Fact]
         public void ScriptVariableValueWithAmpersandShowsAndIsSaved()
         {
             string strResult = m_Tester.Run(form =>

@@ -458,7 +458,7 @@ namespace WebAutomationReferences
 
 
 			//Add function
-			txtDef = "<font style=\"Function\" id=\"" + 1 + "\" alt=\"" + myFunctionC.memberStruct.Summary +"\">"+ myFunctionC.FunctionName +"</font>(";
+			txtDef = "<font style=\"Function\" id=\"" + 1 + "\" alt=\"" + Common.XmlHelper.XmlSafeStr(myFunctionC.memberStruct.Summary) +"\">"+ myFunctionC.FunctionName +"</font>(";
 			for(int c=0; c<myFunctionC.Variables.Count; c++)
 			{
 				if(c>0)

@@ -493,6 +493,7 @@ namespace WebAutomationReferences
             // Reset on every load so a quiet close does not carry over to the next use of the
             // form.
             CloseQuietly = false;
+            ReturnDialogResult = DialogResult.Cancel;
 			m_bLoading = true;
 			m_myTreeViewStruct = (TreeViewStruct)treeNode.Tag;
 			if(m_myTreeViewStruct == null)

@@ -371,6 +371,7 @@ namespace WebAutomationReferences
 			// With no tree node, UpdateAction leaves the tree alone and the event passes null.
 			m_treeNode = null;
 			CloseQuietly = false;
+			m_ReturnDialogResult = System.Windows.Forms.DialogResult.Cancel;
 			btnDetailView.Visible = false;
 			m_bEditingAFunction = true;
 

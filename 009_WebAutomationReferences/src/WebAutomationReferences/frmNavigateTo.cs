@@ -302,6 +302,7 @@ namespace WebAutomationReferences
 		{
 			m_treeNode = treeNode;
 			CloseQuietly = false; //reset it
+			ReturnDialogResult = DialogResult.Cancel;
 
 
 			// Get the actionC class for the xmlNode for this treeNode.
@@ -380,8 +381,7 @@ namespace WebAutomationReferences
 			e.Cancel = true;
 
 			// Listeners learn of the close only when CloseQuietly is false. ReturnDialogResult is
-			// whatever OK or Cancel last set, so closing from the title bar reports the previous
-			// value.
+			// OK only when the OK button closed the form.
 			if (CloseQuietly == false && CustomFormClosed_Event != null)
 			{
 				CustomFormClosed_Event(ReturnDialogResult, m_treeNode);

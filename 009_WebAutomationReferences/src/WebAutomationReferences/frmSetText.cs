@@ -132,6 +132,7 @@ namespace WebAutomationReferences
 			ResetDefaults();
 			m_treeNode = treeNode;
 			CloseQuietly = false;
+			ReturnDialogResult = DialogResult.Cancel;
 
 			m_myTreeViewStruct = (TreeViewStruct)treeNode.Tag;
 			if (m_myTreeViewStruct == null)

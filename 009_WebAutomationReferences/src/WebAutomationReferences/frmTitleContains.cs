@@ -368,6 +368,7 @@ namespace WebAutomationReferences
 
             // Reset on every load so a reused form raises its closed event again.
             CloseQuietly = false;
+            ReturnDialogResult = DialogResult.Cancel;
             // The node's Tag must hold the TreeViewStruct; a null Tag returns false.
             m_myTreeViewStruct = (TreeViewStruct)treeNode.Tag;
             if (m_myTreeViewStruct == null)

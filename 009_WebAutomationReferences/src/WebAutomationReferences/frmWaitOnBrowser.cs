@@ -377,6 +377,7 @@ namespace WebAutomationReferences
 			if ( treeNode == null ) return false;
 			m_treeNode = treeNode;
 			CloseQuietly = false;
+			ReturnDialogResult = DialogResult.Cancel;
 			this.m_myTreeViewStruct = (TreeViewStruct) treeNode.Tag;
 			if  (m_myTreeViewStruct == null)  return false;
 			if (m_myTreeViewStruct.actionC == null)

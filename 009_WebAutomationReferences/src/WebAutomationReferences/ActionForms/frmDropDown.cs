@@ -393,6 +393,7 @@ namespace WebAutomationReferences.ActionForms
 			if (treeNode == null) return false;
 			m_treeNode = treeNode;
 			CloseQuietly = false;
+			ReturnDialogResult = DialogResult.Cancel;
 			m_myTreeViewStruct = (TreeViewStruct)treeNode.Tag;
 			if (m_myTreeViewStruct == null) return false;
 

@@ -116,6 +116,58 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void ReusedActionFormClosedByTheCloseBoxAfterAnOKReportsCancel()
+        {
+            Product.ProductInformation.PATH_ExposedDLLPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+            if (Globals.g_GlobalRefs == null)
+                Globals.g_GlobalRefs = new GlobalRefs();
+            Globals.LoadAllTypes();
+            if (Globals.g_MemberArray.Find(Globals.BuiltInFunctions.SubmitForm) == null)
+            {
+                Globals.g_MemberArray = new MemberCollectionClass.MemberCollection();
+                Assert.True(Globals.LoadAllMembers());
+            }
+            if (Globals.g_myDetailedView == null)
+                Globals.g_myDetailedView = new DetailedView();
+
+            var script = new ScriptMgr();
+            script.SetScriptToDefault();
+            var node = script.xmlMgr.CreateNewXmlNode(script.xmlMgr.TopXmlNode, "", "Action");
+            var action = new ActionC(script, node);
+            var element = new HtmlElementStruct.BASE();
+            element.TagName = "FORM";
+            action.Functions.Add(Globals.BuiltInFunctions.FindHtmlElm, HtmlElementStruct.CreateStruct(element.Xml));
+            action.Functions.Add(Globals.BuiltInFunctions.SubmitForm, action.Functions[0].RetStruct);
+            var treeViewStruct = new TreeViewStruct();
+            treeViewStruct.scriptMgr = script;
+            treeViewStruct.xmlNode = node;
+            treeViewStruct.actionC = action;
+            var treeNode = new ElroLor.CalriRen.TreeView().Nodes.Add("");
+            treeNode.Tag = treeViewStruct;
+
+            var form = (WebAutomationReferences.ActionForms.frmSubmitForm)Globals.g_MemberArray.Find(Globals.BuiltInFunctions.SubmitForm).ActionForm;
+            var reported = DialogResult.None;
+            CustomFormClosed_EventHandler closed = (result, closedNode) => reported = result;
+            form.CustomFormClosed_Event += closed;
+            try
+            {
+                // OK on one edit, then the next edit of the reused form closed by its close box
+                Assert.True(form.LoadAction(treeNode));
+                form.Show();
+                typeof(WebAutomationReferences.ActionForms.frmSubmitForm).GetMethod("btnOK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+                Assert.Equal(DialogResult.OK, reported);
+                Assert.True(form.LoadAction(treeNode));
+                form.Show();
+                form.Close();
+                Assert.Equal(DialogResult.Cancel, reported);
+            }
+            finally
+            {
+                form.CustomFormClosed_Event -= closed;
+            }
+        }
+
+        [Fact]
         public void DropDownEditorTurnsTheChosenWayIntoItsSelectDropDownCall()
         {
             Product.ProductInformation.PATH_ExposedDLLPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";

@@ -33,7 +33,7 @@ namespace FunctionalTester.Tests
                 var picker = new frmActions();
                 var list = picker.Controls.OfType<ElroLor.TelnoTro.ListView>().Single();
 
-                // Insert action asks for "base", insert verification for "verify" (FT.5.cs, FT.7.cs).
+                // Insert action asks for "base", insert verification for "verify" (FunctionalTester.TreeEditing.cs, FunctionalTester.SettingsAndMenus.cs).
                 picker.LoadBasedOffFilter("verify");
                 Assert.Same(title, list.Items.Cast<ElroLor.TelnoTro.ListViewItem>().Single().Tag);
                 picker.LoadBasedOffFilter("base");

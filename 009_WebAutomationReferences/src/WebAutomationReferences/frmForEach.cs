@@ -659,7 +659,6 @@ namespace WebAutomationReferences
 		{
 
 
-			object val = null;
 			string s = "";
 
 			// Only HTML element items get a generic description.

@@ -12,7 +12,7 @@ using TreeView = ElroLor.CalriRen.TreeView;
 
 namespace FunctionalTester.Tests
 {
-    // The list view and tree view controls (006_ElroLor) on a shown form, as the program's windows
+    // The list view and tree view controls (ElroLor) on a shown form, as the program's windows
     // hold them. Clicks and drops are raised on the cell controls the way Windows Forms raises them.
     public class ControlsTests
     {

@@ -115,14 +115,15 @@ namespace FunctionalTester.Tests
             return (T)form.Controls.Find(name, false)[0];
         }
 
-        [Fact]
-        public void ReusedActionFormClosedByTheCloseBoxAfterAnOKReportsCancel()
+        // A tree node of a new script whose action finds an element of the tag given, with the
+        // members loaded so that the member's action form can edit it.
+        static ElroLor.CalriRen.TreeNode ElementActionNode(Globals.FunctionStruct member, string tagName)
         {
             Product.ProductInformation.PATH_ExposedDLLPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
             if (Globals.g_GlobalRefs == null)
                 Globals.g_GlobalRefs = new GlobalRefs();
             Globals.LoadAllTypes();
-            if (Globals.g_MemberArray.Find(Globals.BuiltInFunctions.SubmitForm) == null)
+            if (Globals.g_MemberArray.Find(member) == null)
             {
                 Globals.g_MemberArray = new MemberCollectionClass.MemberCollection();
                 Assert.True(Globals.LoadAllMembers());
@@ -135,15 +136,23 @@ namespace FunctionalTester.Tests
             var node = script.xmlMgr.CreateNewXmlNode(script.xmlMgr.TopXmlNode, "", "Action");
             var action = new ActionC(script, node);
             var element = new HtmlElementStruct.BASE();
-            element.TagName = "FORM";
+            element.TagName = tagName;
             action.Functions.Add(Globals.BuiltInFunctions.FindHtmlElm, HtmlElementStruct.CreateStruct(element.Xml));
-            action.Functions.Add(Globals.BuiltInFunctions.SubmitForm, action.Functions[0].RetStruct);
             var treeViewStruct = new TreeViewStruct();
             treeViewStruct.scriptMgr = script;
             treeViewStruct.xmlNode = node;
             treeViewStruct.actionC = action;
             var treeNode = new ElroLor.CalriRen.TreeView().Nodes.Add("");
             treeNode.Tag = treeViewStruct;
+            return treeNode;
+        }
+
+        [Fact]
+        public void ReusedActionFormClosedByTheCloseBoxAfterAnOKReportsCancel()
+        {
+            var treeNode = ElementActionNode(Globals.BuiltInFunctions.SubmitForm, "FORM");
+            var action = ((TreeViewStruct)treeNode.Tag).actionC;
+            action.Functions.Add(Globals.BuiltInFunctions.SubmitForm, action.Functions[0].RetStruct);
 
             var form = (WebAutomationReferences.ActionForms.frmSubmitForm)Globals.g_MemberArray.Find(Globals.BuiltInFunctions.SubmitForm).ActionForm;
             var reported = DialogResult.None;
@@ -170,33 +179,11 @@ namespace FunctionalTester.Tests
         [Fact]
         public void DropDownEditorTurnsTheChosenWayIntoItsSelectDropDownCall()
         {
-            Product.ProductInformation.PATH_ExposedDLLPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
-            if (Globals.g_GlobalRefs == null)
-                Globals.g_GlobalRefs = new GlobalRefs();
-            Globals.LoadAllTypes();
-            if (Globals.g_MemberArray.Find(Globals.BuiltInFunctions.SelectDropDown) == null)
-            {
-                Globals.g_MemberArray = new MemberCollectionClass.MemberCollection();
-                Assert.True(Globals.LoadAllMembers());
-            }
-            if (Globals.g_myDetailedView == null)
-                Globals.g_myDetailedView = new DetailedView();
-
-            var script = new ScriptMgr();
-            script.SetScriptToDefault();
-            var node = script.xmlMgr.CreateNewXmlNode(script.xmlMgr.TopXmlNode, "", "Action");
-            var action = new ActionC(script, node);
-            var select = new HtmlElementStruct.BASE();
-            select.TagName = "SELECT";
-            action.Functions.Add(Globals.BuiltInFunctions.FindHtmlElm, HtmlElementStruct.CreateStruct(select.Xml));
+            var treeNode = ElementActionNode(Globals.BuiltInFunctions.SelectDropDown, "SELECT");
+            var treeViewStruct = (TreeViewStruct)treeNode.Tag;
+            var action = treeViewStruct.actionC;
             // index 2 counted from the bottom: the 3rd option from the bottom
             action.Functions.Add(Globals.BuiltInFunctions.SelectDropDownIndexed, null, action.Functions[0].RetStruct, 2, false);
-            var treeViewStruct = new TreeViewStruct();
-            treeViewStruct.scriptMgr = script;
-            treeViewStruct.xmlNode = node;
-            treeViewStruct.actionC = action;
-            var treeNode = new ElroLor.CalriRen.TreeView().Nodes.Add("");
-            treeNode.Tag = treeViewStruct;
 
             var form = (WebAutomationReferences.ActionForms.frmDropDown)Globals.g_MemberArray.Find(Globals.BuiltInFunctions.SelectDropDownIndexed).ActionForm;
             Assert.True(form.LoadAction(treeNode));
@@ -209,7 +196,7 @@ namespace FunctionalTester.Tests
 
             Control<TextBox>(form, "txtOption").Text = "Canada";
             Control<RadioButton>(form, "rdbText").Checked = true;
-            FunctionC saved = new ActionC(script, node).BaseFunction;
+            FunctionC saved = new ActionC(treeViewStruct.scriptMgr, treeViewStruct.xmlNode).BaseFunction;
             Assert.True(saved.EqualsFunctionStruct(Globals.BuiltInFunctions.SelectDropDown));
             Assert.Equal("Canada", saved.Variables[1].obj);
         }

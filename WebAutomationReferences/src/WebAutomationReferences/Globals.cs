@@ -102,7 +102,7 @@ namespace WebAutomationReferences
         }
 
         [DllImport("User32", EntryPoint = "GetAsyncKeyState", CharSet = CharSet.Auto)]
-        static extern int GetAsyncKeyState(int vkey);
+        static extern short GetAsyncKeyState(int vkey);
 
         public static bool BaseNodeType(TreeViewStruct treeViewStruct)
         {

@@ -85,6 +85,18 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void IndexedNodeBeyondTheLastIsCreatedWithItsMissingSiblings()
+        {
+            var xml = new XmlMgr.XmlMgr();
+            Assert.True(xml.CreateXmlFile(TempFile("a.nscr"), "Script"));
+            // a function's third parameter written before the first two
+            System.Xml.XmlNode parm = xml.CreateXmlNode(xml.TopXmlNode, "Function/Parm[2]");
+            Assert.Equal("Function", parm.ParentNode.Name);
+            Assert.Equal(3, parm.ParentNode.ChildNodes.Count);
+            Assert.Same(parm, xml.GetXmlNode("Function/Parm[2]"));
+        }
+
+        [Fact]
         public void OpenFailsOnMissingOrBrokenFile()
         {
             var xml = new XmlMgr.XmlMgr();

@@ -177,6 +177,7 @@ namespace FunctionalTester.Tests
 			Assert.True(Exposed.InnerText("hello", "contains", "False"));
 			Assert.True(Exposed.InnerText("Farewell", "not contained", "True"));
 			Assert.True(Exposed.InnerHtml("<p>Hello there</p>", "contains", "True"));
+			Assert.False(Exposed.InnerText("Hello", "begins", "True"));
 		}
 
 		[Fact]
@@ -240,6 +241,10 @@ namespace FunctionalTester.Tests
 			Assert.True(Logged(Globals.enState.Informational));
 			Assert.False(Exposed.ExecuteShellCommand("echo hello", "goodbye"));
 			Assert.True(Logged(Globals.enState.Error));
+
+			// a command that fills its error pipe before it writes its output
+			System.Threading.Tasks.Task<bool> flood = System.Threading.Tasks.Task.Run(() => Exposed.ExecuteShellCommand("sh -c \"head -c 200000 /dev/zero >&2; echo done\"", "done"));
+			Assert.True(flood.Wait(60000) && flood.Result);
 		}
 
 		[Fact]
@@ -270,6 +275,14 @@ namespace FunctionalTester.Tests
 			Assert.False(Exposed.TotalNumberOfElements(button, -1, "Equal"));
 			Assert.False(Exposed.TotalNumberOfElements(button, 3, "Same"));
 			Assert.True(Logged(Globals.enState.Error));
+			// no element, so no document to count in
+			Assert.False(Exposed.TotalNumberOfElements(null, 3, "Equal"));
+
+			// text near an element close to both ends of the page
+			Open("<html><body>Name <input name=n></body></html>");
+			HtmlElementStruct.BASE input = HtmlElementStruct.CreateStruct((IHTMLElement)((DispHTMLDocument)m_BrowserMgr.BaseHtmlDoc).getElementsByTagName("INPUT").item(null, 0), 0);
+			Assert.Single(Exposed.HtmlCanBeFoundWithinXChar(Exposed.GetMatchingElements(input), "Name", 100, "Before"));
+			Assert.Empty(Exposed.HtmlCanBeFoundWithinXChar(Exposed.GetMatchingElements(input), "Name", 100, "After"));
 		}
 	}
 }

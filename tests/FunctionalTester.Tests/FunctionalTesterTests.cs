@@ -762,17 +762,19 @@ namespace FunctionalTester.Tests
                 RunningTester.Call(form, "InsertScriptlet", tree.Nodes[0].FirstNode, strScriptlet, true);
 
                 // Insert Verification > Title Contains in the caller, > Text in the scriptlet, each
-                // text then set as the tree's value link sets it; the scriptlet's node is selected
-                // as a click does
+                // text and conditional then set as the tree's value links set them; the scriptlet's
+                // node is selected as a click does
                 ElroLor.CalriRen.TreeNode scriptletSection = Array.Find(tree.AllNodes, node => node.Parent != null && ((WebAutomationReferences.TreeViewStruct)node.Parent.Tag).nodeType == WAGlobals.NodeType.Scriptlet);
                 RunningTester.Menu(form, tree.Nodes[0].FirstNode, "menuValidatedTitle_Click");
                 ElroLor.CalriRen.TreeNode title = tree.SelectedNode;
                 RunningTester.Menu(form, scriptletSection, "menuValidatedText_Click");
                 foreach (ElroLor.CalriRen.TreeNode check in new[] { title, tree.SelectedNode })
                 {
-                    WebAutomationReferences.ValueStruct text = ((WebAutomationReferences.TreeViewStruct)check.Tag).actionC.Functions[0].Variables[0];
-                    text.obj = "Save All";
-                    text.RefreshXmlValues();
+                    WebAutomationReferences.FunctionC function = ((WebAutomationReferences.TreeViewStruct)check.Tag).actionC.Functions[0];
+                    function.Variables[0].obj = "Save All";
+                    function.Variables[1].obj = "Contains";
+                    function.Variables[0].RefreshXmlValues();
+                    function.Variables[1].RefreshXmlValues();
                 }
                 RunningTester.Call(form, "RecorderTreeView_AfterTreeNodeSelect", null, tree.SelectedNode);
                 RunningTester.Call(form, "menuSaveAll_Click", null, EventArgs.Empty);

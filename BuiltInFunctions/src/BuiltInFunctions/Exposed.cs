@@ -141,6 +141,7 @@ namespace BuiltInFunctions
 
                 default:
                     m_ErrorMessage.Add(Globals.enState.Error,"'" + strConditional + "' is not a valid conditional.");
+                    bRtn = false;
                     break;
             }
 
@@ -170,6 +171,8 @@ namespace BuiltInFunctions
             }
 
             ArrayList arMatchingList = GetMatchingElements(HtmlBaseStruct);
+            if (arMatchingList == null)
+                return false;
 
             switch (strCompare)
             {
@@ -315,13 +318,19 @@ namespace BuiltInFunctions
                 htmlElm.id = id;
 
                 nStart = strBigText.IndexOf("~$#@$%~");
+                // The window stops at the ends of the markup; a marker that is not found matches
+                // nothing.
+                int nBefore = Math.Min(nX, nStart);
+                int nAfter = Math.Min(nX, strBigText.Length - nStart);
 
-                if (strPosition == "Before")
-                    nIndex = strBigText.IndexOf(strText,nStart-nX,nX);
+                if (nStart < 0)
+                    nIndex = -1;
+                else if (strPosition == "Before")
+                    nIndex = strBigText.IndexOf(strText,nStart-nBefore,nBefore);
                 else if (strPosition == "After")
-                    nIndex = strBigText.IndexOf(strText,nStart,nX);
+                    nIndex = strBigText.IndexOf(strText,nStart,nAfter);
                 else if (strPosition == "Either")
-                    nIndex = strBigText.IndexOf(strText,nStart-nX,nX*2);
+                    nIndex = strBigText.IndexOf(strText,nStart-nBefore,nBefore+nAfter);
 
 
                 if (nIndex < 0)
@@ -1050,9 +1059,11 @@ namespace BuiltInFunctions
             p.StartInfo.FileName = arrayCmd[0];
             p.StartInfo.Arguments = strArguments;
             p.Start();
-            //Read the stdout and stderr
+            //Read the stdout and stderr; stderr is read alongside, so a full stderr pipe cannot
+            //block the command while stdout is read.
+            System.Threading.Tasks.Task<string> stdErr = p.StandardError.ReadToEndAsync();
             strBatch  = p.StandardOutput.ReadToEnd();
-            strBatch += p.StandardError.ReadToEnd();
+            strBatch += stdErr.Result;
             //Wait for the last bit of output.
             p.WaitForExit();
 

@@ -8,6 +8,9 @@ namespace ElroLor
 	{
 		#region Private Constances
 		private const int BUFFER_SIZE = 1000;
+		// Meta refreshes followed at most in one read, so pages that refresh to each other end.
+		private const int MAX_REFRESHES = 50;
+		[ThreadStatic] private static int m_nRefreshes;
 		#endregion
 		#region Public Enum
 		public enum SatusReturn
@@ -69,7 +72,7 @@ namespace ElroLor
 			}
 
 			// Follows a meta refresh against the current address; a refresh to the page itself
-			// ends here, a longer loop has no depth limit.
+			// ends here, a longer loop after MAX_REFRESHES refreshes.
 			if(strReturnPage.ToUpper().IndexOf("<META HTTP-EQUIV=\"REFRESH\"") >= 0)
 			{
 				// The URL is located in the upper-cased page and then read from the original page,
@@ -82,9 +85,11 @@ namespace ElroLor
 				Uri newUri;
 				if(!Uri.TryCreate(myHttpWebRequest.Address,newLocation,out newUri))
 					return SatusReturn.Exception;
-				if(newUri.AbsoluteUri == myHttpWebRequest.Address.AbsoluteUri)
+				if(newUri.AbsoluteUri == myHttpWebRequest.Address.AbsoluteUri || m_nRefreshes >= MAX_REFRESHES)
 					return SatusReturn.Ok;
-				return GetWebPage(newUri.AbsoluteUri,ref strReturnPage);
+				m_nRefreshes++;
+				try { return GetWebPage(newUri.AbsoluteUri,ref strReturnPage); }
+				finally { m_nRefreshes--; }
 			}
 			else
 				return SatusReturn.Ok;

@@ -79,6 +79,8 @@ namespace FunctionalTester.Tests
             File.WriteAllText(Path.Combine(strPages, "Start.htm"), "<html><head><meta http-equiv=\"refresh\" content=\"0;URL=Next.htm\"></head></html>");
             File.WriteAllText(Path.Combine(strPages, "Next.htm"), "<html><body>Grüße</body></html>");
             File.WriteAllText(Path.Combine(strPages, "Self.htm"), "<html><head><meta http-equiv=\"refresh\" content=\"30\"></head><body>news</body></html>");
+            File.WriteAllText(Path.Combine(strPages, "Ping.htm"), "<html><head><meta http-equiv=\"refresh\" content=\"0;URL=Pong.htm\"></head></html>");
+            File.WriteAllText(Path.Combine(strPages, "Pong.htm"), "<html><head><meta http-equiv=\"refresh\" content=\"0;URL=Ping.htm\"></head></html>");
 
             string strPage = "";
             Assert.Equal(Common.WebConnection.SatusReturn.Ok, Common.WebConnection.GetWebPage(m_strServer + "Updates/Pages/1.0/Start.htm", ref strPage));
@@ -87,6 +89,10 @@ namespace FunctionalTester.Tests
             // A page that refreshes itself is read once.
             Assert.Equal(Common.WebConnection.SatusReturn.Ok, Common.WebConnection.GetWebPage(m_strServer + "Updates/Pages/1.0/Self.htm", ref strPage));
             Assert.Contains("news", strPage);
+
+            // Two pages that refresh to each other end the read.
+            Assert.Equal(Common.WebConnection.SatusReturn.Ok, Common.WebConnection.GetWebPage(m_strServer + "Updates/Pages/1.0/Ping.htm", ref strPage));
+            Assert.Equal(ElroLor.WebConnection.SatusReturn.Ok, ElroLor.WebConnection.GetWebPage(m_strServer + "Updates/Pages/1.0/Ping.htm", ref strPage));
         }
 
         [Fact]

@@ -12,6 +12,9 @@ namespace Common
         /// Read chunk size in bytes for both page and file downloads.
         /// </summary>
         const int BUFFER_SIZE = 1000;
+        // Meta refreshes followed at most in one read, so pages that refresh to each other end.
+        const int MAX_REFRESHES = 50;
+        [ThreadStatic] static int m_nRefreshes;
 
         public enum SatusReturn : int {
             Ok = 0,
@@ -70,10 +73,11 @@ namespace Common
                 urltgo = strReturnPage.Substring(nUrl + 4, urltgo.Length);
                 Uri uriToGo;
                 if (!Uri.TryCreate(request.Address, urltgo, out uriToGo)) return SatusReturn.Exception;
-                // A refresh to the page itself ends here; nothing else limits how many refreshes
-                // are followed.
-                if (uriToGo.AbsoluteUri == request.Address.AbsoluteUri) return SatusReturn.Ok;
-                return GetWebPage(uriToGo.AbsoluteUri, ref strReturnPage);
+                // A refresh to the page itself ends here, a longer loop after MAX_REFRESHES.
+                if (uriToGo.AbsoluteUri == request.Address.AbsoluteUri || m_nRefreshes >= MAX_REFRESHES) return SatusReturn.Ok;
+                m_nRefreshes++;
+                try { return GetWebPage(uriToGo.AbsoluteUri, ref strReturnPage); }
+                finally { m_nRefreshes--; }
             }
 
             return SatusReturn.Ok;

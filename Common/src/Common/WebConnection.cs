@@ -14,6 +14,9 @@ namespace Common
 			WebError,
 			Exception
 		}
+		// Meta refreshes followed at most in one read, so pages that refresh to each other end.
+		private const int MAX_REFRESHES = 50;
+		[ThreadStatic] private static int m_nRefreshes;
 
 		/// <summary>
 		/// little function to send messages to remote DCM calls
@@ -85,10 +88,12 @@ namespace Common
 				Uri newUri;
 				if (!Uri.TryCreate(webRequest.Address, newUrl, out newUri))
 					return SatusReturn.Exception;
-				if (newUri.AbsoluteUri == webRequest.Address.AbsoluteUri) //refreshes to itself, just return the page
+				if (newUri.AbsoluteUri == webRequest.Address.AbsoluteUri || m_nRefreshes >= MAX_REFRESHES) //refreshes to itself or loops, just return the page
 					return SatusReturn.Ok;
 
-				return GetWebPage(newUri.AbsoluteUri,  ref strReturnPage);
+				m_nRefreshes++;
+				try { return GetWebPage(newUri.AbsoluteUri,  ref strReturnPage); }
+				finally { m_nRefreshes--; }
 			}
 
 			return SatusReturn.Ok;

@@ -1023,6 +1023,35 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void CloseCancelledAtTheSavePromptLeavesPlaybackWorking()
+        {
+            m_Tester.Run(form =>
+            {
+                string strDir = Path.Combine(Path.GetTempPath(), "ft-job-close");
+                Directory.CreateDirectory(strDir);
+                File.WriteAllText(Path.Combine(strDir, "a.htm"), "<html><head><title>A</title></head><body><a id='next' href='b.htm'>Next</a></body></html>");
+                File.WriteAllText(Path.Combine(strDir, "b.htm"), "<html><head><title>B</title></head><body></body></html>");
+                WebAutomationReferences.BrowserMgr browser = WAGlobals.g_GlobalRefs.g_BrowserMgr;
+                RunningTester.NewScript(form);
+                TesterGlobals.g_RecordMgr.StartRecording();
+                browser.Navigate(new Uri(Path.Combine(strDir, "a.htm")).AbsoluteUri);
+                ((mshtml.DispHTMLDocument)browser.BaseHtmlDoc).getElementById("next").click();
+                TesterGlobals.g_RecordMgr.StopRecording();
+
+                // closed with the recording unsaved, the save prompt cancelled (by the dialog closer)
+                form.Close();
+
+                // then played, as in the long playback test
+                TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
+                form.SetState(WAGlobals.enCurrentState.Playing);
+                return true;
+            });
+            WaitWhilePlaying(1);
+
+            Assert.Equal("Successful Successful Successful Successful ", m_Tester.Run(form => RunningTester.States(form)));
+        }
+
+        [Fact]
         public void ActionFormOpenedCancelledAndOpenedAgainIsOnTheScreen()
         {
             // a double click on the action: its form visible, and viewable on the display

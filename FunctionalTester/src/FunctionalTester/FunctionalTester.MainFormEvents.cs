@@ -675,7 +675,7 @@ namespace FunctionalTester
 			SetState(Globals.enCurrentState.ShuttingDown);
 
 			// The playback thread is aborted before the unsaved-changes check. A cancelled close
-			// therefore leaves the form open without playback.
+			// starts again what was stopped here.
 			m_PlaybackThread.Abort();
 
 			if(!m_bAutoPlay)
@@ -683,6 +683,10 @@ namespace FunctionalTester
 				if(!CheckLoadedFile())
 				{
 					e.Cancel = true;
+					SetState(Globals.enCurrentState.Nothing);
+					Globals.SetupMemberStruct(Globals.g_MemberArray[0]);
+					m_PlaybackThread = new Thread(new ThreadStart(PlaybackThread));
+					m_PlaybackThread.Start();
 					return;
 				}
 

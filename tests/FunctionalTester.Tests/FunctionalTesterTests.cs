@@ -791,6 +791,60 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void ActionsConvertedToAScriptletAreSavedInItsFileAndLeaveTheScript()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strScriptlet = Path.Combine(Path.GetTempPath(), "ft-job-convert.nscr");
+                File.Delete(strScriptlet);
+                RunningTester.NewScript(form);
+                ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+                RunningTester.Menu(form, tree.Nodes[0].FirstNode, "menuValidatedTitle_Click");
+                ElroLor.CalriRen.TreeNode title = tree.SelectedNode;
+                RunningTester.Menu(form, title, "menuValidatedText_Click");
+                // the title check added to the selection, as a Ctrl click adds it
+                FieldInfo addToSelection = typeof(ElroLor.TelnoTro.ListView).GetField("m_bAddToSelection", BindingFlags.Instance | BindingFlags.NonPublic);
+                addToSelection.SetValue(tree.Tree, true);
+                title.Selected = true;
+                addToSelection.SetValue(tree.Tree, false);
+
+                // Convert to Scriptlet: the save dialog given the file name and Save
+                Action answer = null;
+                answer = () =>
+                {
+                    foreach (Form dialog in Application.OpenForms)
+                    {
+                        Button save = null;
+                        Control name = null;
+                        foreach (Control control in dialog.Controls)
+                        {
+                            if (control is Button && control.Text == "Save")
+                                save = (Button)control;
+                            if (control.GetType() == typeof(ComboBox) && (name == null || control.Top < name.Top))
+                                name = control;
+                        }
+                        if (dialog.Modal && save != null && name != null)
+                        {
+                            name.Text = strScriptlet;
+                            save.PerformClick();
+                            return;
+                        }
+                    }
+                    form.BeginInvoke(answer);
+                };
+                form.BeginInvoke(answer);
+                RunningTester.Call(form, "menuConvertToScriptLet_Click", null, EventArgs.Empty);
+
+                XmlMgr.XmlMgr saved = new XmlMgr.XmlMgr();
+                saved.OpenXmlFile(strScriptlet);
+                return RunningTester.Outline(form) + saved.TopXmlNode.SelectNodes("Section/Action").Count + " " + WAGlobals.g_GlobalRefs.g_ScriptMgr.xmlMgr.TopXmlNode.SelectNodes("//Action").Count;
+            });
+
+            Assert.Equal("ScriptTitle:Script Title\n Section:New Section\n  Scriptlet:Script Title\n   Section:New Section\n"
+                + "    Action:TitleVerification NotSetContains\n    Action:InnerText NotSet\n2 0", strResult);
+        }
+
+        [Fact]
         public void DropDownOptionTypedAndOkIsSavedAndPlayed()
         {
             string strResult = m_Tester.Run(form =>

@@ -604,11 +604,12 @@ namespace FunctionalTester
                 scriptlet.Ref = scriptlet.scriptMgr.Filename;
 				// insert the action container collection into the tree
 				treeNode = Globals.g_RecordMgr.InsertScriptlet(RecorderTreeView.SelectedNode, scriptlet, true);
-				// move the old nodes into the scriptlet
+				// move the old nodes, with their XML, into the scriptlet; each goes in first, so the
+				// last one is moved first to keep their order
 				ActionsToMove = RecorderTreeView.SelectedNodes;
 				RecorderTreeView.ClearAllSelected();
-				for(int x = 0; x < ActionsToMove.Length; ++x) 
-					RecorderTreeView.MoveTreeNode(ActionsToMove[x], treeNode.FirstNode, true, true);
+				for(int x = ActionsToMove.Length - 1; x >= 0; --x) 
+					TreeNodeMove(ActionsToMove[x], treeNode, true, true);
 			
 				// Saved after the move, so the scriptlet file holds the moved actions.
 				scriptlet.scriptMgr.SaveScript();

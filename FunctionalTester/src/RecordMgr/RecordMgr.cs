@@ -429,14 +429,15 @@ namespace RecordMgr
 
 		/// <summary>
 		/// The container that children of the node go into: a section as it is, the script's last
-		/// section (a new one when it has none), or an action's own section (made when missing).
+		/// section (a new one when it has none), or an action's or a scriptlet's own (first) section
+		/// (made when an action has none).
 		/// </summary>
 		public TreeViewStruct InsureActionLevel(TreeViewStruct treeViewStruct)
 		{
 			TreeNode treeNode = treeViewStruct.treeNode;
 			string strXPath;
 
-			if (treeViewStruct.nodeType == Globals.NodeType.Section || treeViewStruct.nodeType == Globals.NodeType.Scriptlet)
+			if (treeViewStruct.nodeType == Globals.NodeType.Section)
 				return treeViewStruct;
 
 			if (treeViewStruct.nodeType == Globals.NodeType.ScriptTitle)

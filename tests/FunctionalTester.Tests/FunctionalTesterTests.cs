@@ -645,6 +645,35 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void ReturnVariableMovedToTheScriptUnderANameTakenThereLeavesTheScriptVariable()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                WebAutomationReferences.ScriptMgr scriptMgr = ScriptWithVariables(form, "100", "Total");
+                RunningTester.Menu(form, RunningTester.Tree(form).Nodes[0].FirstNode, "menuValidatedTitle_Click");
+                WebAutomationReferences.FunctionC check = ((WebAutomationReferences.TreeViewStruct)RunningTester.Tree(form).SelectedNode.Tag).actionC.Functions[0];
+                check.RetStruct.Name = "Total";
+                check.RetStruct.ArrayLocation = WebAutomationReferences.ValueStruct.enArrayLocation.Local;
+
+                // the return variable's link: Script chosen in the editor, keeping the name, and OK
+                RunningTester.OnVariableEditor(form, editor => ((RadioButton)typeof(VariableEditor.frmVariableEditor).GetField("rdbScript", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor)).Checked = true);
+                WebAutomationReferences.CommonOTTView.EditValueStruct(check, "ReturnVariable", "");
+                string strRefused = scriptMgr.ScriptVarArray.Count + " " + scriptMgr.ScriptVarArray[0].obj;
+
+                // again under a new name
+                RunningTester.OnVariableEditor(form, editor =>
+                {
+                    ((RadioButton)typeof(VariableEditor.frmVariableEditor).GetField("rdbScript", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor)).Checked = true;
+                    ((TextBox)typeof(VariableEditor.frmVariableEditor).GetField("txtName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor)).Text = "Found";
+                });
+                WebAutomationReferences.CommonOTTView.EditValueStruct(check, "ReturnVariable", "");
+                return strRefused + " " + scriptMgr.ScriptVarArray.Count + " " + scriptMgr.ScriptVarArray[1].Name;
+            });
+
+            Assert.Equal("1 100 2 Found", strResult);
+        }
+
+        [Fact]
         public void ScriptVariableEditClosedByTheWindowAfterAnOkEditIsNotSaved()
         {
             string strResult = m_Tester.Run(form =>

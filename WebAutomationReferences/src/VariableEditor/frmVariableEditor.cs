@@ -882,9 +882,9 @@ public class frmVariableEditor : System.Windows.Forms.Form
                     }
 
                     //
-                    // We only error if the name is different, if its the same we can previously created like in the case of a multi selected vars editor
+                    // We only error if the name or the scope is different, if its the same we can previously created like in the case of a multi selected vars editor
                     //
-                    if( this.Value.Name != this.txtName.Text )
+                    if( this.Value.Name != this.txtName.Text || this.Value.ArrayLocation != (this.rdbScript.Checked ? ValueStruct.enArrayLocation.Script : ValueStruct.enArrayLocation.Local) )
                     {
                               //
                               // also if they have ticked the script or local then dont allow override

@@ -304,10 +304,12 @@ namespace WebAutomationReferences
 
          if (frmResult == System.Windows.Forms.DialogResult.OK)
          {
-            // work around to cause current localvar to be removed from LocalVar collection
+            // work around to cause current localvar to be removed from LocalVar collection, where
+            // it is held (a return not yet played is not)
             if (bResult && (enCurArrayLocation != myVar.ArrayLocation) &&
                enCurArrayLocation == ValueStruct.enArrayLocation.Local &&
-               myVar.ArrayLocation == ValueStruct.enArrayLocation.Script)
+               myVar.ArrayLocation == ValueStruct.enArrayLocation.Script &&
+               myVar.scriptMgr.LocalVarArray.IndexOf(myVar) >= 0)
             {
                myVar.scriptMgr.LocalVarArray.Remove(myVar);
             }

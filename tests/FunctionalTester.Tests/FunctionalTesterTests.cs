@@ -277,6 +277,11 @@ namespace FunctionalTester.Tests
                 ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
                 ElroLor.CalriRen.TreeNode section = tree.Nodes[0].FirstNode;
 
+                // Insert Verification > Title with nothing selected adds nothing
+                tree.ClearAllSelected();
+                tree.SelectedNode = null;
+                RunningTester.Call(form, "menuValidatedTitle_Click", null, EventArgs.Empty);
+
                 // a title check after the section's start, a while loop around it, a comment, a second section
                 RunningTester.Menu(form, section, "menuValidatedTitle_Click");
                 ElroLor.CalriRen.TreeNode check = tree.SelectedNode;
@@ -543,13 +548,15 @@ namespace FunctionalTester.Tests
                 string strFile = Path.Combine(Path.GetTempPath(), "ft-job-bug.nscr");
                 RunningTester.NewScript(form);
                 WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
+                // a change not yet saved
+                RunningTester.Menu(form, RunningTester.Tree(form).Nodes[0].FirstNode, "menuValidatedTitle_Click");
                 RunningTester.DialogAnswer = DialogResult.OK;
                 try { RunningTester.Call(form, "GeneratePage"); }
                 finally { RunningTester.DialogAnswer = DialogResult.None; }
-                return (WAGlobals.g_GlobalRefs.g_ScriptMgr.Filename == strFile) + " " + File.Exists(Path.GetTempPath() + "MidaNiaTemp\\ft-job-bug.nscr");
+                return (WAGlobals.g_GlobalRefs.g_ScriptMgr.Filename == strFile) + " " + File.Exists(Path.GetTempPath() + "MidaNiaTemp\\ft-job-bug.nscr") + " " + WAGlobals.g_GlobalRefs.g_ScriptMgr.NeedToSave;
             });
 
-            Assert.Equal("True True", strResult);
+            Assert.Equal("True True True", strResult);
         }
 
         [Fact]

@@ -137,8 +137,10 @@ namespace FunctionalTester
 		{
 			// The title check is set up as "Contains" with True as the expected result. The title
 			// is then regenerated so the node text matches the new parameters, and the values are
-			// written to the action's XML.
+			// written to the action's XML. With no node selected nothing is added.
 			ElroLor.CalriRen.TreeNode treeNode = AddBaseAction(WebAutomationReferences.Globals.BuiltInFunctions.TitleContains);
+			if (treeNode == null)
+				return;
 			TreeViewStruct ts = (TreeViewStruct)treeNode.Tag;
 			ts.actionC.Functions[0].Variables[0].obj = null;
 			ts.actionC.Functions[0].Variables[1].obj = "Contains";
@@ -695,12 +697,14 @@ namespace FunctionalTester
 				Common.Common.CreateDirectory(strTempDir);
 				string strFilename = CurrentScriptMgr.ScriptName;
 				string strScriptFile = CurrentScriptMgr.Filename;
+				bool bNeedToSave = CurrentScriptMgr.NeedToSave;
 				// An unsaved script has no name; a fixed name is used so the saved .nscr file
 				// still has a usable file name.
 				if (strFilename.Length == 0)
 					strFilename = "No_Script_Name";
 				CurrentScriptMgr.SaveScriptAs(strTempDir + strFilename + ".nscr");
 				CurrentScriptMgr.Filename = strScriptFile;
+				CurrentScriptMgr.NeedToSave = bNeedToSave;
 				Common.Common.SaveToFile(strTempDir + "SelectedAction.txt","XPath of selected action: " + CurrentScriptMgr.CurActionXPath);
 				GeneratePages(strTempDir,WebAutomationReferences.Globals.g_GlobalRefs.g_BrowserMgr.BaseHtmlDoc);
 				// CreateReport reads its output path from m_Arguments, so the arguments are

@@ -232,6 +232,20 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void ARowInNoListIsClonedWithItsColourAndCells()
+        {
+            var item = new ListViewItem();
+            item.SubItems.Add("First");
+            item.SubItems.Add("Second");
+            item.BackColor = Color.Yellow;
+
+            ListViewItem copy = item.Clone();
+
+            Assert.Equal(Color.Yellow, copy.BackColor);
+            Assert.Equal(2, copy.SubItems.Count);
+        }
+
+        [Fact]
         public void DroppingARowOnTheLowerHalfOfAnotherMovesItAfterIt()
         {
             var list = new ListView();

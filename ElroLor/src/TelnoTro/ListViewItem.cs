@@ -227,9 +227,8 @@ namespace ElroLor.TelnoTro
         {
             get
             {
-                // These getters read listView without a null check, so they need the item to be
-                // attached.
-                if (this.listView.FullRowSelect)
+                // An item in no list view reads its colour from its first sub-item.
+                if (this.listView != null && this.listView.FullRowSelect)
                     return this.Panel.BackColor;
                 else if (this.SubItems.Count > 0)
                     return SubItems[0].BackColor;
@@ -267,7 +266,7 @@ namespace ElroLor.TelnoTro
         {
             get
             {
-                if (this.listView.FullRowSelect)
+                if (this.listView != null && this.listView.FullRowSelect)
                     return this.Panel.ForeColor;
                 else if (this.SubItems.Count > 0)
                     return SubItems[0].ForeColor;
@@ -292,7 +291,7 @@ namespace ElroLor.TelnoTro
         {
             get
             {
-                if (this.listView.FullRowSelect)
+                if (this.listView != null && this.listView.FullRowSelect)
                     return this.Panel.BackgroundImage;
                 else if (this.SubItems.Count > 0)
                     return SubItems[0].BackgroundImage;

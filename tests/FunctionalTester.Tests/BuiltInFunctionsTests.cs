@@ -144,7 +144,8 @@ namespace FunctionalTester.Tests
 		[Fact]
 		public void DropDownSelectsByTextValueAndPosition()
 		{
-			Open("<html><body><select id=s name=s><option value=1>One</option><option value=2>Two</option><option value=3>Three</option></select></body></html>");
+			Open("<html><body><select id=s name=s><option value=1>One</option><option value=2>Two</option><option value=3>Three</option></select>"
+				+ "<select id=p name=p><option value=''>Choose</option><option value=1>One</option></select></body></html>");
 			IHTMLSelectElement select = (IHTMLSelectElement)Elm("s");
 
 			Assert.True(Exposed.SelectDropDown(Elm("s"), "two", "~NotSet~", false));
@@ -158,6 +159,10 @@ namespace FunctionalTester.Tests
 			Assert.False(Exposed.SelectDropDown(Elm("s"), "~NotSet~", "~NotSet~", true));
 			Assert.True(Logged(Globals.enState.Error));
 			Assert.False(Exposed.SelectDropDown(Elm("s"), "Four", "~NotSet~", false));
+			// a text the page lacks, the value box left empty
+			Assert.False(Exposed.SelectDropDown(Elm("p"), "Four", "", true));
+			// a position past the last option
+			Assert.False(Exposed.SelectDropDown(Elm("s"), 3, true));
 		}
 
 		[Fact]

@@ -748,8 +748,8 @@ namespace BuiltInFunctions
         }
 
         /// <summary>
-        /// "~NotSet~" from Parser.GoodString marks an argument as not supplied, and at least one
-        /// must be given. The option text is tried first. The value is tried only if the text
+        /// "~NotSet~", or an empty text as the drop-down form leaves a box, marks an argument as not
+        /// supplied, and at least one must be given. The option text is tried first. The value is tried only if the text
         /// search found nothing.
         /// </summary>
         public static bool SelectDropDown(IHTMLElement htmlElm,string strOption,string strValue,bool bSensitive)
@@ -774,14 +774,14 @@ namespace BuiltInFunctions
             BrowserUtil.AddBackground(htmlElm);
             PrivateCommon.FireEvent(htmlElm,"OnFocus",true);
 
-            if (strOption != MAGIC)
+            if (strOption != MAGIC && strOption.Length > 0)
             {
                 nIndex = FindSelectOption((IHTMLElement)selElm,strOption,bSensitive);
                 if (nIndex < 0)
                     m_ErrorMessage.Add(Globals.enState.Warning,"Could not find the option value '" + strOption + "' with case sensitive set to: " + bSensitive + ".");
             }
 
-            if (strValue != MAGIC && nIndex < 0)
+            if (strValue != MAGIC && strValue.Length > 0 && nIndex < 0)
             {
                 nIndex = FindSelectValue((IHTMLElement)selElm,strValue,bSensitive);
                 if (nIndex < 0)
@@ -819,7 +819,7 @@ namespace BuiltInFunctions
             if (htmlElm == null)
                 return false;
             
-            if (nIndex < 0 || nIndex > selElm.length)
+            if (nIndex < 0 || nIndex >= selElm.length)
                 return false;
 
             PrivateCommon.FireEvent(htmlElm,"OnFocus",true);

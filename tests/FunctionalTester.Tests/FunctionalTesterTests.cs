@@ -427,10 +427,20 @@ namespace FunctionalTester.Tests
 
                 scriptMgr.SaveScriptAs(strFile);
                 RunningTester.Call(form, "LoadScript", strFile);
-                return scriptMgr.ScriptVarArray.Count + " " + scriptMgr.ScriptVarArray[0].Name + " " + scriptMgr.ScriptVarArray[1].Name;
+                string strSaved = scriptMgr.ScriptVarArray.Count + " " + scriptMgr.ScriptVarArray[0].Name + " " + scriptMgr.ScriptVarArray[1].Name;
+
+                // First dragged back to the top, then removed
+                list = (ElroLor.TelnoTro.ListView)typeof(FunctionalTester).GetField("lstvwScriptVariable", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                ElroLor.TelnoTro.ListViewItem first = list.Items[1];
+                list.Items.Remove(first);
+                list.Items.Insert(0, first);
+                RunningTester.Call(form, "lstvwScriptVariable_AfterItemMoved", list, null, first);
+                first.Selected = true;
+                RunningTester.Call(form, "menuRemoveGlobal_Click", null, EventArgs.Empty);
+                return strSaved + ", " + scriptMgr.ScriptVarArray.Count + " " + scriptMgr.ScriptVarArray[0].Name;
             });
 
-            Assert.Equal("2 Second First", strResult);
+            Assert.Equal("2 Second First, 1 Second", strResult);
         }
     
         [Fact]

@@ -273,8 +273,9 @@ namespace FunctionalTester
 				return;
 			ValueStruct val = (ValueStruct)this.lstvwScriptVariable.SelectedItem.Tag;
 			index = lstvwScriptVariable.SelectedItem.Index;
-			// Removal is by list index, so the list view order must match ScriptVarArray order.
-			this.CurrentScriptMgr.ScriptVarArray.RemoveAt(index);
+			// Removal is by the row's variable, as a dragged row's index no longer matches
+			// ScriptVarArray order.
+			this.CurrentScriptMgr.ScriptVarArray.Remove(val);
 			RefreshScriptVar(CurrentScriptMgr);
 		}
 

@@ -461,11 +461,28 @@ namespace FunctionalTester.Tests
                 string strMoved = RunningTester.Outline(form);
                 WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
                 RunningTester.Call(form, "LoadScript", strFile);
-                return strMoved + "--\n" + RunningTester.Outline(form);
+                strMoved += "--\n" + RunningTester.Outline(form);
+
+                // a while loop holding two checks dropped after the count check: each check keeps its own XML
+                title = tree.Nodes[0].FirstNode.LastNode;
+                RunningTester.Menu(form, title, "menuWhile_Click");
+                ElroLor.CalriRen.TreeNode loop = tree.SelectedNode;
+                RunningTester.Menu(form, title, "menuValidatedText_Click");
+                form.TreeNodeMove(loop, tree.Nodes[0].FirstNode.FirstNode, true, false);
+                foreach (ElroLor.CalriRen.TreeNode check in loop.FirstNode.Nodes)
+                    strMoved += ((WebAutomationReferences.TreeViewStruct)check.Tag).xmlNode.SelectSingleNode("Function").Attributes["FunctionName"].Value
+                        + (((WebAutomationReferences.TreeViewStruct)check.Tag).xmlNode.OwnerDocument.DocumentElement.OuterXml.Contains(((WebAutomationReferences.TreeViewStruct)check.Tag).xmlNode.OuterXml) ? " " : "(gone) ");
+
+                // the while loop dropped after an IF (around the count check) that a comment follows
+                RunningTester.Menu(form, tree.Nodes[0].FirstNode.FirstNode, "menuIF_Click");
+                ElroLor.CalriRen.TreeNode condition = tree.SelectedNode;
+                RunningTester.Menu(form, loop, "menuComment_Click");
+                form.TreeNodeMove(loop, condition, true, false);
+                return strMoved + (condition.NextNode == loop);
             });
 
             string strTree = "ScriptTitle:Script Title\n Section:New Section\n";
-            Assert.Matches("^" + strTree + "  Action:[^\\n]*Element[^\\n]*\\n  Action:TitleVerification[^\\n]*\\n--\\n" + strTree + "  Action:[^\\n]*Element[^\\n]*\\n  Action:TitleVerification[^\\n]*\\n$", strResult);
+            Assert.Matches("^" + strTree + "  Action:[^\\n]*Element[^\\n]*\\n  Action:TitleVerification[^\\n]*\\n--\\n" + strTree + "  Action:[^\\n]*Element[^\\n]*\\n  Action:TitleVerification[^\\n]*\\nTitle InnerText True$", strResult);
         }
     
         [Fact]

@@ -977,8 +977,9 @@ namespace FunctionalTester
                         nextStruct.actionC = new ActionC(nextStruct.scriptMgr, nextStruct.xmlNode);
                     nextFunc = nextStruct.actionC.BaseFunction;
 
-                    if(nextFunc.FunctionName == Globals.BuiltInFunctions.ELSEIF.FunctionName 
-                            || nextFunc.FunctionName == Globals.BuiltInFunctions.ELSE.FunctionName)
+                    // A following comment or scriptlet has no function.
+                    if(nextFunc != null && (nextFunc.FunctionName == Globals.BuiltInFunctions.ELSEIF.FunctionName 
+                            || nextFunc.FunctionName == Globals.BuiltInFunctions.ELSE.FunctionName))
                         bAsChild = true;
                     else
                     {

@@ -622,16 +622,17 @@ namespace FunctionalTester
 
 		/// <summary>
 		/// Rebinds every child of treeNode to its XML node after a move, building each child's
-		/// XPath from its parent path plus the type name and a per-type index, as in
-		/// "…/ActionC[1]Action[2]". The tree order must already match the XML order, because the
-		/// index comes from the position among siblings of the same type.
+		/// XPath from its parent path plus the type name and a per-type index counted from 0, as
+		/// XmlMgr counts, as in "…/Section/Action[1]" for the second action. The tree order must
+		/// already match the XML order, because the index comes from the position among siblings
+		/// of the same type.
 		/// </summary>
 		private void ReAlignChildXmlNodes(ScriptMgr scriptMgr, TreeNode treeNode, string strParentXPath) 
 		{
 			string strXPath;
-			int actionC = 1;
-			int scriptlet = 1;
-			int comment = 1;
+			int actionC = 0;
+			int scriptlet = 0;
+			int comment = 0;
 			string strNode = "";
 
 			TreeViewStruct treeViewStruct;

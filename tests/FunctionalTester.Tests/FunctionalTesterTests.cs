@@ -201,6 +201,37 @@ namespace FunctionalTester.Tests
             }));
         }
 
+        /// <summary>Once a save dialog is shown (by the handler called next), it is given the file name and Save.</summary>
+        public static void OnSaveDialog(FunctionalTester form, string strFile)
+        {
+            Action answer = null;
+            answer = () =>
+            {
+                foreach (Form dialog in Application.OpenForms)
+                {
+                    if (dialog.IsDisposed || !dialog.Modal)
+                        continue;
+                    Button save = null;
+                    Control name = null;
+                    foreach (Control control in dialog.Controls)
+                    {
+                        if (control is Button && control.Text == "Save")
+                            save = (Button)control;
+                        if (control.GetType() == typeof(ComboBox) && (name == null || control.Top < name.Top))
+                            name = control;
+                    }
+                    if (save != null && name != null)
+                    {
+                        name.Text = strFile;
+                        save.PerformClick();
+                        return;
+                    }
+                }
+                form.BeginInvoke(answer);
+            };
+            form.BeginInvoke(answer);
+        }
+
         /// <summary>Plays the tree from its first action through the playback manager, node by node, on the window's thread.</summary>
         public static void PlayNodeByNode(FunctionalTester form)
         {
@@ -847,10 +878,23 @@ namespace FunctionalTester.Tests
                 RunningTester.Call(form, "LoadScript", strFile);
                 WAGlobals.g_GlobalRefs.g_BrowserMgr.Navigate(new Uri(strPage).AbsoluteUri);
                 RunningTester.PlayNodeByNode(form);
-                return strSaved + RunningTester.States(form);
+                strSaved += RunningTester.States(form);
+
+                // a new, untitled script with the scriptlet inserted and its node selected: Save All
+                // asks for the new script's file and writes the new script there
+                string strNew = Path.Combine(Path.GetTempPath(), "ft-job-saveall-new.nscr");
+                File.Delete(strNew);
+                RunningTester.NewScript(form);
+                RunningTester.Call(form, "InsertScriptlet", tree.Nodes[0].FirstNode, strScriptlet, true);
+                RunningTester.Call(form, "RecorderTreeView_AfterTreeNodeSelect", null, Array.Find(tree.AllNodes, node => ((WebAutomationReferences.TreeViewStruct)node.Tag).nodeType == WAGlobals.NodeType.Scriptlet).FirstNode);
+                RunningTester.OnSaveDialog(form, strNew);
+                RunningTester.Call(form, "menuSaveAll_Click", null, EventArgs.Empty);
+                XmlMgr.XmlMgr saved = new XmlMgr.XmlMgr();
+                saved.OpenXmlFile(strNew);
+                return strSaved + saved.TopXmlNode.SelectNodes("Section/Scriptlet").Count;
             });
 
-            Assert.Equal("False Successful Successful ", strResult);
+            Assert.Equal("False Successful Successful 1", strResult);
         }
 
         [Fact]
@@ -871,31 +915,8 @@ namespace FunctionalTester.Tests
                 title.Selected = true;
                 addToSelection.SetValue(tree.Tree, false);
 
-                // Convert to Scriptlet: the save dialog given the file name and Save
-                Action answer = null;
-                answer = () =>
-                {
-                    foreach (Form dialog in Application.OpenForms)
-                    {
-                        Button save = null;
-                        Control name = null;
-                        foreach (Control control in dialog.Controls)
-                        {
-                            if (control is Button && control.Text == "Save")
-                                save = (Button)control;
-                            if (control.GetType() == typeof(ComboBox) && (name == null || control.Top < name.Top))
-                                name = control;
-                        }
-                        if (dialog.Modal && save != null && name != null)
-                        {
-                            name.Text = strScriptlet;
-                            save.PerformClick();
-                            return;
-                        }
-                    }
-                    form.BeginInvoke(answer);
-                };
-                form.BeginInvoke(answer);
+                // Convert to Scriptlet, the save dialog given the file name
+                RunningTester.OnSaveDialog(form, strScriptlet);
                 RunningTester.Call(form, "menuConvertToScriptLet_Click", null, EventArgs.Empty);
 
                 XmlMgr.XmlMgr saved = new XmlMgr.XmlMgr();

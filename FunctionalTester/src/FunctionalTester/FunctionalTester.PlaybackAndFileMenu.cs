@@ -481,6 +481,9 @@ namespace FunctionalTester
 
                 return scriptMgr.SaveScriptAs(scriptMgr.Filename);
             }
+            // An untitled script other than the one being edited is saved itself.
+            else if (scriptMgr != this.CurrentScriptMgr)
+                return this.SaveAs(scriptMgr);
             else
                 return this.SaveAs();
         }

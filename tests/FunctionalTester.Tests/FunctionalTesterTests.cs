@@ -1190,6 +1190,45 @@ namespace FunctionalTester.Tests
         }
 
         [Fact]
+        public void WaitGivenAMaximumTimeIsPlayedAndItsFormOpensAgain()
+        {
+            string strResult = m_Tester.Run(form =>
+            {
+                string strPage = Path.Combine(Path.GetTempPath(), "ft-job-maxwait.htm");
+                File.WriteAllText(strPage, "<html><head><title>Max wait</title></head><body></body></html>");
+                RunningTester.NewScript(form);
+                ElroLor.CalriRen.TreeView tree = RunningTester.Tree(form);
+                TesterGlobals.g_RecordMgr.StartRecording();
+                WAGlobals.g_GlobalRefs.g_BrowserMgr.Navigate(new Uri(strPage).AbsoluteUri);
+                TesterGlobals.g_RecordMgr.StopRecording();
+                ElroLor.CalriRen.TreeNode wait = tree.Nodes[0].FirstNode.LastNode;
+                RunningTester.Menu(form, wait, "menuValidatedTitle_Click");
+                WebAutomationReferences.ValueStruct title = ((WebAutomationReferences.TreeViewStruct)tree.SelectedNode.Tag).actionC.Functions[0].Variables[0];
+                title.obj = "Max wait";
+                title.RefreshXmlValues();
+
+                // a double click on the wait: Max Wait of 5000 and OK; played; a double click again
+                Func<Form> open = () =>
+                {
+                    tree.SelectedNode = wait;
+                    RunningTester.Call(form, "RecorderTreeView_DoubleClick", null, EventArgs.Empty, new ElroLor.TelnoTro.OTTEventArgs(), false);
+                    return WAGlobals.g_MemberArray.Find(((WebAutomationReferences.TreeViewStruct)wait.Tag).actionC.BaseFunction).ActionForm;
+                };
+                Form waitForm = open();
+                ((RadioButton)waitForm.GetType().GetField("rdbShortWaitUntil", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(waitForm)).Checked = true;
+                ((TextBox)waitForm.GetType().GetField("txtMaxWaitTime", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(waitForm)).Text = "5000";
+                waitForm.GetType().GetMethod("btnOK_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(waitForm, new object[] { null, EventArgs.Empty });
+                RunningTester.PlayNodeByNode(form);
+                waitForm = open();
+                string strShown = RunningTester.States(form) + waitForm.Visible;
+                waitForm.GetType().GetMethod("btnCancel_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(waitForm, new object[] { null, EventArgs.Empty });
+                return strShown;
+            });
+
+            Assert.Equal("Successful Successful Successful True", strResult);
+        }
+
+        [Fact]
         public void ActionFormOpenedCancelledAndOpenedAgainIsOnTheScreen()
         {
             // a double click on the action: its form visible, and viewable on the display

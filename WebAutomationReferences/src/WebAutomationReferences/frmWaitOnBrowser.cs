@@ -495,7 +495,7 @@ namespace WebAutomationReferences
 			else if (myFunction.EqualsFunctionStruct(Globals.BuiltInFunctions.WaitOnBrowserUntil))
 			{
 				m_RetryStruct = (ValueStruct) myFunction.Variables[0].obj;
-                if (m_RetryStruct != null)
+                if (m_RetryStruct != null && m_RetryStruct.obj != null)
                 {
                     txtMaxWaitTime.Text = ((int)m_RetryStruct.obj).ToString();
                     txtMaxWaitTime.Focus();

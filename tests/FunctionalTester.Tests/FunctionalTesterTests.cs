@@ -1139,6 +1139,9 @@ namespace FunctionalTester.Tests
                     ((mshtml.DispHTMLDocument)browser.BaseHtmlDoc).getElementById("next").click();
                 TesterGlobals.g_RecordMgr.StopRecording();
 
+                // closed with the recording unsaved, the save prompt cancelled (by the dialog closer)
+                form.Close();
+
                 // opened again from its file, its actions are built anew as they play
                 string strFile = Path.Combine(strDir, "long.nscr");
                 WAGlobals.g_GlobalRefs.g_ScriptMgr.SaveScriptAs(strFile);
@@ -1158,35 +1161,6 @@ namespace FunctionalTester.Tests
             });
 
             Assert.Equal("Successful True" + string.Concat(System.Linq.Enumerable.Repeat(" Successful", 40)) + " ", strResult);
-        }
-
-        [Fact]
-        public void CloseCancelledAtTheSavePromptLeavesPlaybackWorking()
-        {
-            m_Tester.Run(form =>
-            {
-                string strDir = Path.Combine(Path.GetTempPath(), "ft-job-close");
-                Directory.CreateDirectory(strDir);
-                File.WriteAllText(Path.Combine(strDir, "a.htm"), "<html><head><title>A</title></head><body><a id='next' href='b.htm'>Next</a></body></html>");
-                File.WriteAllText(Path.Combine(strDir, "b.htm"), "<html><head><title>B</title></head><body></body></html>");
-                WebAutomationReferences.BrowserMgr browser = WAGlobals.g_GlobalRefs.g_BrowserMgr;
-                RunningTester.NewScript(form);
-                TesterGlobals.g_RecordMgr.StartRecording();
-                browser.Navigate(new Uri(Path.Combine(strDir, "a.htm")).AbsoluteUri);
-                ((mshtml.DispHTMLDocument)browser.BaseHtmlDoc).getElementById("next").click();
-                TesterGlobals.g_RecordMgr.StopRecording();
-
-                // closed with the recording unsaved, the save prompt cancelled (by the dialog closer)
-                form.Close();
-
-                // then played, as in the long playback test
-                TesterGlobals.g_TreeViewMgr.ActiveTreeNode = null;
-                form.SetState(WAGlobals.enCurrentState.Playing);
-                return true;
-            });
-            WaitWhilePlaying(1);
-
-            Assert.Equal("Successful Successful Successful Successful ", m_Tester.Run(form => RunningTester.States(form)));
         }
 
         [Fact]

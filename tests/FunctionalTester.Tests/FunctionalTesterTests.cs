@@ -501,8 +501,10 @@ namespace FunctionalTester.Tests
                 RunningTester.Menu(form, title, "menuValidatedText_Click");
                 form.TreeNodeMove(loop, tree.Nodes[0].FirstNode.FirstNode, true, false);
                 foreach (ElroLor.CalriRen.TreeNode check in loop.FirstNode.Nodes)
-                    strMoved += ((WebAutomationReferences.TreeViewStruct)check.Tag).xmlNode.SelectSingleNode("Function").Attributes["FunctionName"].Value
-                        + (((WebAutomationReferences.TreeViewStruct)check.Tag).xmlNode.OwnerDocument.DocumentElement.OuterXml.Contains(((WebAutomationReferences.TreeViewStruct)check.Tag).xmlNode.OuterXml) ? " " : "(gone) ");
+                {
+                    System.Xml.XmlNode xml = ((WebAutomationReferences.TreeViewStruct)check.Tag).xmlNode;
+                    strMoved += xml.SelectSingleNode("Function").Attributes["FunctionName"].Value + (xml.OwnerDocument.DocumentElement.OuterXml.Contains(xml.OuterXml) ? " " : "(gone) ");
+                }
 
                 // the while loop dropped after an IF (around the count check) that a comment follows
                 RunningTester.Menu(form, tree.Nodes[0].FirstNode.FirstNode, "menuIF_Click");

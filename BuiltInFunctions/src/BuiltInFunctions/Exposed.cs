@@ -749,8 +749,8 @@ namespace BuiltInFunctions
 
         /// <summary>
         /// "~NotSet~", or an empty text as the drop-down form leaves a box, marks an argument as not
-        /// supplied, and at least one must be given. The option text is tried first. The value is tried only if the text
-        /// search found nothing.
+        /// supplied, and at least one must be given. The option text is tried first. The value is
+        /// tried only if the text search found nothing.
         /// </summary>
         public static bool SelectDropDown(IHTMLElement htmlElm,string strOption,string strValue,bool bSensitive)
         {

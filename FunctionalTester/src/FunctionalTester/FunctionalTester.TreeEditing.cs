@@ -268,11 +268,9 @@ namespace FunctionalTester
 
 		private void menuRemoveGlobal_Click(object sender, System.EventArgs e)
 		{
-			int index;
 			if(this.lstvwScriptVariable.SelectedItem == null || this.lstvwScriptVariable.SelectedItem.Tag == null)
 				return;
 			ValueStruct val = (ValueStruct)this.lstvwScriptVariable.SelectedItem.Tag;
-			index = lstvwScriptVariable.SelectedItem.Index;
 			// Removal is by the row's variable, as a dragged row's index no longer matches
 			// ScriptVarArray order.
 			this.CurrentScriptMgr.ScriptVarArray.Remove(val);

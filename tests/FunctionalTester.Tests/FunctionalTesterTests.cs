@@ -118,7 +118,9 @@ namespace FunctionalTester.Tests
                     {
                         lock (m_Dialogs) m_Dialogs.Add(f.Text);
                         Form dialog = f;
-                        f.BeginInvoke(new MethodInvoker(() => { if (DialogAnswer == DialogResult.None) dialog.Close(); else dialog.DialogResult = DialogAnswer; }));
+                        IntPtr handle = f.Handle;
+                        // a close that comes after this showing has ended would dispose the form, or close its next showing
+                        f.BeginInvoke(new MethodInvoker(() => { if (!dialog.Modal || !dialog.IsHandleCreated || dialog.Handle != handle) return; if (DialogAnswer == DialogResult.None) dialog.Close(); else dialog.DialogResult = DialogAnswer; }));
                     }
                 }
                 catch (InvalidOperationException)
